@@ -226,7 +226,7 @@ namespace TouchBasedUI
             // Set preview background //
             var resourceName = string.Format(
                 "pack://application:,,,/TouchBasedUI;component/Res/Preview/ps_{0}_{1}_1up.png",
-                currentOrientationData.wOrientation == (ushort)DevModeDef.Orientation.Portrait ? "p" : "l",
+                currentOrientationData.wOrientation == (ushort)DevModeDef.DMORIENT_PORTRAIT ? "p" : "l",
                 IsColorMode ? "c" : "g");
             previewBackground.Source = new BitmapImage(new Uri(resourceName, UriKind.RelativeOrAbsolute));
             UpdatePreview();
@@ -297,7 +297,7 @@ namespace TouchBasedUI
                 // landscape swap.
                 var width = (int)((currentPaperSize.wPaperWidth <= 0 ? 2100 : currentPaperSize.wPaperWidth) * IMAGE_QUALITY_FACTOR);
                 var height = (int)((currentPaperSize.wPaperLength <= 0 ? 2970 : currentPaperSize.wPaperLength) * IMAGE_QUALITY_FACTOR);
-                bool isPortrait = currentOrientationData.wOrientation == (ushort)DevModeDef.Orientation.Portrait;
+                bool isPortrait = currentOrientationData.wOrientation == (ushort)DevModeDef.DMORIENT_PORTRAIT;
                 if (!isPortrait)
                 {
                     var tmp = width;

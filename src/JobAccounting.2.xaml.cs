@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Windows;
 
 using TouchBasedUI.Common;
-using TouchBasedUI.Common.DevModeDef;
+using static TouchBasedUI.Common.DevModeDef;
 
 namespace TouchBasedUI {
 	public partial class JobAccounting : PopupWindow {
@@ -344,12 +344,12 @@ namespace TouchBasedUI {
         }
 
         private void CreateUserId() {
-			// Keyed by user ID type value. The Domain entry alone carries null and true.
+			// Keyed by user ID type value. The EnterName entry alone carries null and true: the user types the ID.
 			Dictionary<Object, Tuple<String, Boolean>> baloons = new Dictionary<Object, Tuple<String, Boolean>> {
-				{(UInt16)JobAccountingUserIdType.JobAccountingUserIdOther, new Tuple<String, Boolean>(System.Environment.UserName, false)},
-				{(UInt16)JobAccountingUserIdType.JobAccountingUserIdEnterName, new Tuple<String, Boolean>(System.Environment.MachineName, false)},
-				{(UInt16)JobAccountingUserIdType.JobAccountingUserIdDomainComputerUser, new Tuple<String, Boolean>(String.Format("{0}\\{1}", System.Environment.UserDomainName, System.Environment.UserName), false)},
-				{(UInt16)JobAccountingUserIdType.JobAccountingUserIdDomain, new Tuple<String, Boolean>(null, true)}
+				{(UInt16)JobAccountingUserIdType.JobAccountingUserIdLogonName, new Tuple<String, Boolean>(System.Environment.UserName, false)},
+				{(UInt16)JobAccountingUserIdType.JobAccountingUserIdComputerName, new Tuple<String, Boolean>(System.Environment.MachineName, false)},
+				{(UInt16)JobAccountingUserIdType.JobAccountingUserIdDomainLogonName, new Tuple<String, Boolean>(String.Format("{0}\\{1}", System.Environment.UserDomainName, System.Environment.UserName), false)},
+				{(UInt16)JobAccountingUserIdType.JobAccountingUserIdEnterName, new Tuple<String, Boolean>(null, true)}
 			};
 				  
 			pmUserId.SetContent(baloons, 

@@ -201,6 +201,7 @@ namespace TouchBasedUI.Common
         ftExternalUI2,
         ftClearThinLine,
         ftXrayContrastEnhancement,
+        ftSmoothing,
 
         /// <summary>
         /// Divider between the two groups: every feature lies below ftLast and every constraint
@@ -329,7 +330,7 @@ namespace TouchBasedUI.Common
         ctTechDrawLine,
         ctInsertPages,
         ctCmykColorPreservation,
-        ctNupCount,	//300
+        ctNupCount,	//301
         ctOverlayPages,
         ctDeviceOverlayPages,
         ctTechGUILanguage,
@@ -399,4 +400,169 @@ namespace TouchBasedUI
         string ToolTipTitle { get; }
         string ToolTipText { get; }
     }
+}
+
+namespace TouchBasedUI.Common
+{
+    /// <summary>
+    /// Why the driver's constraints disabled or changed a feature. GetReasonMessage in
+    /// FeatureConstraints turns each into its message key; frNone is no reason.
+    /// </summary>
+    public enum FeatureReason
+    {
+        frNone = 0,
+        frColor,
+        frGrayscale,
+        frMultiple,
+        frPoster,
+        frBooklet,
+        frPreFormattedBooklet,
+        frBookletDivideOnSet,
+        frBorder,
+        frEnlargeReduce,
+        frFitToPage,
+        frRotate90,
+        frDuplex,
+        frNoDuplex,
+        frDuplexManual,
+        frNoDuplexManual,
+        frDuplexReverse,
+        frCoverPrinted,
+        frCoverBack,
+        frPaperSize,
+        frFitPaperSize,
+        frCoverPaperSize,
+        frNonDeviceCustomPaperSize,
+        frPaperType,
+        frFirstPaperType,
+        frLastPaperType,
+        frCoverPaperType,
+        frPaperSource,
+        frFirstPaperSource,
+        frLastPaperSource,
+        frCoverPaperSource,
+        frGrayCopies,
+        frGrayColorCopies,
+        frTransparencySeparator,
+        frTrueTypeGraphics,
+        frTrueTypeMode,
+        frTonerSave,
+        frCover,
+        frCopySetNumbering,
+        frSorting,
+        frHolePunch,
+        frPrintHold,
+        frPrintMode,
+        frNonOhpPaper,
+        frNoOutputBin,
+        frNoDuplexUnit,
+        frNoMpFinisher,
+        frNoHolePuncher,
+        frNoHDD,
+        frHDD,
+        frNoRAMDisk,
+        frRAMDisk,
+        frNoInternalUSBMemory,
+        frInternalUSBMemory,
+        frNoMemory,
+        frNetwork,
+        frOffline,
+        frOvlCreate,
+        frDeviceOverlay,
+        frPrintOrder,
+        frFilePort,
+        frPrintProc,
+        frPrintDirect,
+        frPrintRaw,
+        frEmulLang,
+        frReadOnly,
+        frLocked,
+        frOffset,
+        frStapler,
+        frMailBox,
+        frMultiBinMode,
+        frGlossyPrinting,
+        frFoldMethod,
+        frBookletFinishing,
+        frSkipBlankPages,
+        frExceptionPages,
+        frNoPubKey,
+        frEcoAdminForcedOn,
+        frEcoAdminForcedOnConstrained,
+        frEcoTurnOff,
+        frEcoTurnOn,
+        frNoNetFramework,
+        frNoNetFramework40,
+        frSystemNotSupportNetFramework,
+        frSystemNotSupportSCMS3,
+        frDeviceNotConnected,
+        frSecureMode,
+        frOptMPManual,
+        frSPLOnly,
+        frAutoConfig,
+        frOutputBin,
+        frAdminJobAccounting,
+        frNonStandardDocumentType,
+        frNonXrayDocumentType,
+        frDocumentType,
+        frNotSameFrontBackBindMargin,
+        frNotSameFrontBackShiftMargin,
+        frQuality,
+        frFinisher,
+        frOptionalInnerOutputBin,
+        frAdjustment,
+        frPaperSizeOrOrientation,
+        frFitPaperSizeOrOrientation,
+        frStaplerForPosition,
+        frSpecialPages,
+        frGrayscaleAlways,
+        frColorAlways,
+        frEMFSpooling,
+        frEsmInstalled,
+        frEsmInstalledShort,
+        frEsmPullPrint,
+        frEsmPullPrintShort,
+        frPresetsCountMax,
+        frCFolding,
+        frEcoPreview,
+        frDisableToRestorePredefinedPresets,
+        frEcoPreviewNotInstalled,
+        frStylishUINotInstalled,
+        frLocalPort,
+        frWatermark,
+        frHeaderFooter,
+        frSmartPanelTurnOn,
+        frExternalUITurnOn
+    }
+
+    /// <summary>
+    /// How one item of a set stands against the other settings.
+    /// </summary>
+    public enum UIItemState { None, Warning, Error }
+
+    /// <summary>
+    /// Which confirmation choices the job accounting of the printer offers.
+    /// </summary>
+    public enum JobAccountingConfirmationType
+    {
+        ctNotSupport,
+        ctConfirmOnlySupport,
+        ctConfirmForColorOnlySupport,
+        ctConfirmAndForColorSupport
+    }
+
+    /// <summary>
+    /// LayoutData.wLayoutMode values of the n-up switch (DevModeDef.LayoutMode single and multiple).
+    /// </summary>
+    public enum PJLNupLayoutValues : ushort { Off = 0, On = 1 }
+
+    /// <summary>
+    /// LayoutData.wNupCount value of one page per side (a list position, as DevModeDef.NupCount).
+    /// </summary>
+    public enum NupValues : ushort { NupOne = 0 }
+
+    /// <summary>
+    /// Kind of a node of the feature tree (itdrvp_tui.xml).
+    /// </summary>
+    public enum PageItemType { Page, UIAdvancedPropertiesPage, Group, Feature, Button }
 }

@@ -25,7 +25,7 @@ namespace TouchBasedUI.Common
         /// Finds which capability an option belongs to, using the reverse map built from
         /// DataToOptionMap.
         /// </summary>
-        public static CapabilityType GetCapabilityType(FeatureOptionType type)
+        public static CapabilityType GetCapabilityType(this FeatureOptionType type)
         {
             // The null-coalescing fallback means an option that yields no capability from the
             // lookup comes back as ftUnknown rather than null. Callers should check for ftUnknown
@@ -185,7 +185,11 @@ namespace TouchBasedUI.Common
             },
             { CapabilityType.ftPaperSource, new List<FeatureOptionType>() 
                 { 
-                    FeatureOptionType.PaperSource,
+                    FeatureOptionType.PaperSource
+                }
+            },
+            { CapabilityType.ftFirstPage, new List<FeatureOptionType>() 
+                { 
                     FeatureOptionType.FirstLastPage_wPaperSource
                 }
             },

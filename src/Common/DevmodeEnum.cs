@@ -452,6 +452,21 @@ namespace TouchBasedUI.Common
 			JobAccountingUserIdDomainLogonName
 		}
 
+		// Print mode job name source (JobNameCombobox items)
+		public enum State_FileName : ushort
+		{
+			Null = 0,
+			ComputerName,
+			Untitled
+		}
+
+		// Print mode store flag: the stored job is kept as confidential
+		public enum State_StoreAsConfidential : ushort
+		{
+			None = 0,
+			Untitled = 1
+		}
+
 		// Layour
 		public enum LayoutMode
 		{
@@ -1408,5 +1423,10 @@ namespace TouchBasedUI.Common
 
 		PhotoQuality,
 		XrayContrastEnhancement,
+
+		SmoothingData_wSmoothing,
+		OverlayData_wOverlay,
+		ScalingData_bFitToPage,
+		QualityData_wLevel,
 	};
 }

@@ -10,7 +10,7 @@ namespace TouchBasedUI.Common
     /// </summary>
     public class EmptyBatchUpdate : IBatchUpdate
     {
-        public void Update(FrameworkElement sender, params FeatureOptionInfo[] options)
+        public void Update(object sender, params FeatureOptionInfo[] options)
         {
             if (ValuesUpdated != null)
             {

@@ -194,7 +194,7 @@ namespace TouchBasedUI.Common
 
             // Orientation choices are fixed to portrait and landscape. The driver's orientation
             // set is used only for the rotate option.
-            IEnumerable<object> set = new List<object> { DevModeDef.DMORIENT.DMORIENT_PORTRAIT, DevModeDef.DMORIENT.DMORIENT_LANDSCAPE };
+            IEnumerable<object> set = new List<object> { (ushort)DevModeDef.DMORIENT_PORTRAIT, (ushort)DevModeDef.DMORIENT_LANDSCAPE };
             FeatureOptionSetInfo opt = new FeatureOptionSetInfo(FeatureOptionType.OrientationData_wOrientation, set);
             opt.SetValue(data.wOrientation);
             opts.Add(opt);
@@ -256,7 +256,7 @@ namespace TouchBasedUI.Common
             List<FeatureOptionInfo> opts = new List<FeatureOptionInfo>(1);
             UInt16 data = (UInt16)o;
 
-            IEnumerable<object> set = new List<UInt16>{ DevModeDef.DMCOLLATE.DMCOLLATE_TRUE, DevModeDef.DMCOLLATE.DMCOLLATE_FALSE}.Select(el => (Object)el);
+            IEnumerable<object> set = new List<UInt16>{ DevModeDef.DMCOLLATE_TRUE, DevModeDef.DMCOLLATE_FALSE}.Select(el => (Object)el);
             FeatureOptionSetInfo opt = new FeatureOptionSetInfo(FeatureOptionType.Collate, set);
             opt.SetValue(data);
             opts.Add(opt);

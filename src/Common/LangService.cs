@@ -77,16 +77,16 @@ namespace TouchBasedUI.Common
 			new Dictionary<FeatureOptionType, ControlInfo>
 				{
 					{
-						FeatureOptionType.CollateData_wCollate,
+						FeatureOptionType.Collate,
 						new ControlInfo(CapabilityType.ftCollate, null, null, new Dictionary<ushort, string> {{0, "Off"}, {1, "On"}})
 					},
 					{
 						FeatureOptionType.DuplexData_wReverse,
-						new ControlInfo(CapabilityType.ftReverseOrder, null, null, new Dictionary<ushort, string> {{0, "Off"}, {1, "On"}})
+						new ControlInfo(CapabilityType.ftDuplex, null, null, new Dictionary<ushort, string> {{0, "Off"}, {1, "On"}})
 					},
 					{
-						FeatureOptionType.MirrorData_wMirror,
-						new ControlInfo(CapabilityType.ftMirror, null, null, new Dictionary<ushort, string> {{0, "Off"}, {1, "On"}})
+						FeatureOptionType.OrientationData_bMirror,
+						new ControlInfo(CapabilityType.ftOrientation, null, null, new Dictionary<ushort, string> {{0, "Off"}, {1, "On"}})
 					},
 					{
 						FeatureOptionType.SmoothingData_wSmoothing,
@@ -99,7 +99,7 @@ namespace TouchBasedUI.Common
 					{FeatureOptionType.Copies, new ControlInfo(CapabilityType.ftCopies, "CopiesStatic")},
 					{FeatureOptionType.ColorModeData_wColorMode, ColorMode_ControlInfo},
 					{
-						FeatureOptionType.ColorModeData_wBlackOptimization,
+						FeatureOptionType.ColorModeData_bBlackOptimization,
 						new ControlInfo(CapabilityType.ftColorMode, "BlackOptimization", null, new Dictionary<ushort, string> {{0, "Off"}, {1, "On"}})
 					},
 					{FeatureOptionType.LayoutData_wLayoutMode, LayoutMode_ControlInfo},
@@ -127,7 +127,7 @@ namespace TouchBasedUI.Common
 					},
 					{FeatureOptionType.ScalingData_wERRatio, new ControlInfo(CapabilityType.ftScaling, "PercentageEdit")},
 					{
-						FeatureOptionType.EcoPrintingData_wEcoPrintingType,
+						FeatureOptionType.EcoPrintingData_wType,
 						new ControlInfo(CapabilityType.ftEco, null, "EcoPrintingTypesCombo", new Dictionary<ushort, string>
 							{
 								{0, "None"},

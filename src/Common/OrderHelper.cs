@@ -102,7 +102,7 @@ namespace TouchBasedUI.Common
                     "LeftThenDown"
                     );
                 orderPageDictionary.Add(
-                    (ushort)DevModeDef.NupOrder.OrderBTL,
+                    (ushort)DevModeDef.NupOrder.OrderTBL,
                     "DownThenLeft"
                     );
             }

@@ -1,6 +1,5 @@
 using System;
-using TouchBasedUI.FeatureHandlerService;
-using TouchBasedUI.FeatureService;
+using static TouchBasedUI.Common.FeatureHandlerService;
 
 namespace TouchBasedUI.Common
 {
