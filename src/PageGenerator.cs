@@ -480,15 +480,15 @@ namespace TouchBasedUI
                     {
 
                         var sp = new DockPanel();
-                        sp.Children.Add(new ImagedListBox(opts.First(ee => ee.Type == FeatureOptionType.OrientationData_wOrientation) as FeatureOptionSetInfo, aggregator));
+                        sp.Children.Add(new ImagedListBox(opts.First(ee => ee.Type == FeatureOptionType.OrientationData_wOrientation) as FeatureOptionSetInfo, aggregator, string.Empty, string.Empty));
                         var blOpt = new CheckBox {Margin = new Thickness(25, 0, 5, 15)};
-                        blOpt.SetContent(headerImages, aggregator, headerImages.Set[0]);
+                        blOpt.SetContent(headerImages, aggregator, headerImages.Set[0], string.Empty);
                         sp.Children.Add(blOpt);
 
                         res = sp;
                     }
                     else
-                        res = new ImagedListBox(opts.First(ee => ee.Type == FeatureOptionType.OrientationData_wOrientation) as FeatureOptionSetInfo, aggregator);
+                        res = new ImagedListBox(opts.First(ee => ee.Type == FeatureOptionType.OrientationData_wOrientation) as FeatureOptionSetInfo, aggregator, string.Empty, string.Empty);
                 }
                 else if (frp.Id == "Quality")
                 {
@@ -701,7 +701,7 @@ namespace TouchBasedUI
                 else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftEcoPreview))
                 {
                     res = new CheckBox();
-                    ((CheckBox)res).SetContent(opts.First(ee => ee.Type == FeatureOptionType.EcoPreview), aggregator, (ushort)0, string.Empty, false);
+                    ((CheckBox)res).SetContent((FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.EcoPreview), aggregator, (ushort)0, string.Empty, false);
 
                 }
                 else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftPhotoQuality))
@@ -743,7 +743,7 @@ namespace TouchBasedUI
                 else if (frp.Id == "Orientation")
                 {
                     var dc = new DetailsCombobox((FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.OrientationData_wOrientation),
-                                                 aggregator);
+                                                 aggregator, string.Empty, string.Empty);
 
                     res = dc;
                 }
