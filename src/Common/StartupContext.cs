@@ -9,6 +9,7 @@ namespace TouchBasedUI.Common
         {
             public string PrinterName { get; set; }
             public string SettingsFile { get; set; }
+            public string StoreFolder { get; set; }
             public bool IsSpeedLauncherMode { get; set; }
             public bool StartedWithSplashWindow { get; set; }
             public bool IsOK { get; set; }
