@@ -49,6 +49,7 @@ namespace TouchBasedUI
 
             OptionEnables = optionInfos.ToDictionary(pair => pair.Key, pair => !pair.Value.IsDisabled);
             OptionVisible = optionInfos.ToDictionary(pair => pair.Key, pair => pair.Value.IsVisible);
+            OptionLabels = optionInfos.ToDictionary(pair => pair.Key, pair => aggregator.LangService.GetLabelText(pair.Key));
             // Without color mode, only brightness and contrast stay enabled.
             if(!IsColor)
             {
@@ -129,6 +130,8 @@ namespace TouchBasedUI
 
             this.SetLangService(aggregator.LangService);
             InitializeComponent();
+            btImportImage.Content = aggregator.LangService.GetLocalizedString("Common", "Import Image");
+            btDefaultImage.Content = aggregator.LangService.GetLocalizedString("Common", "Default Image");
 
             if (IsUsePreferredColorSupported)
             {
@@ -204,19 +207,15 @@ namespace TouchBasedUI
         }
 
         /// <summary>
-        /// Reset writes the defaults into the option infos themselves, then rebuilds the working
-        /// copy from them. A new dictionary instance is assigned, so bindings must be told.
+        /// Reset rebuilds the working copy from the options' defaults; the options themselves
+        /// change only on OK, so Cancel leaves them alone. A new dictionary instance is assigned,
+        /// so bindings must be told.
         /// </summary>
         void ResetButton_Click(object sender, RoutedEventArgs e)
         {
-            foreach (FeatureOptionInfo option in this.optionInfos.Values)
-            {
-                option.SetValue(option.DefaultValue);
-            }
-
             this.OptionValues = optionInfos.ToDictionary(
                 pair => pair.Key, 
-                pair => Convert.ToInt32(pair.Value.Value));
+                pair => Convert.ToInt32(pair.Value.DefaultValue));
             if(IsUsePreferredColorSupported)
             {
                 // UsePreferredColor must be among the adjustment options here, or the indexer
@@ -237,6 +236,15 @@ namespace TouchBasedUI
         #region Properties
 
         public Dictionary<FeatureOptionType, int> OptionValues
+        {
+            get;
+            private set;
+        }
+
+        /// <summary>
+        /// The label of each adjustment's slider.
+        /// </summary>
+        public Dictionary<FeatureOptionType, string> OptionLabels
         {
             get;
             private set;
@@ -412,10 +420,22 @@ namespace TouchBasedUI
                 // never accumulate across slider moves.
                 srcBitmap.CopyPixels(buffer, stride, 0);
 
-                // Values are cast to ushort, so the processor receives them unsigned.
-                ImageProcessor.AdjustColors(buffer, srcBitmap.PixelWidth, srcBitmap.PixelHeight,
-                    (ushort)bright, (ushort)contrast, (ushort)saturation,
-                    (ushort)redStrength, (ushort)greenStrength, (ushort)blueStrength, useColor);
+                // Values are cast to ushort, so the processor receives them unsigned. With the
+                // preferred colours on, their levels take the place of red, green and blue.
+                if ((OptionValues.FindValue(FeatureOptionType.ColorAdjustment_UsePreferredColor) ?? 0) == 1)
+                {
+                    ImageProcessor.AdjustCMS(buffer, srcBitmap.PixelWidth, srcBitmap.PixelHeight,
+                        (ushort)bright, (ushort)contrast, (ushort)saturation,
+                        OptionValues.FindValue(FeatureOptionType.ColorAdjustment_PreferredColorSkin) ?? 0,
+                        OptionValues.FindValue(FeatureOptionType.ColorAdjustment_PreferredColorGrass) ?? 0,
+                        OptionValues.FindValue(FeatureOptionType.ColorAdjustment_PreferredColorSky) ?? 0);
+                }
+                else
+                {
+                    ImageProcessor.AdjustColors(buffer, srcBitmap.PixelWidth, srcBitmap.PixelHeight,
+                        (ushort)bright, (ushort)contrast, (ushort)saturation,
+                        (ushort)redStrength, (ushort)greenStrength, (ushort)blueStrength, useColor);
+                }
 
                 WriteableBitmap wb = (WriteableBitmap)AfterImage.Source;
                 wb.WritePixels(new Int32Rect(0, 0, srcBitmap.PixelWidth, srcBitmap.PixelHeight), buffer, stride, 0);

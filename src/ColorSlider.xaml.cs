@@ -155,10 +155,10 @@ namespace TouchBasedUI
             set
             {
                 // Bindings such as the slider's call SetValue directly and bypass this setter, so
-                // Slider_ValueChanged refreshes the display for those changes.
+                // Slider_ValueChanged refreshes the display for those changes. ValueChanged is
+                // raised for every change by OnValueChanged.
                 SetValue(ValueProperty, value);
                 OnPropertyChanged("DisplayedValue");
-                RaiseValueChanged();
             }
         }
 
@@ -191,7 +191,18 @@ namespace TouchBasedUI
 
         public static readonly DependencyProperty ValueProperty =
             DependencyProperty.Register("Value", typeof(double), typeof(ColorSlider),
-            new PropertyMetadata(50.00));
+            new PropertyMetadata(50.00, OnValueChanged));
+
+        /// <summary>
+        /// Raises ValueChanged for a change from the box, the buttons, a drag of the slider or an
+        /// outer binding alike. It is raised once the bindings have passed the change on, so a
+        /// listener reads the new value from their source too.
+        /// </summary>
+        private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var slider = (ColorSlider)d;
+            slider.Dispatcher.BeginInvoke(new Action(slider.RaiseValueChanged));
+        }
         public static readonly DependencyProperty MinValueProperty =
             DependencyProperty.Register("MinValue", typeof(double), typeof(ColorSlider),
             new PropertyMetadata(0.0));

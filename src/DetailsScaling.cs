@@ -259,7 +259,7 @@ namespace TouchBasedUI
             {
                 List<FeatureReason> reasons;
                 aggregator.Service.GetItemState(FeatureOptionType.ScalingData_wERRatio, (ushort)0, out reasons);
-                string message = aggregator.ConstraintService.GetReasonMessage(scalingMode.Reasons, "");
+                string message = aggregator.ConstraintService.GetReasonMessage(reasons, "");
 
                 // An empty reason message leaves the spinner's previous tooltip in place.
                 if (!Helpers.IsNullOrEmpty(message))

@@ -59,7 +59,9 @@ namespace TouchBasedUI
         /// <summary>
         /// The language service is set before InitializeComponent. data is assigned before
         /// SetContent, which builds the view model from it. DataContext is this, so XAML bindings
-        /// resolve CurrentHeaderFooter and IsDrawPerSideEnabled.
+        /// resolve CurrentHeaderFooter and IsDrawPerSideEnabled. It is set after SetContent,
+        /// because CurrentHeaderFooter has no change notification: the bindings must find it
+        /// already assigned.
         /// </summary>
         public HeaderFooterPopup(ServiceAggregator aggregator, HeaderFooterData data, HeaderFooterData defaultData)
         {
@@ -73,8 +75,8 @@ namespace TouchBasedUI
             this.SetLangService(aggregator.LangService);
             this.InitializeComponent();
             this.data = data;
-            this.DataContext = this;
             SetContent();
+            this.DataContext = this;
         }
         
         /// <summary>
@@ -136,6 +138,7 @@ namespace TouchBasedUI
             nsFontSize.MaxValue = fontLimits.Item2;
 
             cbFontFamily.ItemsSource = aggregator.Service.GetFontNames();
+            cbDrawPerSide.Content = aggregator.LangService.GetLocalizedString(fontFeatureName, "Draw Per Side");
             if (isEnabledFontColor)
             {
                 // Index is the value stored through SelectedValuePath and FontColorIndex. It must
@@ -374,9 +377,14 @@ namespace TouchBasedUI
 
         #endregion
 
+        /// <summary>
+        /// The bindings can change the data before the template creates the Reset button; its
+        /// first state is then set in OnApplyTemplate.
+        /// </summary>
         private void SetResetButtonState()
         {
-            this.ResetButton.IsEnabled = !IsDefaultSettings();
+            if (this.ResetButton != null)
+                this.ResetButton.IsEnabled = !IsDefaultSettings();
         }
 
         private bool IsDefaultSettings()

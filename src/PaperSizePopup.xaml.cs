@@ -367,9 +367,10 @@ namespace TouchBasedUI
             nsHeight.Value = Math.Round(nsHeight.Value, _bInchUnits ? 2 : 0);
             // Converts back to tenths of a millimetre, rounding to nearest. Example: 8.27 in * 254
             // = 2100.58, stored as 2101. Values outside 0..65535 make Convert.ToUInt16 throw
-            // OverflowException.
-            data.wPaperWidth = Convert.ToUInt16(nsWidth.Value * (_bInchUnits ? 254 : 10));
-            data.wPaperLength = Convert.ToUInt16(nsHeight.Value * (_bInchUnits ? 254 : 10));
+            // OverflowException. The result is kept within the driver's range, which the rounded
+            // spinner limits can pass: a minimum of 762 shows as 76 mm, that is 760.
+            data.wPaperWidth = Math.Max(_minWidth, Math.Min(_maxWidth, Convert.ToUInt16(nsWidth.Value * (_bInchUnits ? 254 : 10))));
+            data.wPaperLength = Math.Max(_minHeight, Math.Min(_maxHeight, Convert.ToUInt16(nsHeight.Value * (_bInchUnits ? 254 : 10))));
             CurrentPaperSize.Data = data;
         }
 

@@ -187,6 +187,8 @@ namespace TouchBasedUI
             this.CreatePassword();
             this.CreateConfirnNamePassword();
             this.CreateStore();
+            // The fields shown follow the mode from the start, not only after the first change.
+            this.UpdateVisibleItems();
 
             this.Title = this.aggregator.LangService.GetControlLocalizedString(CapabilityType.ftPrintMode, DialogTitle);
             this.SetLangService(aggregator.LangService);

@@ -135,6 +135,24 @@ namespace TouchBasedUI
 			this.cbFontShade.SelectedValuePath = "Value";
 			this.cbFontShade.DisplayMemberPath = "Key";
 
+			// Labels of the text watermark's settings, from the watermark feature's strings.
+			this.tbAngleDegrees.Text = aggregator.LangService.GetLocalizedString(lpFeature, "Degrees");
+			this.tbFontFamily.Text = aggregator.LangService.GetLocalizedString(lpFeature, "Font");
+			this.tbFontStyle.Text = aggregator.LangService.GetLocalizedString(lpFeature, "Style");
+			this.tbFontColor.Text = aggregator.LangService.GetLocalizedString(lpFeature, "Color");
+			this.tbFontSize.Text = aggregator.LangService.GetLocalizedString(lpFeature, "Size");
+			this.tbFontShade.Text = aggregator.LangService.GetLocalizedString(lpFeature, "Shade");
+			this.cbFirstPage.Content = aggregator.LangService.GetLocalizedString(lpFeature, "First Page Only");
+			this.cbFirstPageImage.Content = this.cbFirstPage.Content;
+			this.cbDrawPerSide2.Content = aggregator.LangService.GetLocalizedString(lpFeature, "Draw Per Side");
+			this.cbDrawPerSide.Content = this.cbDrawPerSide2.Content;
+
+			// The driver's limits of the angle and the font size.
+			nsAngleDegrees.MinValue = (int)DevModeDef.WmAngle.AngleMin;
+			nsAngleDegrees.MaxValue = (int)DevModeDef.WmAngle.AngleMax;
+			nsFontSize.MinValue = (int)DevModeDef.WmFontSize.FntSizeMin;
+			nsFontSize.MaxValue = (int)DevModeDef.WmFontSize.FntSizeMax;
+
 			{
 				var optionData = (FeatureOptionSetInfo) aggregator.Service.GetFeatureOption(FeatureOptionType.WaterMark_szName);
 
@@ -448,10 +466,11 @@ namespace TouchBasedUI
 
 		void tbMessage_PreviewTextInput(object sender, TextCompositionEventArgs e)
 		{
-			// Limits the message to 256 characters, counting selected text as replaced. With 250
-			// characters, 3 of them selected, and 10 typed, the total is 257 and the input is
-			// rejected.
-			if (tbMessage.Text.Length - tbMessage.SelectedText.Length + e.Text.Length > 256)
+			// Limits the text of the box typed in (message, file or name) to 256 characters,
+			// counting selected text as replaced. With 250 characters, 3 of them selected, and 10
+			// typed, the total is 257 and the input is rejected.
+			var box = (TextBox)sender;
+			if (box.Text.Length - box.SelectedText.Length + e.Text.Length > 256)
 				e.Handled = true;
 		}
 
@@ -459,7 +478,8 @@ namespace TouchBasedUI
 		{
 			// At the limit, Space is blocked here because it does not come through
 			// PreviewTextInput.
-			if (tbMessage.Text.Length >= 256 && e.Key == Key.Space && tbMessage.SelectedText == string.Empty)
+			var box = (TextBox)sender;
+			if (box.Text.Length >= 256 && e.Key == Key.Space && box.SelectedText == string.Empty)
 				e.Handled = true;
 		}
 
@@ -651,7 +671,8 @@ namespace TouchBasedUI
 
 		private bool Open_CanExecute(WatermarkViewModel item)
 		{
-			if (!item.IsImageWatermarkType)
+			// The button asks before its CommandParameter binding has a value.
+			if (item == null || !item.IsImageWatermarkType)
 				return false;
 			return true;
 		}

@@ -227,7 +227,7 @@ namespace TouchBasedUI
                 // light blue.
                 int shadeIndex = FontShadeIndex;
                 data.dwColor = WatermarkColorsTable.GetColorValue(value, shadeIndex);
-                this.OnPropertyChanged("FontShade");
+                this.OnPropertyChanged("FontColorIndex");
             }
         }
 
@@ -245,7 +245,7 @@ namespace TouchBasedUI
             {
                 int colorIndex = FontColorIndex;
                 data.dwColor = WatermarkColorsTable.GetColorValue(colorIndex, value);
-                this.OnPropertyChanged("FontShade");
+                this.OnPropertyChanged("FontShadeIndex");
             }
         }
 
