@@ -1121,8 +1121,8 @@ namespace TouchBasedUI.Common
 					var type0 = DataToOptionMapping.GetCapabilityType(FeatureOptionType.PaperSizeData_wPaperSize);
 					var strs = this.featureHandler.GetCapabilityStrings(type0, data);
 					var custDictNames =
-						this.featureHandler.GetCustomPapers(false).Union(this.featureHandler.GetCustomDevicePapers()).ToDictionary(
-							itm => (object) itm.wPaperSize);
+						this.featureHandler.GetCustomPapers(false).Union(this.featureHandler.GetCustomDevicePapers()).GroupBy(itm => (object) itm.wPaperSize).ToDictionary(
+							group => group.Key, group => group.First());
 
 					// Special ComboBox item - "None" for ScalingData_FitPage_wPaperSize.
 					// PaperSize.Value = -1;

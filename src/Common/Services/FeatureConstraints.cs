@@ -522,7 +522,7 @@ namespace TouchBasedUI.Common.Services
                                 FeatureService.FeatureDescriptor desc = new FeatureService.FeatureDescriptor(featureHandler, finalChanges[i]);
                                 value = desc.Name;
                             }
-                            else
+                            else if (value != DEF_VAL_DEFAULT_COMPARE)
                             {
                                 FeatureService.FeatureDescriptor desc = new FeatureService.FeatureDescriptor(featureHandler, finalChanges[i]);
                                 value = featureHandler.GetLocalizedString(desc.Name, desc.Keyword) + COMPARE_DELIMITER + value;
@@ -547,7 +547,7 @@ namespace TouchBasedUI.Common.Services
                                 FeatureService.FeatureDescriptor desc = new FeatureService.FeatureDescriptor(featureHandler, uiChanges[i]);
                                 value = desc.Name;
                             }
-                            else
+                            else if (value != DEF_VAL_DEFAULT_COMPARE)
                             {
                                 FeatureService.FeatureDescriptor desc = new FeatureService.FeatureDescriptor(featureHandler, uiChanges[i]);
                                 value = featureHandler.GetLocalizedString(desc.Name, desc.Keyword) + COMPARE_DELIMITER + value;
