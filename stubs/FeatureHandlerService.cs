@@ -408,7 +408,7 @@ namespace TouchBasedUI.Common
                         IsShared = IsTrue((string)el.Attribute("SHARED")),
                         ShowError = IsTrue((string)el.Attribute("SHOWERROR")),
                         IsPredefined = IsTrue((string)el.Attribute("PREDEFINED")),
-                        DevMode = ReadDevMode(el.Element("DevMode")),
+                        DevMode = Overlay(ReadDevMode(el.Element("DevMode"))),
                     }).ToList();
                 }
                 return presets;
@@ -466,11 +466,17 @@ namespace TouchBasedUI.Common
         /// </summary>
         public DevMode LoadDevMode(string file)
         {
+            return Overlay(ReadDevMode(File.Exists(file) ? XElement.Load(file) : null));
+        }
+
+        /// <summary>
+        /// The defaults with the capabilities of the partial DevMode over them.
+        /// </summary>
+        private DevMode Overlay(DevMode partial)
+        {
             DevMode devMode = CreateDevmode(true);
-            if (File.Exists(file))
-            {
-                devMode.CopyFrom(ReadDevMode(XElement.Load(file)));
-            }
+            devMode.CopyFrom(partial);
+            partial.Dispose();
             return devMode;
         }
 
