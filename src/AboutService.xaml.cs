@@ -41,7 +41,7 @@ namespace TouchBasedUI
         {
             // Opens the address with the shell's default handler, since a hyperlink outside a
             // navigation host does not navigate by itself.
-            Process.Start(e.Uri.AbsoluteUri);
+            Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
         }
     }
 }

@@ -1183,7 +1183,7 @@ namespace TouchBasedUI
                 res1.Add(logo);
             }
 
-            if (frp.Items.Any(el => Equals(el.Id, aggregator.Service.GetFeatureName(CapabilityType.ftAboutLogo))))
+            if (frp.Items.Any(el => Equals(el.Id, aggregator.Service.GetFeatureName(CapabilityType.ftAboutService))))
             {
                 if (aboutServiceInfo == null)
                     aboutServiceInfo = aggregator.LangService.GetAboutServiceInfo();
