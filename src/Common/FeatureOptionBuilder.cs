@@ -996,7 +996,7 @@ namespace TouchBasedUI.Common
             opt.SetValue(data.FitPage.wPaperSize);
             opts.Add(opt);
 
-            List<object> fieldItems2 = new List<object> { DevModeDef.ScalingMode.ScalingEnlargeReduce, DevModeDef.ScalingMode.ScalingFitToPage };
+            List<object> fieldItems2 = new List<object> { (ushort)DevModeDef.ScalingMode.ScalingEnlargeReduce, (ushort)DevModeDef.ScalingMode.ScalingFitToPage };
 
             FeatureOptionSetInfo opt2 = new FeatureOptionSetInfo(FeatureOptionType.ScalingData_wScalingMode, fieldItems2);
             opt2.SetValue(data.wScalingMode);
