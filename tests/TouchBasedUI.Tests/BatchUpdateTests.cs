@@ -1,0 +1,190 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using TouchBasedUI.Common;
+using Xunit;
+
+namespace TouchBasedUI.Tests
+{
+    /// <summary>
+    /// The main aggregator as the window gets it from AggregatorBuilder, with the store and the
+    /// settings file in a temp folder.
+    /// </summary>
+    public class BatchUpdateTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "TouchBasedUI.Tests." + Guid.NewGuid().ToString("N"));
+        private readonly AggregatorBuilder builder;
+        private readonly ServiceAggregator main;
+        private readonly List<ServiceUpdatedEventArgs> events = new List<ServiceUpdatedEventArgs>();
+        private readonly List<FeatureOptionInfo> flagged = new List<FeatureOptionInfo>();
+
+        public BatchUpdateTests()
+        {
+            var context = new BaseApplication.StartupContext
+            {
+                PrinterName = "Test printer",
+                SettingsFile = Path.Combine(folder, "settings.xml"),
+                StoreFolder = folder
+            };
+            builder = new AggregatorBuilder(context, null);
+            main = builder.Main;
+            main.Service.LoadData();
+            main.BatchUpdate.ValuesUpdated += (sender, e) =>
+            {
+                events.Add(e);
+                flagged.AddRange(main.Service.GetFeatureOptions().Where(option => option.IsNeedUpdateAfterReset));
+            };
+        }
+
+        public void Dispose()
+        {
+            builder.Dispose();
+            if (Directory.Exists(folder))
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        private FeatureOptionInfo Option(FeatureOptionType type)
+        {
+            return main.Service.GetFeatureOption(type);
+        }
+
+        private void Change(FeatureOptionType type, object value)
+        {
+            var option = Option(type);
+            option.SetValue(value);
+            main.BatchUpdate.Update(this, option);
+        }
+
+        [Fact]
+        public void ChangedOptionIsWrittenAndReportedAsTheInitiator()
+        {
+            var nupCount = Option(FeatureOptionType.LayoutData_wNupCount);
+
+            Change(FeatureOptionType.LayoutData_wNupCount, (ushort)2);
+
+            Assert.Equal((ushort)2, main.Service.GetFeatureData_Current<LayoutData>(CapabilityType.ftLayout).wNupCount);
+            var e = events.Single();
+            Assert.Same(this, e.Sender);
+            Assert.Same(nupCount, e.Initiators.Single());
+            Assert.Null(e.ToolTip);
+            Assert.Empty(flagged);
+            Assert.Same(nupCount, Option(FeatureOptionType.LayoutData_wNupCount));
+            Assert.Equal((ushort)2, nupCount.OldValue);
+        }
+
+        [Fact]
+        public void ConflictIsCorrectedWithATooltipAndTheCorrectedOptionFlagged()
+        {
+            Change(FeatureOptionType.PaperType, (ushort)3);
+            flagged.Clear();
+            var paperType = Option(FeatureOptionType.PaperType);
+            var duplex = Option(FeatureOptionType.DuplexData_wDuplex);
+
+            Change(FeatureOptionType.DuplexData_wDuplex, (ushort)1);
+
+            Assert.Equal((ushort)0, paperType.Value);
+            Assert.Equal((ushort)1, duplex.Value);
+            Assert.Equal((ushort)0, main.Service.GetFeatureData_Current<ushort>(CapabilityType.ftPaperType));
+            Assert.Contains("Paper type: Plain paper", events.Last().ToolTip);
+            Assert.Same(duplex, events.Last().Initiators.Single());
+            Assert.Contains(paperType, flagged);
+            Assert.DoesNotContain(duplex, flagged);
+            Assert.False(paperType.IsNeedUpdateAfterReset);
+        }
+
+        [Fact]
+        public void ApplyDefaultReturnsEveryOptionToTheDriverDefault()
+        {
+            Change(FeatureOptionType.LayoutData_wNupCount, (ushort)2);
+            Change(FeatureOptionType.DuplexData_wDuplex, (ushort)2);
+            flagged.Clear();
+
+            main.BatchUpdate.ApplyDefault();
+
+            var options = main.Service.GetFeatureOptions();
+            Assert.All(options, option => Assert.Equal(Text(option.DefaultValue), Text(option.Value)));
+            Assert.Empty(events.Last().Initiators);
+            Assert.Equal(options.Count, flagged.Count);
+            Assert.Equal((ushort)0, main.Service.GetFeatureData_Current<DuplexData>(CapabilityType.ftDuplex).wDuplex);
+        }
+
+        private static string Text(object value)
+        {
+            return JsonSerializer.Serialize(value, new JsonSerializerOptions { IncludeFields = true });
+        }
+
+        [Fact]
+        public void FakeBatchUpdateLeavesTheSettingsAlone()
+        {
+            var fake = main.CopyWithFakeBatchUpdate();
+            var copy = Option(FeatureOptionType.DuplexData_wDuplex).Clone();
+            copy.SetValue((ushort)1);
+
+            fake.BatchUpdate.Update(null, copy);
+
+            Assert.Same(main.Service, fake.Service);
+            Assert.NotSame(fake.BatchUpdate, main.CopyWithFakeBatchUpdate().BatchUpdate);
+            Assert.Equal((ushort)0, main.Service.GetFeatureData_Current<DuplexData>(CapabilityType.ftDuplex).wDuplex);
+            Assert.Empty(events);
+        }
+
+        [Fact]
+        public void UpdateFromInsideAHandlerIsIgnored()
+        {
+            main.BatchUpdate.ValuesUpdated += (sender, e) => Change(FeatureOptionType.Copies, (ushort)5);
+
+            Change(FeatureOptionType.LayoutData_wNupCount, (ushort)2);
+
+            Assert.Single(events);
+            Assert.Equal((ushort)1, main.Service.GetFeatureData_Current<ushort>(CapabilityType.ftCopies));
+        }
+
+        [Fact]
+        public void WriteBackHandlesBookletBorderWatermarkAndCustomPaper()
+        {
+            Change(FeatureOptionType.LayoutData_wLayoutMode, (ushort)3);
+            Change(FeatureOptionType.LayoutData_wNupBorder, (ushort)8);
+            var watermark = main.Service.GetWatermarks().First(w => w.szName == "Confidential");
+            Change(FeatureOptionType.WaterMark_szName, watermark);
+            Change(FeatureOptionType.PaperSizeData_wPaperSize, (ushort)24577);
+
+            var layout = main.Service.GetFeatureData_Current<LayoutData>(CapabilityType.ftLayout);
+            Assert.Equal((ushort)8, layout.wBookletNupBorder);
+            Assert.Equal((ushort)0, layout.wNupBorder);
+            Assert.Equal("CONFIDENTIAL", main.Service.GetFeatureData_Current<WatermarkData>(CapabilityType.ftWaterMark).szText);
+            var paper = main.Service.GetFeatureData_Current<PaperSizeData>(CapabilityType.ftPaperSize);
+            Assert.Equal(1000, paper.wPaperWidth);
+            Assert.Equal(1480, paper.wPaperLength);
+        }
+
+        [Fact]
+        public void PresetAggregatorWorksOnThePresetsOwnSettings()
+        {
+            var preset = builder.GetForPreset("2-sided printing");
+            var fresh = builder.GetForPreset_WithCurrentDevMode_IfNew("New preset");
+
+            preset.BatchUpdate.Update(null, preset.Service.GetFeatureOption(FeatureOptionType.Copies));
+
+            Assert.Equal((ushort)1, preset.Service.GetFeatureOption(FeatureOptionType.DuplexData_wDuplex).Value);
+            Assert.Same(main.LangService, preset.LangService);
+            Assert.Equal((ushort)0, fresh.Service.GetFeatureOption(FeatureOptionType.DuplexData_wDuplex).Value);
+            Assert.Empty(events);
+        }
+
+        [Fact]
+        public void RegistryKeepsTheUsersStrings()
+        {
+            var registry = main.SettingsService.RegistryHandler;
+
+            registry.WriteString("UIColorPreview", "FileName", "photo.png", -1);
+
+            Assert.Equal("photo.png", registry.ReadString("UIColorPreview", "FileName", -1));
+            Assert.Null(registry.ReadString("UIColorPreview", "Other", -1));
+            Assert.Equal("Test printer", main.SettingsService.PrinterName);
+        }
+    }
+}
