@@ -420,22 +420,10 @@ namespace TouchBasedUI
                 // never accumulate across slider moves.
                 srcBitmap.CopyPixels(buffer, stride, 0);
 
-                // Values are cast to ushort, so the processor receives them unsigned. With the
-                // preferred colours on, their levels take the place of red, green and blue.
-                if ((OptionValues.FindValue(FeatureOptionType.ColorAdjustment_UsePreferredColor) ?? 0) == 1)
-                {
-                    ImageProcessor.AdjustCMS(buffer, srcBitmap.PixelWidth, srcBitmap.PixelHeight,
-                        (ushort)bright, (ushort)contrast, (ushort)saturation,
-                        OptionValues.FindValue(FeatureOptionType.ColorAdjustment_PreferredColorSkin) ?? 0,
-                        OptionValues.FindValue(FeatureOptionType.ColorAdjustment_PreferredColorGrass) ?? 0,
-                        OptionValues.FindValue(FeatureOptionType.ColorAdjustment_PreferredColorSky) ?? 0);
-                }
-                else
-                {
-                    ImageProcessor.AdjustColors(buffer, srcBitmap.PixelWidth, srcBitmap.PixelHeight,
-                        (ushort)bright, (ushort)contrast, (ushort)saturation,
-                        (ushort)redStrength, (ushort)greenStrength, (ushort)blueStrength, useColor);
-                }
+                // Values are cast to ushort, so the processor receives them unsigned.
+                ImageProcessor.AdjustColors(buffer, srcBitmap.PixelWidth, srcBitmap.PixelHeight,
+                    (ushort)bright, (ushort)contrast, (ushort)saturation,
+                    (ushort)redStrength, (ushort)greenStrength, (ushort)blueStrength, useColor);
 
                 WriteableBitmap wb = (WriteableBitmap)AfterImage.Source;
                 wb.WritePixels(new Int32Rect(0, 0, srcBitmap.PixelWidth, srcBitmap.PixelHeight), buffer, stride, 0);

@@ -20,8 +20,8 @@ namespace TouchBasedUI {
 		/// <summary>
 		/// Keyed by accounting type value (0, 1, 2), then by confirmation type. Entry [0] is the
 		/// checkbox text or combo label keyword; entry [1] exists only for
-		/// ctConfirmAndForColorSupport and names the combo. A type value or confirmation type
-		/// outside this table throws KeyNotFoundException on lookup.
+		/// ctConfirmAndForColorSupport and names the combo. ctNotSupport is never looked up; a type
+		/// value outside this table throws KeyNotFoundException on lookup.
 		/// </summary>
 		private static readonly Dictionary<UInt16, Dictionary<JobAccountingConfirmationType, List<String>>> confirmKeywords = new Dictionary<ushort, Dictionary<JobAccountingConfirmationType, List<string>>> {
 			{UInt16.MinValue, new Dictionary<JobAccountingConfirmationType,List<string>>{
@@ -310,6 +310,10 @@ namespace TouchBasedUI {
 				}
 			}
 
+			// A driver without confirmation (ctNotSupport) has no keywords and shows neither control.
+			if (!IsCheckConfirmName() && !IsComboConfirmName()) {
+				return;
+			}
 			String confirmName = confirmKeywords[(UInt16)val][confirmType][0];
 			String tt = aggregator.LangService.GetControlLabelTooltip(confirm.Type, confirmName);
 			if (IsCheckConfirmName()) {
