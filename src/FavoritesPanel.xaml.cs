@@ -25,6 +25,7 @@ namespace TouchBasedUI
         private readonly double _listBoxItemHeight;
 
         private bool isChangedFromSelectedPreset;
+        private bool isSelectingByDevmode;
         private ServiceAggregator mainServiceAggregator;
         private ObservableCollection<PresetViewModel> presetCollection;
         private PresetViewModel selectedPreset;
@@ -292,7 +293,8 @@ namespace TouchBasedUI
             OnPropertyChanged("IsChangedFromSelectedPreset");
             // Queued so the list selection is set after this call returns, including after the
             // binding takes up a newly built collection.
-            Dispatcher.BeginInvoke(new Action(() => { presetList.SelectedItem = selectedPreset; }));
+            // The flag keeps ListBox_SelectionChanged from applying the preset again.
+            Dispatcher.BeginInvoke(new Action(() => { isSelectingByDevmode = true; presetList.SelectedItem = selectedPreset; isSelectingByDevmode = false; }));
         }
 
         void PresetSelector_PresetForcedUselectedEvent(object sender, EventArgs e)
@@ -302,7 +304,7 @@ namespace TouchBasedUI
 
         private void ListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (mainServiceAggregator == null)
+            if (mainServiceAggregator == null || isSelectingByDevmode)
             {
                 return;
             }

@@ -37,7 +37,7 @@ namespace TouchBasedUI.Common
     /// Opens the driver for the printer of the start and joins the services of the main window
     /// and of the presets.
     /// </summary>
-    public partial class AggregatorBuilder : IDisposable
+    public class AggregatorBuilder : IDisposable
     {
         private readonly FeatureHandlerService handler;
 
@@ -53,32 +53,20 @@ namespace TouchBasedUI.Common
             var langService = new LangService(this.handler);
             var service = new FeatureService(this.handler, langService, context.SettingsFile);
             var constraints = new FeatureConstraints(this.handler);
+            var batchUpdate = new BatchUpdate(service, constraints);
             this.Main = new ServiceAggregator
             {
                 LangService = langService,
                 Service = service,
                 ConstraintService = constraints,
-                BatchUpdate = new BatchUpdate(service, constraints),
+                BatchUpdate = batchUpdate,
                 SettingsService = new SettingsService(context.PrinterName, new RegistryHandler(storeFolder)),
-                PresetSelector = new PresetSelector(),
-                PresetManager = new PresetManager()
+                PresetSelector = new PresetSelector(this.handler, service, batchUpdate, langService.GetLocalizedString("Presets", "LastUsedSettings"))
             };
-            OnMainCreated(this.Main);
             service.Presets = this.Main.PresetSelector;
         }
 
         public ServiceAggregator Main { get; private set; }
-
-        /// <summary>
-        /// The presets join their parts to the main aggregator here.
-        /// </summary>
-        partial void OnMainCreated(ServiceAggregator main);
-
-        /// <summary>
-        /// The presets join their parts (the PresetManager of the preset) to a preset's aggregator
-        /// here; isNew tells that the store has no preset of that name yet.
-        /// </summary>
-        partial void OnPresetCreated(ServiceAggregator aggregator, string name, bool isNew);
 
         /// <summary>
         /// An aggregator over the stored preset (the driver defaults for an unknown name).
@@ -99,11 +87,12 @@ namespace TouchBasedUI.Common
 
         /// <summary>
         /// A preset's aggregator has its own FeatureService and BatchUpdate over the preset's
-        /// DevMode, and shares the other services with Main.
+        /// DevMode (the one of the list's PresetItem, which UpdateOptions writes), its own
+        /// PresetManager, and shares the other services with Main.
         /// </summary>
         private ServiceAggregator ForPreset(string name, bool withCurrentDevModeIfNew)
         {
-            var preset = this.handler.GetPreset(name);
+            var preset = this.Main.PresetSelector.GetPreset(name);
             var devMode = preset != null ? preset.DevMode
                 : withCurrentDevModeIfNew ? this.Main.Service.CurrentDevMode.Clone() : this.handler.CreateDevmode(true);
             var service = new FeatureService(this.handler, this.Main.LangService, null, devMode);
@@ -111,8 +100,7 @@ namespace TouchBasedUI.Common
             var aggregator = this.Main.CopyWithFakeBatchUpdate();
             aggregator.Service = service;
             aggregator.BatchUpdate = new BatchUpdate(service, this.Main.ConstraintService);
-            aggregator.PresetManager = new PresetManager();
-            OnPresetCreated(aggregator, name, preset == null);
+            aggregator.PresetManager = new PresetManager(this.handler, this.Main.PresetSelector, service, name);
             return aggregator;
         }
 
@@ -171,11 +159,19 @@ namespace TouchBasedUI.Common
         /// </summary>
         public void ApplyDefault()
         {
+            Apply(this.service.Handler.CreateDevmode(true));
+        }
+
+        /// <summary>
+        /// Makes the DevMode (the defaults, or a preset's settings) current, validated as a whole,
+        /// and raises ValuesUpdated with no initiators.
+        /// </summary>
+        internal void Apply(FeatureHandlerService.DevMode devMode)
+        {
             if (this.isUpdating)
             {
                 return;
             }
-            var devMode = this.service.Handler.CreateDevmode(true);
             string toolTip = null;
             List<CapabilityType> changes;
             this.constraints.ValidateUI(CapabilityType.ftUnknown, this.service.CurrentDevMode, devMode, this.service.Handler.DefaultDevMode, ref toolTip, false, out changes, string.Empty);

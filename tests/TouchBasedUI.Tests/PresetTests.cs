@@ -1,0 +1,139 @@
+using System;
+using System.IO;
+using System.Linq;
+using TouchBasedUI.Common;
+using Xunit;
+
+namespace TouchBasedUI.Tests
+{
+    /// <summary>
+    /// The favorites through the aggregators the program builds, with the store in a temp folder.
+    /// </summary>
+    public class PresetTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "TouchBasedUI.Tests." + Guid.NewGuid().ToString("N"));
+        private AggregatorBuilder builder;
+        private ServiceAggregator main;
+
+        public PresetTests()
+        {
+            Open();
+        }
+
+        private void Open()
+        {
+            var context = new BaseApplication.StartupContext
+            {
+                PrinterName = "Test printer",
+                SettingsFile = Path.Combine(folder, "settings.xml"),
+                StoreFolder = folder
+            };
+            builder = new AggregatorBuilder(context, null);
+            main = builder.Main;
+            main.Service.LoadData();
+            main.Service.LoadPresetDetails();
+        }
+
+        public void Dispose()
+        {
+            builder.Dispose();
+            if (Directory.Exists(folder))
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        private void SetDuplex(ushort value)
+        {
+            var duplex = main.Service.GetFeatureOption(FeatureOptionType.DuplexData_wDuplex);
+            duplex.SetValue(value);
+            main.BatchUpdate.Update(null, duplex);
+        }
+
+        private void Add(string name)
+        {
+            var preset = builder.GetForPreset_WithCurrentDevMode_IfNew(name);
+            preset.PresetManager.GetSettings().Description = "Mine";
+            preset.PresetManager.GetSettings().IconId = 2038;
+            preset.PresetManager.Save();
+        }
+
+        [Fact]
+        public void AddedPresetHoldsTheCurrentSettingsAndAppliesThemBack()
+        {
+            SetDuplex(2);
+            Add("Short edge");
+            SetDuplex(0);
+            int unselected = 0;
+            main.PresetSelector.PresetForcedUselectedEvent += (s, e) => unselected++;
+
+            Assert.Contains("Short edge", main.PresetSelector.GetPresetNames());
+            Assert.Equal("Mine", main.PresetSelector.GetPresetDescription("Short edge"));
+            Assert.Equal((ushort)2038, main.PresetSelector.GetPresetimageId("Short edge"));
+            Assert.True(main.PresetSelector.IsCustom("Short edge"));
+            Assert.False(main.PresetSelector.IsCurrentPreset("Short edge"));
+            Assert.NotEmpty(main.PresetSelector.GetPreset("Short edge").Details);
+
+            main.PresetSelector.SetSelectedPreset("Short edge");
+
+            Assert.Equal((ushort)2, main.Service.GetFeatureOption(FeatureOptionType.DuplexData_wDuplex).Value);
+            Assert.True(main.PresetSelector.IsCurrentPreset("Short edge"));
+            Assert.Equal("Short edge", main.PresetSelector.SelectedPresetName);
+            Assert.Equal(1, main.PresetSelector.CountWithCurrentDevMode());
+
+            SetDuplex(1);
+            Assert.Equal(1, unselected);
+            Assert.False(main.PresetSelector.IsCurrentPreset("Short edge"));
+        }
+
+        [Fact]
+        public void RenameAndDeleteChangeTheStoreButNotTheLastUsedEntry()
+        {
+            Add("Mine");
+            var manager = builder.GetForPreset("Mine").PresetManager;
+            manager.GetSettings().SetPresetName("Ours");
+            manager.Save();
+
+            Assert.Contains("Ours", main.PresetSelector.GetPresetNames());
+            Assert.DoesNotContain("Mine", main.PresetSelector.GetPresetNames());
+            Assert.Equal("Mine", main.PresetSelector.GetPresetDescription("Ours"));
+
+            builder.GetForPreset("Ours").PresetManager.Delete();
+            Assert.DoesNotContain("Ours", main.PresetSelector.GetPresetNames());
+
+            string lastUsed = main.PresetSelector.GetPresetNames()[0];
+            Assert.True(main.PresetSelector.GetPreset(lastUsed).IsLastUsedSettings);
+            Assert.Throws<InvalidOperationException>(() => builder.GetForPreset(lastUsed).PresetManager.Delete());
+            Assert.Contains(lastUsed, main.PresetSelector.GetPresetNames());
+        }
+
+        [Fact]
+        public void NewOrderIsKeptByTheNextStart()
+        {
+            var names = main.PresetSelector.GetPresetNames();
+            var reordered = new[] { names[0] }.Concat(names.Skip(1).Reverse()).ToList();
+
+            main.PresetSelector.ChangePresetListOrder(reordered);
+            builder.Dispose();
+            Open();
+
+            Assert.Equal(reordered, main.PresetSelector.GetPresetNames());
+        }
+
+        [Fact]
+        public void PresetThatBreaksTheDriversRulesIsNotValid()
+        {
+            // Booklet needs duplex: a preset saved with booklet and simplex would be corrected.
+            var preset = builder.GetForPreset_WithCurrentDevMode_IfNew("Booklet simplex");
+            var layout = preset.Service.GetFeatureOption(FeatureOptionType.LayoutData_wLayoutMode);
+            var duplex = preset.Service.GetFeatureOption(FeatureOptionType.DuplexData_wDuplex);
+            layout.SetValue((ushort)3);
+            duplex.SetValue((ushort)0);
+            preset.Service.UpdateOptions(new PresetItem { DevMode = preset.Service.CurrentDevMode }, new[] { layout, duplex });
+            preset.PresetManager.Save();
+
+            Assert.False(main.PresetSelector.GetPreset("Booklet simplex").NativePreset.IsValid);
+            Assert.True(main.PresetSelector.GetPreset("2-sided printing").NativePreset.IsValid);
+        }
+    }
+}
