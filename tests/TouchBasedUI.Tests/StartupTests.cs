@@ -37,6 +37,32 @@ namespace TouchBasedUI.Tests
         }
 
         [Fact]
+        public void OpeningThePreferencesLoadsThePrintersOptions()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "TouchBasedUI.Tests." + Guid.NewGuid().ToString("N"));
+            try
+            {
+                // No settings file yet: the driver's defaults are shown.
+                var context = BaseApplication.StartupContext.Parse(new[] { "Office Printer", Path.Combine(folder, "ticket.xml") });
+
+                using (var builder = new AggregatorBuilder(context, null))
+                {
+                    builder.Main.Service.LoadData();
+                    var options = builder.Main.Service.GetFeatureOptions();
+
+                    Assert.NotEmpty(options);
+                    // MainPanel.SetupUI takes the preview layout with First, so it must be there.
+                    Assert.Contains(options, option => option.Type == FeatureOptionType.PreviewLayout);
+                }
+            }
+            finally
+            {
+                if (Directory.Exists(folder))
+                    Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void WrongCommandLineIsRefused()
         {
             // BaseApplication then ends the program with exit code 1 before any window opens.
