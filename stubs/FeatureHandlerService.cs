@@ -705,16 +705,17 @@ namespace TouchBasedUI.Common
         }
 
         /// <summary>
-        /// Zero data of the type, its nested blocks (ScalingData.FitPage, PrintModeData.stDateTime) allocated.
+        /// Zero data of the type: empty texts, as the driver gives them, and its nested blocks
+        /// (ScalingData.FitPage, PrintModeData.stDateTime) allocated.
         /// </summary>
         private static object New(Type type)
         {
             if (type == typeof(string))
             {
-                return null;
+                return string.Empty;
             }
             object data = Activator.CreateInstance(type);
-            foreach (FieldInfo f in Fields(type).Where(f => !IsLeaf(f.FieldType)))
+            foreach (FieldInfo f in Fields(type).Where(f => !f.FieldType.IsPrimitive && f.FieldType != typeof(Guid)))
             {
                 f.SetValue(data, New(f.FieldType));
             }

@@ -500,8 +500,8 @@ namespace TouchBasedUI.Common
         }
 
         /// <summary>
-        /// Writes the option's value into the DevMode; a custom paper size also brings its width
-        /// and length.
+        /// Writes the option's value into the DevMode; a custom paper size also brings its width,
+        /// length and name.
         /// </summary>
         internal void WriteOption(FeatureHandlerService.DevMode devMode, FeatureOptionInfo option)
         {
@@ -514,6 +514,7 @@ namespace TouchBasedUI.Common
                 {
                     ((PaperSizeData)data).wPaperWidth = paper.wPaperWidth;
                     ((PaperSizeData)data).wPaperLength = paper.wPaperLength;
+                    ((PaperSizeData)data).szFormName = paper.szFormName;
                 }
             }
             devMode.SetFeature(data, capability);

@@ -159,6 +159,7 @@ namespace TouchBasedUI.Tests
             var paper = main.Service.GetFeatureData_Current<PaperSizeData>(CapabilityType.ftPaperSize);
             Assert.Equal(1000, paper.wPaperWidth);
             Assert.Equal(1480, paper.wPaperLength);
+            Assert.Equal(main.Service.Handler.GetCustomDevicePapers().Single(p => p.wPaperSize == 24577).szFormName, paper.szFormName);
         }
 
         [Fact]
