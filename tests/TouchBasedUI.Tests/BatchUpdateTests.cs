@@ -8,43 +8,18 @@ using Xunit;
 
 namespace TouchBasedUI.Tests
 {
-    /// <summary>
-    /// The main aggregator as the window gets it from AggregatorBuilder, with the store and the
-    /// settings file in a temp folder.
-    /// </summary>
-    public class BatchUpdateTests : IDisposable
+    public class BatchUpdateTests : PrinterTests
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "TouchBasedUI.Tests." + Guid.NewGuid().ToString("N"));
-        private readonly AggregatorBuilder builder;
-        private readonly ServiceAggregator main;
         private readonly List<ServiceUpdatedEventArgs> events = new List<ServiceUpdatedEventArgs>();
         private readonly List<FeatureOptionInfo> flagged = new List<FeatureOptionInfo>();
 
         public BatchUpdateTests()
         {
-            var context = new BaseApplication.StartupContext
-            {
-                PrinterName = "Test printer",
-                SettingsFile = Path.Combine(folder, "settings.xml"),
-                StoreFolder = folder
-            };
-            builder = new AggregatorBuilder(context, null);
-            main = builder.Main;
-            main.Service.LoadData();
             main.BatchUpdate.ValuesUpdated += (sender, e) =>
             {
                 events.Add(e);
                 flagged.AddRange(main.Service.GetFeatureOptions().Where(option => option.IsNeedUpdateAfterReset));
             };
-        }
-
-        public void Dispose()
-        {
-            builder.Dispose();
-            if (Directory.Exists(folder))
-            {
-                Directory.Delete(folder, true);
-            }
         }
 
         private FeatureOptionInfo Option(FeatureOptionType type)

@@ -7,40 +7,14 @@ using Xunit;
 namespace TouchBasedUI.Tests
 {
     /// <summary>
-    /// The favorites through the aggregators the program builds, with the store in a temp folder.
+    /// The favorites through the aggregators the program builds.
     /// </summary>
-    public class PresetTests : IDisposable
+    public class PresetTests : PrinterTests
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "TouchBasedUI.Tests." + Guid.NewGuid().ToString("N"));
-        private AggregatorBuilder builder;
-        private ServiceAggregator main;
-
         public PresetTests()
         {
-            Open();
-        }
-
-        private void Open()
-        {
-            var context = new BaseApplication.StartupContext
-            {
-                PrinterName = "Test printer",
-                SettingsFile = Path.Combine(folder, "settings.xml"),
-                StoreFolder = folder
-            };
-            builder = new AggregatorBuilder(context, null);
-            main = builder.Main;
-            main.Service.LoadData();
+            // As MainPanel does after LoadData: the list's entries are read from here on.
             main.Service.LoadPresetDetails();
-        }
-
-        public void Dispose()
-        {
-            builder.Dispose();
-            if (Directory.Exists(folder))
-            {
-                Directory.Delete(folder, true);
-            }
         }
 
         private void SetDuplex(ushort value)

@@ -14,34 +14,8 @@ namespace TouchBasedUI.Tests
     /// of the colour popup's preview. The options come from the main aggregator as the window
     /// gets it, with the store and the settings file in a temp folder.
     /// </summary>
-    public class ScreensTests : IDisposable
+    public class ScreensTests : PrinterTests
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "TouchBasedUI.Tests." + Guid.NewGuid().ToString("N"));
-        private readonly AggregatorBuilder builder;
-        private readonly ServiceAggregator main;
-
-        public ScreensTests()
-        {
-            var context = new BaseApplication.StartupContext
-            {
-                PrinterName = "Test printer",
-                SettingsFile = Path.Combine(folder, "settings.xml"),
-                StoreFolder = folder
-            };
-            builder = new AggregatorBuilder(context, null);
-            main = builder.Main;
-            main.Service.LoadData();
-        }
-
-        public void Dispose()
-        {
-            builder.Dispose();
-            if (Directory.Exists(folder))
-            {
-                Directory.Delete(folder, true);
-            }
-        }
-
         /// <summary>
         /// The validator as the text fields build it from their option (JobAccountingName,
         /// PrintModeName, PrintModePassword with slashAllowed false).
