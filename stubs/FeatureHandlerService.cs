@@ -267,16 +267,11 @@ namespace TouchBasedUI.Common
         }
 
         /// <summary>
-        /// The user's papers, and with includeDevice the device papers after them.
+        /// The user's papers; flag (false at every call) is not used.
         /// </summary>
-        public List<PaperSizeData> GetCustomPapers(bool includeDevice)
+        public List<PaperSizeData> GetCustomPapers(bool flag)
         {
-            List<PaperSizeData> papers = ReadList<PaperSizeData>(LoadStore("Papers.xml"));
-            if (includeDevice)
-            {
-                papers.AddRange(GetCustomDevicePapers());
-            }
-            return papers;
+            return ReadList<PaperSizeData>(LoadStore("Papers.xml"));
         }
 
         public void SetCustomPapers(IEnumerable<PaperSizeData> papers)

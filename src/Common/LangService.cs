@@ -179,7 +179,7 @@ namespace TouchBasedUI.Common
 					{FeatureOptionType.JobAccounting__szPasswordConfirm, new ControlInfo(CapabilityType.ftJobAccounting, "PasswordConfirmStatic")},
 					{FeatureOptionType.JobAccounting_szPassword, new ControlInfo(CapabilityType.ftJobAccounting, "PasswordStatic")},
 					{FeatureOptionType.JobAccounting_szPinCode, new ControlInfo(CapabilityType.ftJobAccounting, "PinCodeEditboxLabel")},
-					{FeatureOptionType.JobAccounting_wEncryption, new ControlInfo(CapabilityType.ftJobAccounting, "EncryptCheck")},
+					{FeatureOptionType.JobAccounting_wEncryption, new ControlInfo(CapabilityType.ftJobAccounting, "EncryptCheck", null, new Dictionary<ushort, string> {{0, "Off"}, {1, "On"}})},
 					{
 						FeatureOptionType.JobAccounting_szUserId,
 						new ControlInfo(CapabilityType.ftJobAccounting, "UserNameComboboxLabel", "UserNameCombobox", new Dictionary<ushort, string>
@@ -201,8 +201,8 @@ namespace TouchBasedUI.Common
 					},
 					{FeatureOptionType.JobAccounting_szPinCode2, new ControlInfo(CapabilityType.ftJobAccounting, "PinCode2EditboxLabel")},
 					{FeatureOptionType.JobAccounting__szPinCode2Confirm, new ControlInfo(CapabilityType.ftJobAccounting, "PinCode2ConfirmEditboxLabel")},
-					{FeatureOptionType.JobAccounting_IdEncryption, new ControlInfo(CapabilityType.ftJobAccounting, "IdEncryptionCheckbox")},
-					{FeatureOptionType.JobAccounting_PinCodeEncryption, new ControlInfo(CapabilityType.ftJobAccounting, "PinCodeEncryptionCheckbox")},
+					{FeatureOptionType.JobAccounting_IdEncryption, new ControlInfo(CapabilityType.ftJobAccounting, "IdEncryptionCheckbox", null, new Dictionary<ushort, string> {{0, "Off"}, {1, "On"}})},
+					{FeatureOptionType.JobAccounting_PinCodeEncryption, new ControlInfo(CapabilityType.ftJobAccounting, "PinCodeEncryptionCheckbox", null, new Dictionary<ushort, string> {{0, "Off"}, {1, "On"}})},
 					{
 						FeatureOptionType.QualityData_wLevel,
 						new ControlInfo(CapabilityType.ftQuality, null, "LevelCombo", new Dictionary<ushort, string>
@@ -213,7 +213,7 @@ namespace TouchBasedUI.Common
 								{3, "Maximum"}
 							})
 					},
-					{FeatureOptionType.QualityData_bGlossy, new ControlInfo(CapabilityType.ftQuality, "GlossyCheck", null, null)},
+					{FeatureOptionType.QualityData_bGlossy, new ControlInfo(CapabilityType.ftQuality, "GlossyCheck", null, new Dictionary<ushort, string> {{0, "Off"}, {1, "On"}})},
 					{FeatureOptionType.PreviewLayout, new ControlInfo(CapabilityType.ftPreviewLayout, null)}
 				};
 

@@ -46,10 +46,7 @@ namespace TouchBasedUI.Common
         /// </summary>
         public AggregatorBuilder(BaseApplication.StartupContext context, object owner)
         {
-            string storeFolder = context.StoreFolder ?? Path.Combine(
-                Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TouchBasedUI",
-                string.Join("_", context.PrinterName.Split(Path.GetInvalidFileNameChars())));
-            this.handler = new FeatureHandlerService(context.PrinterName, storeFolder);
+            this.handler = new FeatureHandlerService(context.PrinterName, context.StoreFolder);
             var langService = new LangService(this.handler);
             var service = new FeatureService(this.handler, langService, context.SettingsFile);
             var constraints = new FeatureConstraints(this.handler);
@@ -60,7 +57,7 @@ namespace TouchBasedUI.Common
                 Service = service,
                 ConstraintService = constraints,
                 BatchUpdate = batchUpdate,
-                SettingsService = new SettingsService(context.PrinterName, new RegistryHandler(storeFolder)),
+                SettingsService = new SettingsService(context.PrinterName, new RegistryHandler(context.StoreFolder)),
                 PresetSelector = new PresetSelector(this.handler, service, batchUpdate, langService.GetLocalizedString("Presets", "LastUsedSettings"))
             };
             service.Presets = this.Main.PresetSelector;

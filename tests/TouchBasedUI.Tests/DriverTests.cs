@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using TouchBasedUI.Common;
 using TouchBasedUI.Common.Services;
 using Xunit;
@@ -10,23 +8,11 @@ namespace TouchBasedUI.Tests
     /// <summary>
     /// LangService and FeatureConstraints on the driver's stand-in and its description.
     /// </summary>
-    public class DriverTests : IDisposable
+    public class DriverTests : PrinterTests
     {
-        private readonly string storeFolder = Path.Combine(Path.GetTempPath(), "TouchBasedUI.Tests." + Guid.NewGuid().ToString("N"));
-        private readonly FeatureHandlerService handler;
-
-        public DriverTests()
+        private FeatureHandlerService handler
         {
-            handler = new FeatureHandlerService("Test printer", storeFolder);
-        }
-
-        public void Dispose()
-        {
-            handler.Dispose();
-            if (Directory.Exists(storeFolder))
-            {
-                Directory.Delete(storeFolder, true);
-            }
+            get { return main.Service.Handler; }
         }
 
         [Fact]
@@ -39,6 +25,8 @@ namespace TouchBasedUI.Tests
             Assert.Equal("Plain paper", strings[(ushort)0]);
             Assert.Equal("Transparency", strings[(ushort)3]);
             Assert.Equal("Long edge", lang.GetStringForValue(FeatureOptionType.DuplexData_wDuplex, (ushort)1));
+            // A switch reads On or Off, not the items of its capability.
+            Assert.Equal("On", lang.GetStringForValue(FeatureOptionType.QualityData_bGlossy, (ushort)1));
             Assert.Equal("NotInTheTables", lang.GetLocalizedString("Duplex", "NotInTheTables"));
         }
 

@@ -13,23 +13,11 @@ namespace TouchBasedUI.Tests
     /// FeatureService over the driver's stand-in, with the settings file and the store in a temp
     /// folder.
     /// </summary>
-    public class FeatureServiceTests : IDisposable
+    public class FeatureServiceTests : PrinterTests
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "TouchBasedUI.Tests." + Guid.NewGuid().ToString("N"));
-        private readonly FeatureHandlerService handler;
-
-        public FeatureServiceTests()
+        private FeatureHandlerService handler
         {
-            handler = new FeatureHandlerService("Test printer", folder);
-        }
-
-        public void Dispose()
-        {
-            handler.Dispose();
-            if (Directory.Exists(folder))
-            {
-                Directory.Delete(folder, true);
-            }
+            get { return main.Service.Handler; }
         }
 
         private string SettingsFile
