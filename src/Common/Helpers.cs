@@ -199,10 +199,11 @@ namespace TouchBasedUI.Common
         /// <summary>
         /// The "Edit..." and "Add image..." entries of the watermark list, compared by reference.
         /// The edit entry holds a type no watermark has, so it never equals a real one; the image
-        /// entry is the empty image watermark the popup starts from (type 5 is an image).
+        /// entry is the empty image watermark the popup starts from (type 5 is an image), with
+        /// empty texts as the driver gives them back.
         /// </summary>
         public static readonly object WatermarkCombo_EditItem = new WatermarkData { wType = ushort.MaxValue };
-        public static readonly object WatermarkCombo_ImageItem = new WatermarkData { wType = 5 };
+        public static readonly object WatermarkCombo_ImageItem = new WatermarkData { wType = 5, szText = string.Empty, szName = string.Empty, szFaceName = string.Empty };
 
         /// <summary>
         /// Separates the domain from the user name in a user ID ("domain\user").

@@ -138,6 +138,20 @@ namespace TouchBasedUI.Tests
         }
 
         [Fact]
+        public void NewImageWatermarkIsListedOnce()
+        {
+            // The watermark popup starts an image watermark from the list's image entry.
+            var image = (WatermarkData)SpecialConstants.WatermarkCombo_ImageItem;
+            image.szName = "Logo";
+            image.szText = "logo.png";
+            main.Service.SaveWatermarks(main.Service.GetWatermarks().Concat(new[] { image }));
+
+            Change(FeatureOptionType.WaterMark_szName, image);
+
+            Assert.Single(((FeatureOptionSetInfo)Option(FeatureOptionType.WaterMark_szName)).Set, item => ((WatermarkData)item).szName == "Logo");
+        }
+
+        [Fact]
         public void PresetAggregatorWorksOnThePresetsOwnSettings()
         {
             var preset = builder.GetForPreset("2-sided printing");
