@@ -695,13 +695,13 @@ namespace TouchBasedUI.Common
 
         /// <summary>
         /// Remembers the help topic; in help mode the chosen control's help opens and help mode
-        /// ends.
+        /// ends (a control losing the focus, Unknown, chooses none).
         /// </summary>
         public void SetFocusedControl(FeatureOptionType feature, string controlId, object owner)
         {
             this.focusedFeature = feature;
             this.focusedControl = controlId;
-            if (this.IsInHelpMode)
+            if (this.IsInHelpMode && feature != FeatureOptionType.Unknown)
             {
                 CallHelp(owner);
                 ExitHelpMode();

@@ -210,6 +210,9 @@ namespace TouchBasedUI.Tests
             Assert.False(service.IsInHelpMode);
 
             service.EnterHelpMode();
+            // A control that loses the focus is not chosen.
+            service.SetFocusedControl(FeatureOptionType.Unknown, string.Empty, null);
+            Assert.True(service.IsInHelpMode);
             service.SetFocusedControl(FeatureOptionType.DuplexData_wDuplex, "DuplexCombo", null);
 
             Assert.EndsWith(" Duplex/DuplexCombo", HostPrograms.LastRequest);
