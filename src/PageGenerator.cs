@@ -590,7 +590,8 @@ namespace TouchBasedUI
                                     var list = o as ListBox;
                                     if (list != null)
                                     {
-                                        var pos = (ushort)list.SelectedValue;
+                                        // A Ctrl+click clears the list's selection.
+                                        var pos = list.SelectedValue as ushort?;
 
                                         blOpt.IsEnabled = pos == 1;
                                         ToolTipService.SetIsEnabled(blOpt, sp.IsEnabled);
@@ -762,7 +763,7 @@ namespace TouchBasedUI
                     var combo = new DetailsCombobox(optionInfo,
                                        aggregator, "PaperSizeCombo", "SizeStatic");
 
-                    SelectionChangedEventHandler handler = (sender, e) =>
+                    EventHandler<SelectionChangedEventArgs> handler = (sender, e) =>
                     {
                         // Picking the edit entry only opens the paper size dialog. The combo is
                         // put back on the previous choice before the dialog opens. Setting
@@ -810,7 +811,9 @@ namespace TouchBasedUI
                     };
 
 
-                    combo.cbContent.SelectionChanged += handler;
+                    // The combo raises this before it writes the choice to the option, so the edit
+                    // entry never reaches the settings.
+                    combo.PreSelectionChanged += handler;
 
                     res = combo;
 

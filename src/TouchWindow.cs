@@ -258,10 +258,10 @@ namespace TouchBasedUI
             if (DetailsAdorner == null)
                 return;
 
-            // This toggles rather than reading DetailsContainer.Visible, so it stays in step only
-            // if each VisibleChanged is a real flip.
+            // Follows Visible, because the container raises VisibleChanged on every assignment,
+            // also when the value stays (the eco button shows a page of an open panel).
             DetailsAdorner.Visibility =
-                DetailsAdorner.Visibility == Visibility.Visible ? Visibility.Collapsed : Visibility.Visible;
+                DetailsContainer.Visible ? Visibility.Visible : Visibility.Collapsed;
 
             AdjustWindowLayout();
         }

@@ -55,9 +55,6 @@ namespace TouchBasedUI
 
         public void LoadingUIData()
         {
-            // This is captured on the UI thread, because Loaded calls this method, so the
-            // continuation can touch controls.
-            TaskScheduler currentScheduler = TaskScheduler.FromCurrentSynchronizationContext();
             Task task = Task.Factory.StartNew(() =>
             {
                 Aggregator.Service.LoadData();
@@ -79,14 +76,15 @@ namespace TouchBasedUI
 
             // In these modes the UI thread blocks until the data has loaded, so the main panel
             // exists before the first render. Otherwise the progress ring shows while loading runs
-            // in the background.
+            // in the background, and show runs as a dispatcher operation of the UI thread: a task
+            // continuation would keep its exception in the task instead.
             if (startupContext.StartedWithSplashWindow || startupContext.IsSpeedLauncherMode || IsProfiling())
             {
                 show(task);
             }
             else
             {
-                task.ContinueWith(show, currentScheduler);
+                task.ContinueWith(_ => Dispatcher.BeginInvoke(show, _));
             }
         }
 
