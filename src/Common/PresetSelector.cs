@@ -168,12 +168,24 @@ namespace TouchBasedUI.Common
         /// <summary>
         /// The preset the current settings name, or null.
         /// </summary>
-        public string SelectedPresetName
+        private string FocusedPresetName
         {
             get
             {
                 var guid = this.service.GetFeatureData_Current<Guid>(CapabilityType.ctFocusedPresetGuid);
                 return guid == Guid.Empty ? null : Items.Where(preset => preset.Guid == guid).Select(preset => preset.Name).FirstOrDefault();
+            }
+        }
+
+        /// <summary>
+        /// The preset the current settings name while they still match it, or null.
+        /// </summary>
+        public string SelectedPresetName
+        {
+            get
+            {
+                var name = FocusedPresetName;
+                return name != null && IsCurrentPreset(name) ? name : null;
             }
         }
 
@@ -204,7 +216,7 @@ namespace TouchBasedUI.Common
         private void BatchUpdate_ValuesUpdated(object sender, ServiceUpdatedEventArgs e)
         {
             var handler = this.PresetForcedUselectedEvent;
-            if (e.Initiators.Count > 0 && handler != null && SelectedPresetName != null)
+            if (e.Initiators.Count > 0 && handler != null && FocusedPresetName != null)
             {
                 handler(this, EventArgs.Empty);
             }

@@ -35,7 +35,11 @@ namespace TouchBasedUI.Tests
         [Fact]
         public void AddedPresetHoldsTheCurrentSettingsAndAppliesThemBack()
         {
+            // The last used settings, once changed, are no preset any more: Add is allowed.
+            main.PresetSelector.SetSelectedPreset(main.PresetSelector.GetPresetNames()[0]);
+            Assert.True(main.PresetSelector.IsSelectedLastUsed);
             SetDuplex(2);
+            Assert.Null(main.PresetSelector.SelectedPresetName);
             Add("Short edge");
             SetDuplex(0);
             int unselected = 0;
@@ -58,6 +62,7 @@ namespace TouchBasedUI.Tests
             SetDuplex(1);
             Assert.Equal(1, unselected);
             Assert.False(main.PresetSelector.IsCurrentPreset("Short edge"));
+            Assert.Null(main.PresetSelector.SelectedPresetName);
         }
 
         [Fact]
