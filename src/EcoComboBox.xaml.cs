@@ -49,7 +49,7 @@ namespace TouchBasedUI
             featureInfo = cnt;
 
             Dictionary<object, string> datasource = this.aggregator.LangService.GetStringsForSet(featureInfo.Type, featureInfo.Set);
-            this.imageSource = new DefaultImageSelector(featureInfo, this.aggregator.BatchUpdate, this.aggregator.Service, datasource, false, this.aggregator.LangService, false);
+            this.imageSource = new DefaultImageSelector(featureInfo, this.aggregator.BatchUpdate, this.aggregator.Service, datasource, true, this.aggregator.LangService, false);
             // Selection is compared by "Key", the option key from the GetStringsForSet map. That
             // lets SelectedValue be compared directly with featureInfo.Value.
             this.cbContent.SelectedValuePath = "Key";

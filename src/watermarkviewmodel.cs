@@ -81,6 +81,22 @@ namespace TouchBasedUI
         }
 
         /// <summary>
+        /// The image file of an image watermark. Unlike Message, it leaves the name as it is.
+        /// </summary>
+        public string ImagePath
+        {
+            get
+            {
+                return data.szText;
+            }
+            set
+            {
+                data.szText = value;
+                this.OnPropertyChanged("ImagePath");
+            }
+        }
+
+        /// <summary>
         /// Derived once from wAngle and then cached: 0 gives "Horizontal", 90 gives "Vertical", and
         /// any other value, such as 45, gives "Angle".
         /// </summary>

@@ -59,16 +59,21 @@ namespace TouchBasedUI.Common
         }
 
         /// <summary>
-        /// The families of the font files in the system's font folder.
+        /// The installed font families on Windows; elsewhere (the tests) the names of the files in
+        /// the system's font folder.
         /// </summary>
         public static string[] GetFontNames()
         {
+#if WINDOWS
+            return System.Windows.Media.Fonts.SystemFontFamilies.Select(family => family.Source).Distinct().OrderBy(name => name).ToArray();
+#else
             string folder = Environment.GetFolderPath(Environment.SpecialFolder.Fonts);
             if (string.IsNullOrEmpty(folder) || !Directory.Exists(folder))
             {
                 return new string[0];
             }
             return Directory.GetFiles(folder).Select(Path.GetFileNameWithoutExtension).Distinct().OrderBy(name => name).ToArray();
+#endif
         }
     }
 }

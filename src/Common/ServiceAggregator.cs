@@ -223,7 +223,7 @@ namespace TouchBasedUI.Common
     /// <summary>
     /// Strings kept for the current user: in the registry under HKCU\Software\TouchBasedUI\section
     /// on Windows, elsewhere in Registry.xml of the store folder. An index of 0 or more reads or
-    /// writes the numbered value key + index, -1 the key itself.
+    /// writes the numbered value key + index, -1 the key itself. Writing null removes the value.
     /// </summary>
     public class RegistryHandler
     {
@@ -256,12 +256,27 @@ namespace TouchBasedUI.Common
             {
                 using (var regKey = Registry.CurrentUser.CreateSubKey(RootKey + section))
                 {
-                    regKey.SetValue(name, value);
+                    if (value == null)
+                    {
+                        regKey.DeleteValue(name, false);
+                    }
+                    else
+                    {
+                        regKey.SetValue(name, value);
+                    }
                 }
                 return;
             }
             var root = File.Exists(this.file) ? XElement.Load(this.file) : new XElement("Registry");
-            Value(root, section, name).Value = value;
+            var valueNode = Value(root, section, name);
+            if (value == null)
+            {
+                valueNode.Remove();
+            }
+            else
+            {
+                valueNode.Value = value;
+            }
             Directory.CreateDirectory(Path.GetDirectoryName(this.file));
             root.Save(this.file);
         }

@@ -174,6 +174,10 @@ namespace TouchBasedUI.Tests
 
             Assert.Equal("photo.png", registry.ReadString("UIColorPreview", "FileName", -1));
             Assert.Null(registry.ReadString("UIColorPreview", "Other", -1));
+
+            // The colour popup's "Default image" writes null: the value goes.
+            registry.WriteString("UIColorPreview", "FileName", null, -1);
+            Assert.Null(registry.ReadString("UIColorPreview", "FileName", -1));
             Assert.Equal("Test printer", main.SettingsService.PrinterName);
         }
     }
