@@ -117,9 +117,9 @@ namespace TouchBasedUI
 
         private void BatchUpdate_ValuesUpdated(object sender, ServiceUpdatedEventArgs e)
         {
-            // Other batch updates are ignored. Only a reset that flags the eco option refreshes
-            // this group.
-            if (ecoMode.IsNeedUpdateAfterReset)
+            // Other batch updates are ignored. A change of the eco option, chosen or flagged by a
+            // reset, refreshes this group.
+            if (ecoMode.IsNeedUpdateAfterReset || e.Initiators.Contains(ecoMode))
             {
                 this.UpdateControls();
                 this.UpdatePwdState();

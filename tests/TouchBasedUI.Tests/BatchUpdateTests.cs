@@ -52,6 +52,24 @@ namespace TouchBasedUI.Tests
         }
 
         [Fact]
+        public void ChosenEcoPrintingTurnsTheEcoStateAndTheEcoSettingsOn()
+        {
+            // The eco preview's combo (EcoManager) sets the eco printing type.
+            var ecoType = Option(FeatureOptionType.EcoPrintingData_wType);
+            Change(FeatureOptionType.EcoPrintingData_wType, (ushort)DevModeDef.EcoPrinting.EcoMode);
+
+            Assert.Contains(ecoType, events.Single().Initiators);
+            Assert.Equal(EcoState.esOn, main.Service.GetEcoState(ecoType.Value));
+            Assert.True(Option(FeatureOptionType.DuplexData_wDuplex).IsEco);
+            Assert.True(Option(FeatureOptionType.EcoPrintingData_Duplex_wDuplex).IsEnabled);
+
+            Change(FeatureOptionType.EcoPrintingData_wType, (ushort)DevModeDef.EcoPrinting.EcoNone);
+
+            Assert.Equal(EcoState.esOff, main.Service.GetEcoState(ecoType.Value));
+            Assert.False(Option(FeatureOptionType.DuplexData_wDuplex).IsEco);
+        }
+
+        [Fact]
         public void ConflictIsCorrectedWithATooltipAndTheCorrectedOptionFlagged()
         {
             Change(FeatureOptionType.PaperType, (ushort)3);
