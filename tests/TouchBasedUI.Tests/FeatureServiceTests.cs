@@ -167,6 +167,8 @@ namespace TouchBasedUI.Tests
             Assert.Equal(8, password.MaxLength);
             Assert.Equal(15, ((FeatureOptionTextInfo)service.GetFeatureOption(FeatureOptionType.JobAccounting_szUserId)).MaxDomainLength);
             Assert.False(service.GetFeatureOption(FeatureOptionType.PrintModeData_bStore).IsVisible);
+            // The schedule fields of the print mode need the delayed mode.
+            Assert.Contains((ushort)DevModeDef.HoldMode.ModeDelay, ((FeatureOptionSetInfo)service.GetFeatureOption(FeatureOptionType.PrintModeData_wHoldMode)).Set);
             Assert.Equal((ushort)100, service.GetFeatureOption(FeatureOptionType.ScalingData_wERRatio).DefaultValue);
             Assert.False(service.GetFeatureOption(FeatureOptionType.DuplexData_wDuplex).IsEco);
 

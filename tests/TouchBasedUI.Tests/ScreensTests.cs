@@ -53,7 +53,7 @@ namespace TouchBasedUI.Tests
         }
 
         [Fact]
-        public void PrintModePasswordTakesOnlyTheDriversCharactersUpToItsLength()
+        public void PrintModeFieldsTakeOnlyTheDriversCharactersUpToTheirLength()
         {
             var password = (FeatureOptionTextInfo)main.Service.GetFeatureOption(FeatureOptionType.PrintModeData_szPassword);
             var validator = ValidatorOf(password, false);
@@ -61,6 +61,10 @@ namespace TouchBasedUI.Tests
             Assert.True(validator.SetText("12345678"));
             Assert.False(validator.SetText("123456789"));
             Assert.False(validator.SetText("12/4"));
+
+            // The job name takes letters and digits (PrintModeName allows the slash).
+            var jobName = (FeatureOptionTextInfo)main.Service.GetFeatureOption(FeatureOptionType.PrintModeData_szJobName);
+            Assert.True(ValidatorOf(jobName, true).SetText("Report"));
         }
 
         [Fact]
