@@ -406,12 +406,11 @@ namespace TouchBasedUI.Common
 {
     /// <summary>
     /// Why the driver's constraints disabled or changed a feature. GetReasonMessage in
-    /// FeatureConstraints turns each into its message key; frNone is no reason.
+    /// FeatureConstraints turns each into its message key.
     /// </summary>
     public enum FeatureReason
     {
-        frNone = 0,
-        frColor,
+        frColor = 1,
         frGrayscale,
         frMultiple,
         frPoster,

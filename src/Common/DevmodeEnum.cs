@@ -463,7 +463,6 @@ namespace TouchBasedUI.Common
 		// Print mode store flag: the stored job is kept as confidential
 		public enum State_StoreAsConfidential : ushort
 		{
-			None = 0,
 			Untitled = 1
 		}
 

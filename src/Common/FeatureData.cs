@@ -14,7 +14,6 @@ namespace TouchBasedUI.Common
     {
         public ushort wOrientation;
         public ushort wRotate;
-        public ushort bMirror;
     }
 
     public struct QualityData
@@ -53,26 +52,17 @@ namespace TouchBasedUI.Common
         public ushort wPaperLength;
         public ushort wPaperWidth;
         public string szFormName;
-        public ushort bInchUnits;
-
-        public PaperSizeData Clone()
-        {
-            return (PaperSizeData)this.MemberwiseClone();
-        }
     }
 
     public struct DuplexData
     {
         public ushort wDuplex;
-        public ushort wReverse;
     }
 
     public struct ScalingData
     {
         public ushort wScalingMode;
         public ushort wERRatio;
-        public ushort bMinMargin;
-        public ushort bAutoSettings;
         public PaperSizeData FitPage;
     }
 
@@ -86,9 +76,6 @@ namespace TouchBasedUI.Common
         public ushort wPosterOverlap;
         public ushort wFoldMethod;
         public ushort wSheetsPerSet;
-        public ushort bNoneReducedBooklet;
-        public ushort wGutter;
-        public ushort bPassOnTheRightPage;
         public ushort wBookletNupCount;
         public ushort wBookletNupBorder;
         public ushort wBookletNupLayout;
@@ -98,7 +85,6 @@ namespace TouchBasedUI.Common
     public struct StaplerData
     {
         public ushort wStapler;
-        public ushort wStaplerPosition;
     }
 
     /// <summary>
@@ -126,7 +112,6 @@ namespace TouchBasedUI.Common
         public string szUserId;
         public string szPassword;
         public SystemTime stDateTime;
-        public ushort bOptionalHDD;
     }
 
     public struct JobAccountingData
@@ -138,7 +123,6 @@ namespace TouchBasedUI.Common
         public ushort wPermission;
         public ushort wEncryption;
         public ushort wConfirm;
-        public ushort wAdmin;
         public ushort UserIdType;
         public string szPinCode2;
         public ushort IdEncryption;
@@ -157,7 +141,6 @@ namespace TouchBasedUI.Common
         public DuplexData Duplex;
         public LayoutData Layout;
         public ushort wColorMode;
-        public ushort wQuality;
         public ushort wTonerSave;
         public ushort bSkipBlankPages;
         public string szPassword;

@@ -12,43 +12,9 @@ namespace TouchBasedUI.Common
     /// </summary>
     public interface IFeatureService
     {
-        void LoadData();
-        void LoadFeatureTree(XDocument doc);
-        FeatureTree GetFeatureTree();
-        void LoadPresetDetails();
-        void SaveDataToPrintTicket();
-        List<FeatureOptionInfo> GetFeatureOptions();
-        FeatureOptionInfo GetFeatureOption(FeatureOptionType type);
-        void UpdateOptions(PresetItem preset, IEnumerable<FeatureOptionInfo> options);
-        List<FeatureOptionInfo> GetConfidentialPrintModeOptions(PresetItem preset);
         UIItemState GetItemState(FeatureOptionType type, object item);
         UIItemState GetItemState(FeatureOptionType type, object item, out List<FeatureReason> reasons);
         string GetFeatureName(CapabilityType type);
-        bool IsCapabilityEnabled(string featureName);
-        T GetFeatureData_Current<T>(CapabilityType type);
-        T GetFeatureData_Default<T>(CapabilityType type);
-        List<PaperSizeData> GetPaperSizes();
-        void SavePaperSizes(IEnumerable<PaperSizeData> sizes);
-        ushort GetPaperSizeRange(string key);
-        List<WatermarkData> GetWatermarks();
-        void SaveWatermarks(IEnumerable<WatermarkData> watermarks);
-        void DrawWatermarkImage(WatermarkData data, int width, int height, double qualityFactor, RECT drawArea, IntPtr buffer);
-        HeaderFooterData GetDefaultHeaderFooterData();
-        Tuple<int, int> GetHeaderFooterTextFontLimits();
-        void DrawHeaderFooterImage(HeaderFooterData data, int width, int height, double qualityFactor, RECT drawArea, IntPtr buffer);
-        IEnumerable<string> GetFontNames();
-        EcoState GetEcoState(object ecoTypeValue);
-        EcoOptions GetEcoOptions();
-        Dictionary<object, Tuple<string, bool>> GetPrintModeUserOptions();
-        JobAccountingConfirmationType GetJobAccountingConfirmationType();
-        bool IsInHelpMode { get; }
-        void EnterHelpMode();
-        void ExitHelpMode();
-        void CallHelp(object owner);
-        void SetFocusedControl(FeatureOptionType feature, string controlId, object owner);
-        void SwitchToLegacyUI(object owner);
-        bool IsSmartPanelSupported(out bool isUXEnabled);
-        void LaunchSmartPanel();
     }
 
     public partial class FeatureService : IFeatureService

@@ -14,6 +14,5 @@ namespace TouchBasedUI.Common
     /// </summary>
     public interface ITexrSource
     {
-        void UpdateImages(bool updateStates = false);
     }
 }

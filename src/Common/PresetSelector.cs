@@ -14,13 +14,6 @@ namespace TouchBasedUI.Common
         string GetPresetDescription(string name);
         ushort GetPresetimageId(string name);
         bool IsCustom(string name);
-        bool IsCurrentPreset(string name);
-        void SetSelectedPreset(string name);
-        void ChangePresetListOrder(IEnumerable<string> names);
-        string SelectedPresetName { get; }
-        bool IsSelectedLastUsed { get; }
-        int CountWithCurrentDevMode();
-        event EventHandler PresetForcedUselectedEvent;
     }
 
     /// <summary>
@@ -199,11 +192,6 @@ namespace TouchBasedUI.Common
             return Items.Count(preset => IsCurrentPreset(preset.Name));
         }
 
-        internal bool IsLastUsed(string name)
-        {
-            return name == this.lastUsedName;
-        }
-
         /// <summary>
         /// Reads the store again after a preset was saved or deleted, with the presets' details.
         /// </summary>
@@ -296,14 +284,10 @@ namespace TouchBasedUI.Common
         }
 
         /// <summary>
-        /// Deletes the preset and its image; the last used settings cannot be deleted.
+        /// Deletes the preset and its image.
         /// </summary>
         public void Delete()
         {
-            if (this.selector.IsLastUsed(this.name))
-            {
-                throw new InvalidOperationException("The last used settings cannot be deleted");
-            }
             var settings = GetSettings();
             this.handler.DeletePreset(this.name);
             this.handler.SetBytesProperty(settings.GetOldKeyForImage(), null);

@@ -7,10 +7,7 @@ namespace TouchBasedUI.Common
     /// </summary>
     public enum WindowShowStyle : uint
     {
-        Hide = 0,
-        ShowNormal = 1,
         ShowMinimized = 2,
-        ShowMaximized = 3,
         Minimize = 6
     }
 

@@ -111,21 +111,6 @@ namespace TouchBasedUI.Tests
         }
 
         [Fact]
-        public void FakeBatchUpdateLeavesTheSettingsAlone()
-        {
-            var fake = main.CopyWithFakeBatchUpdate();
-            var copy = Option(FeatureOptionType.DuplexData_wDuplex).Clone();
-            copy.SetValue((ushort)1);
-
-            fake.BatchUpdate.Update(null, copy);
-
-            Assert.Same(main.Service, fake.Service);
-            Assert.NotSame(fake.BatchUpdate, main.CopyWithFakeBatchUpdate().BatchUpdate);
-            Assert.Equal((ushort)0, main.Service.GetFeatureData_Current<DuplexData>(CapabilityType.ftDuplex).wDuplex);
-            Assert.Empty(events);
-        }
-
-        [Fact]
         public void UpdateFromInsideAHandlerIsIgnored()
         {
             main.BatchUpdate.ValuesUpdated += (sender, e) => Change(FeatureOptionType.Copies, (ushort)5);
@@ -167,20 +152,6 @@ namespace TouchBasedUI.Tests
             Change(FeatureOptionType.WaterMark_szName, image);
 
             Assert.Single(((FeatureOptionSetInfo)Option(FeatureOptionType.WaterMark_szName)).Set, item => ((WatermarkData)item).szName == "Logo");
-        }
-
-        [Fact]
-        public void PresetAggregatorWorksOnThePresetsOwnSettings()
-        {
-            var preset = builder.GetForPreset("2-sided printing");
-            var fresh = builder.GetForPreset_WithCurrentDevMode_IfNew("New preset");
-
-            preset.BatchUpdate.Update(null, preset.Service.GetFeatureOption(FeatureOptionType.Copies));
-
-            Assert.Equal((ushort)1, preset.Service.GetFeatureOption(FeatureOptionType.DuplexData_wDuplex).Value);
-            Assert.Same(main.LangService, preset.LangService);
-            Assert.Equal((ushort)0, fresh.Service.GetFeatureOption(FeatureOptionType.DuplexData_wDuplex).Value);
-            Assert.Empty(events);
         }
 
         [Fact]

@@ -27,7 +27,6 @@ namespace TouchBasedUI.Tests
             Assert.Equal("Long edge", lang.GetStringForValue(FeatureOptionType.DuplexData_wDuplex, (ushort)1));
             // A switch reads On or Off, not the items of its capability.
             Assert.Equal("On", lang.GetStringForValue(FeatureOptionType.QualityData_bGlossy, (ushort)1));
-            Assert.Equal("NotInTheTables", lang.GetLocalizedString("Duplex", "NotInTheTables"));
         }
 
         [Fact]

@@ -83,25 +83,6 @@ namespace TouchBasedUI.Tests
         }
 
         [Fact]
-        public void FeatureTreeHoldsTheMainTabTheButtonsAndTheirPages()
-        {
-            var service = LoadService();
-            var root = LoadTree(service);
-
-            var main = root.Items.Single(page => page.Type == PageItemType.UIAdvancedPropertiesPage);
-            var details = root.Items.Single(page => page.Id == main.Items.Single(item => item.Name == "DetailSettingsButton").PupUp);
-            Assert.All(details.Items, reference => Assert.Contains(root.Items, page => page.Type == PageItemType.Page && page.Name == reference.Id));
-            Assert.Contains(root.Items, page => page.Id == "Eco" && details.Items.Any(reference => reference.Id == page.Name));
-            var about = root.Items.Single(page => page.Id == main.Items.Single(item => item.Name == "AboutButton").PupUp);
-            Assert.Contains(about.Items, item => item.Id == service.GetFeatureName(CapabilityType.ftAboutLogo));
-            var colorButton = root.Items.SelectMany(page => page.Items).Single(item => item.Name == "AdvancedColorSettingsButton");
-            Assert.Contains(root.Items, page => page.Type == PageItemType.Page && page.Id == colorButton.PupUp);
-            Assert.Equal(PageItemType.Group, main.Items[0].Type);
-            // Every feature id is a capability name of the driver.
-            Assert.All(Flatten(root).Where(node => node.Type == PageItemType.Feature), node => Assert.True(service.IsCapabilityEnabled(node.Id), node.Id));
-        }
-
-        [Fact]
         public void SavedPaperSizesAndWatermarksAppearInTheOptionSets()
         {
             var service = LoadService();

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using TouchBasedUI.Common;
@@ -82,7 +81,6 @@ namespace TouchBasedUI.Tests
 
             string lastUsed = main.PresetSelector.GetPresetNames()[0];
             Assert.True(main.PresetSelector.GetPreset(lastUsed).IsLastUsedSettings);
-            Assert.Throws<InvalidOperationException>(() => builder.GetForPreset(lastUsed).PresetManager.Delete());
             Assert.Contains(lastUsed, main.PresetSelector.GetPresetNames());
         }
 

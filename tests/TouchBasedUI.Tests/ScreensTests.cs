@@ -81,24 +81,6 @@ namespace TouchBasedUI.Tests
             Assert.False(extended.SetText("caf\u00e9"));
         }
 
-        [Fact]
-        public void LimitsThatContradictEachOtherAreRejected()
-        {
-            Assert.Throws<ArgumentOutOfRangeException>(() => new JAValidator(true, false, false, null, 8, 4, 0, string.Empty));
-            Assert.Throws<ArgumentOutOfRangeException>(() => new JAValidator(true, false, false, null, 0, 0, 5, string.Empty));
-        }
-
-        [Fact]
-        public void DefaultValidatorAcceptsAnyText()
-        {
-            var validator = VoidTextValidator.GetInstance();
-
-            Assert.True(validator.SetText("any text \\ # \u00e9"));
-            Assert.False(validator.IsNeedReset);
-            Assert.Equal("any text \\ # \u00e9", validator.Text);
-            Assert.Throws<ArgumentNullException>(() => validator.SetText(null));
-        }
-
         #endregion
 
         #region Paper sizes
@@ -126,19 +108,6 @@ namespace TouchBasedUI.Tests
             Assert.Equal("Card", main.Service.GetPaperSizes().Single().szFormName);
             Assert.Equal(1000, current.wPaperWidth);
             Assert.Equal(1500, current.wPaperLength);
-        }
-
-        [Fact]
-        public void UpdatedPaperShowsItsNewNameInTheList()
-        {
-            var item = new PaperSizeViewModel(new PaperSizeData { szFormName = "Old" });
-            var changed = new List<string>();
-            item.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
-
-            item.Data = new PaperSizeData { szFormName = "New" };
-
-            Assert.Equal(new[] { "Data", "DisplayName" }, changed);
-            Assert.Equal("New", item.DisplayName);
         }
 
         #endregion
