@@ -776,7 +776,8 @@ namespace TouchBasedUI.Common
         /// Builds the watermark combo in this order: the default devmode watermark, then the
         /// service's watermarks with duplicates removed, then the current watermark if it matched
         /// none, then the image entry when supported, with the edit entry last. index is fixed
-        /// before the two special entries are appended.
+        /// before the two special entries are appended, except for the edit entry, which is
+        /// selected where it ends up.
         /// </summary>
         private List<FeatureOptionInfo> GetOptionsFor_ftWaterMark(Object o)
         {
@@ -803,7 +804,7 @@ namespace TouchBasedUI.Common
             {
                 // index is the count before anything is appended, so it points at the entry
                 // appended next. The current watermark is appended there only when o is not the
-                // edit entry.
+                // edit entry; for the edit entry index is set once the list is complete.
                 index = avlWatermarks.Count;
                 if (!Object.Equals(SpecialConstants.WatermarkCombo_EditItem, o))
                 {
@@ -832,6 +833,10 @@ namespace TouchBasedUI.Common
             if (!avlWatermarks.Contains(SpecialConstants.WatermarkCombo_EditItem))
             {
                 avlWatermarks.Add(SpecialConstants.WatermarkCombo_EditItem);
+            }
+            if (Object.Equals(SpecialConstants.WatermarkCombo_EditItem, o))
+            {
+                index = avlWatermarks.IndexOf(SpecialConstants.WatermarkCombo_EditItem);
             }
 
 

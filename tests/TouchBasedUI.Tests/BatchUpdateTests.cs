@@ -155,6 +155,14 @@ namespace TouchBasedUI.Tests
         }
 
         [Fact]
+        public void EditEntryAsTheCurrentWatermarkStaysSelected()
+        {
+            Change(FeatureOptionType.WaterMark_szName, SpecialConstants.WatermarkCombo_EditItem);
+
+            Assert.Equal(SpecialConstants.WatermarkCombo_EditItem, Option(FeatureOptionType.WaterMark_szName).Value);
+        }
+
+        [Fact]
         public void RegistryKeepsTheUsersStrings()
         {
             var registry = main.SettingsService.RegistryHandler;
