@@ -79,8 +79,8 @@ namespace TouchBasedUI.Common
                         (ushort)DevModeDef.NupOrder.OrderLRD,
                         "Down"
                         );
-                    // GetStringKeyword returns "Up" for any order except OrderLRD, so this key
-                    // needs no named order to match it.
+                    // GetStringKeyword returns "Up" for any order except OrderLRD; the list offers
+                    // it under this one key, so a lookup by another stored order finds no entry.
                     orderPageDictionary.Add(
                         (ushort)4,
                         "Up"

@@ -98,9 +98,17 @@ namespace TouchBasedUI.Common
                             var helper = new OrderHelper();
                             var orders = helper.GetPageOrderStrings(orientValue, nupCountValue);
                             // Value is matched to a page-order key with object.Equals, so both
-                            // must box the same type to match.
-                            var description = orders.Where(i => object.Equals(i.Key, Value)).FirstOrDefault();
-                            return _langService.GetItemLocalizedString(DataToOptionMapping.GetCapabilityType(FeatureOptionType.LayoutData_wNupLayout), "PageOrderCombo", description.Value);
+                            // must box the same type to match. An order that is no key (the
+                            // 2-up "Up" entry stands for every order but OrderLRD) takes the
+                            // keyword GetStringKeyword gives it.
+                            var description = orders.Where(i => object.Equals(i.Key, Value)).FirstOrDefault().Value
+                                              ?? helper.GetStringKeyword(Convert.ToUInt16(Value), orientValue, nupCountValue);
+                            // Without a language service, the keyword itself is shown.
+                            if (_langService == null)
+                            {
+                                return description;
+                            }
+                            return _langService.GetItemLocalizedString(DataToOptionMapping.GetCapabilityType(FeatureOptionType.LayoutData_wNupLayout), "PageOrderCombo", description);
                         }
                     case FeatureOptionType.ScalingData_wERRatio:
                         // Value must be a boxed ushort, or the unboxing cast throws; 75 gives
@@ -110,6 +118,10 @@ namespace TouchBasedUI.Common
                         {
                             // A Value that is not HeaderFooterData is shown as Off.
                             HeaderFooterData data = (Value is HeaderFooterData) ? (HeaderFooterData)Value : new HeaderFooterData() { UseHeaderFooter = 0 };
+                            if (_langService == null)
+                            {
+                                return data.UseHeaderFooter != 0 ? "On" : "Off";
+                            }
                             var waterMarkDescriptor = _langService.GetFetureDescriptor(CapabilityType.ftWaterMark);
 
                             if (data.UseHeaderFooter != 0)

@@ -112,5 +112,25 @@ namespace TouchBasedUI.Tests
             Assert.False(main.PresetSelector.GetPreset("Booklet simplex").NativePreset.IsValid);
             Assert.True(main.PresetSelector.GetPreset("2-sided printing").NativePreset.IsValid);
         }
+
+        [Fact]
+        public void DetailsNameThePageOrderOfTheStoredSettings()
+        {
+            // Right to left, chosen in portrait, stays stored when the orientation turns landscape.
+            var preset = builder.GetForPreset_WithCurrentDevMode_IfNew("Two up");
+            var options = new[] { FeatureOptionType.OrientationData_wOrientation, FeatureOptionType.LayoutData_wNupCount, FeatureOptionType.LayoutData_wNupLayout }
+                .Select(preset.Service.GetFeatureOption).ToArray();
+            options[0].SetValue((ushort)2);
+            options[1].SetValue((ushort)DevModeDef.NupCount.Pages2);
+            options[2].SetValue((ushort)DevModeDef.NupOrder.OrderRLD);
+            preset.Service.UpdateOptions(new PresetItem { DevMode = preset.Service.CurrentDevMode }, options);
+            preset.PresetManager.Save();
+            main.Service.LoadPresetDetails();
+
+            var order = main.PresetSelector.GetPreset("Two up").Details.Single(item => item.Type == FeatureOptionType.LayoutData_wNupLayout);
+            Assert.Equal(main.LangService.GetItemLocalizedString(CapabilityType.ftLayout, "PageOrderCombo", "Up"), order.LocalizedValue);
+            // Without a language service the order's text is not localized.
+            Assert.Equal("Down", new PresetDetailItem { Type = order.Type, Value = (ushort)0 }.LocalizedValue);
+        }
     }
 }
