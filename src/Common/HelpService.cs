@@ -23,7 +23,7 @@ namespace TouchBasedUI.Common
     public static class HelpService
     {
         public static readonly DependencyProperty HelpScopeProperty =
-            DependencyProperty.RegisterAttached("HelpScope", typeof(HelpScope), typeof(HelpScope), 
+            DependencyProperty.RegisterAttached("HelpScope", typeof(HelpScope), typeof(HelpService), 
                                                 new PropertyMetadata(null, PropertyChangedCallback));
 
         public static HelpScope GetHelpScope(DependencyObject obj)
