@@ -1261,9 +1261,10 @@ namespace TouchBasedUI.Common
 							{
 								var arrStrings = this.featureHandler.GetCapabilityStrings(capTypeWhereToGetControlLabel, data);
 
-								// Results are paired with vals by position. The count and order of
-								// arrStrings follow the ushort array built above.
-								res = vals.Select((val, i) => new {val, i}).ToDictionary(t => t.val, t => arrStrings[t.i]);
+								// arrStrings follows the ushort array built above, so each ushort
+								// value takes the string at its place there. Any other value maps to
+								// null, and the raw-value fallback below is used.
+								res = vals.ToDictionary(val => val, val => val is ushort ? arrStrings[Array.IndexOf(data, (ushort)val)] : null);
 
 								// Strings taken from the special capability are looked up again
 								// under the name of the type's own capability. This way they are
