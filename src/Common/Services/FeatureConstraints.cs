@@ -666,6 +666,10 @@ namespace TouchBasedUI.Common.Services
                 // The data is written back only when a value actually differed, so an unchanged
                 // devmode is not touched.
                 devMode.SetFeature(colorMode, CapabilityType.ftColorMode);
+                if (!changesUI.Contains(CapabilityType.ftColorMode))
+                {
+                    changesUI.Add(CapabilityType.ftColorMode);
+                }
                 modified = true;
             }
             
