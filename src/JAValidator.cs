@@ -185,7 +185,7 @@ namespace TouchBasedUI
 					MaxDomainLength = maxDomain;
 				}
 			}
-			// Because this is 0, text without the delimiter (IndexOf gives -1) counts as below
+			// Text without the delimiter (IndexOf gives -1) has no domain part to hold to this
 			// minimum.
 			MinDomainLength = 0;
 		}
@@ -244,7 +244,7 @@ namespace TouchBasedUI
 			if (!result)
 			{
 				int domainDelPos = text.IndexOf(SpecialConstants.DomainDelimeter);
-				result = domainDelPos < MinDomainLength;
+				result = domainDelPos != -1 && domainDelPos < MinDomainLength;
 			}
 			return result;
 		}

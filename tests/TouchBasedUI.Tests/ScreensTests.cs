@@ -50,6 +50,9 @@ namespace TouchBasedUI.Tests
             Assert.True(validator.SetText(new string('d', 15) + "\\" + new string('u', 16)));
             Assert.False(validator.SetText(new string('d', 16) + "\\u"));
             Assert.False(validator.SetText("d\\" + new string('u', 17)));
+            // An ID without a domain part is valid as well.
+            Assert.True(validator.SetText("user"));
+            Assert.False(validator.IsNotValid);
         }
 
         [Fact]
