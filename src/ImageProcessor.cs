@@ -215,6 +215,7 @@ namespace TouchBasedUI
 
                 byte[] arrayRGB = new byte[4];
                 byte[] arrayPreferenceRGB = new byte[4];
+                byte[] arrayOutputRGB = new byte[4];
 
 
                 arrayRGB[0] = 0xff;
@@ -261,23 +262,23 @@ namespace TouchBasedUI
                         int delta = color + (color - gray) * nSaturation / 50 / 5;
 
                         color = (byte)(ConstainToRange(delta, 0, 255));
-                        arrayPreferenceRGB[0] = color;
+                        arrayOutputRGB[0] = color;
 
                         color = arrColors[arrayPreferenceRGB[1]];
                         delta = color + (color - gray) * nSaturation / 50 / 5;
 
                         color = (byte)(ConstainToRange(delta, 0, 255));
-                        arrayPreferenceRGB[1] = color;
+                        arrayOutputRGB[1] = color;
 
                         color = arrColors[arrayPreferenceRGB[2]];
                         delta = color + (color - gray) * nSaturation / 50 / 5;
 
                         color = (byte)(ConstainToRange(delta, 0, 255));
-                        arrayPreferenceRGB[2] = color;
+                        arrayOutputRGB[2] = color;
 
-                        pbOutputBuffer[pOutPointer] = arrayPreferenceRGB[0];
-                        pbOutputBuffer[pOutPointer + 1] = arrayPreferenceRGB[1];
-                        pbOutputBuffer[pOutPointer + 2] = arrayPreferenceRGB[2];
+                        pbOutputBuffer[pOutPointer] = arrayOutputRGB[0];
+                        pbOutputBuffer[pOutPointer + 1] = arrayOutputRGB[1];
+                        pbOutputBuffer[pOutPointer + 2] = arrayOutputRGB[2];
                     }
 
                     pInPointer += nOutputs;

@@ -152,6 +152,15 @@ namespace TouchBasedUI.Tests
             Assert.True(grey[2] > 50 && grey[2] < 96);
         }
 
+        [Fact]
+        public void PreferredColoursAdjustEachPixelOfAFlatAreaAlike()
+        {
+            // Two equal 3-byte pixels, full brightness, no hue shift for skin, grass and sky.
+            var pixels = new byte[] { 50, 100, 200, 50, 100, 200 };
+            ImageProcessor.AdjustCMS(pixels, 2, 1, 100, 50, 50, 0, 0, 0);
+            Assert.Equal(pixels.Take(3), pixels.Skip(3));
+        }
+
         #endregion
     }
 }
