@@ -146,7 +146,7 @@ namespace TouchBasedUI
                 // colour back to that row.
                 var fontColors = new List<WatermarkPopup.ColorItem>
                 {
-                    new WatermarkPopup.ColorItem("Gray", 0),
+                    new WatermarkPopup.ColorItem("Gray", 1),
                     new WatermarkPopup.ColorItem("Red", 2),
                     new WatermarkPopup.ColorItem("Yellow", 3),
                     new WatermarkPopup.ColorItem("Green", 4),
