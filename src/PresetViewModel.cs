@@ -82,8 +82,7 @@ namespace TouchBasedUI
                 
             var presetItem = presetSelector.GetPreset(presetName);
 
-            // When the preset is not found or has no details, _details keeps its previous value
-            // and is not replaced.
+            // When the preset is not found or has no details, _details stays empty.
             if(presetItem != null && presetItem.Details != null)
             {
                 _details = presetItem.Details;
@@ -280,7 +279,7 @@ namespace TouchBasedUI
         }
 
         private bool _isDetailsVisible = false;
-        private PresetDetailItem[] _details;
+        private PresetDetailItem[] _details = new PresetDetailItem[0];
 
         protected void OnPropertyChanged(string property)
         {
