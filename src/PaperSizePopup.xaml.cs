@@ -429,13 +429,17 @@ namespace TouchBasedUI
         /// <param name="e"></param>
         void PaperSizePopup_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            // On OK, a pending new size is added without asking. A pending edit to an existing
-            // item is not applied on this path.
+            // On OK, a pending edit of the selected item, or else a pending new size, is applied
+            // without asking.
             if (DialogResult.GetValueOrDefault(false))
             {
-                // Add without confirmation
+                // Update or add without confirmation
                 PaperSizeViewModel selPaper = lbPaperSizes.SelectedItem as PaperSizeViewModel;
-                if (Add.CanExecute(selPaper))
+                if (Update.CanExecute(selPaper))
+                {
+                    Update.Execute(selPaper);
+                }
+                else if (Add.CanExecute(selPaper))
                 {
                     Add.Execute(selPaper);
                 }
