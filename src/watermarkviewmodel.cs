@@ -77,6 +77,8 @@ namespace TouchBasedUI
                 data.szName = value;
                 displayName = null;
                 this.OnPropertyChanged("Message");
+                this.OnPropertyChanged("DisplayName");
+                this.OnPropertyChanged("ReadOnly");
             }
         }
 
