@@ -189,6 +189,8 @@ namespace TouchBasedUI
 
         private void Subscribe()
         {
+            // Detached first, so that a second call does not attach the handlers twice.
+            UnSubscribe();
             this.tbxValue.ValueChanged += new EventHandler(tbxValue_TextChanged);
             this.cb.SelectionChanged += new SelectionChangedEventHandler(cb_SelectionChanged);
         }

@@ -147,6 +147,8 @@ namespace TouchBasedUI
 
         private void Subscribe()
         {
+            // Detached first, so that a second call does not attach the handlers twice.
+            this.UnSubscribe();
             tbxValue.ValueChanged += new EventHandler(tbxValue_TextChanged);
             cb.SelectionChanged += new SelectionChangedEventHandler(cb_SelectionChanged);
         }
