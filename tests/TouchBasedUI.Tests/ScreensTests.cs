@@ -50,6 +50,9 @@ namespace TouchBasedUI.Tests
             Assert.True(validator.SetText(new string('d', 15) + "\\" + new string('u', 16)));
             Assert.False(validator.SetText(new string('d', 16) + "\\u"));
             Assert.False(validator.SetText("d\\" + new string('u', 17)));
+            // An ID without a domain part is valid as well.
+            Assert.True(validator.SetText("user"));
+            Assert.False(validator.IsNotValid);
         }
 
         [Fact]
@@ -147,6 +150,15 @@ namespace TouchBasedUI.Tests
             // Grey of the pixel: (50 * 77 + 100 * 150 + 200 * 29 + 128) / 256 = 96.
             Assert.True(grey[0] < 200 && grey[0] > 96);
             Assert.True(grey[2] > 50 && grey[2] < 96);
+        }
+
+        [Fact]
+        public void PreferredColoursAdjustEachPixelOfAFlatAreaAlike()
+        {
+            // Two equal 3-byte pixels, full brightness, no hue shift for skin, grass and sky.
+            var pixels = new byte[] { 50, 100, 200, 50, 100, 200 };
+            ImageProcessor.AdjustCMS(pixels, 2, 1, 100, 50, 50, 0, 0, 0);
+            Assert.Equal(pixels.Take(3), pixels.Skip(3));
         }
 
         #endregion
