@@ -44,6 +44,9 @@ namespace TouchBasedUI
         public CPasswordBox()
         {
             sTooltipMessage = "";
+            // The validator holds the real text, so each box gets its own default one instead of
+            // sharing the metadata default.
+            SetCurrentValue(ValidatorProperty, VoidTextValidator.GetInstance());
         }
 
         public string Value
@@ -52,6 +55,14 @@ namespace TouchBasedUI
             set
             {
                 Validator.SetText(value);
+                // Once the template is applied, the mask follows the new text; the handler is
+                // detached so that this is not taken as user input.
+                if (visibleTextBox != null)
+                {
+                    UnSubscribe();
+                    visibleTextBox.Text = new string(pwdChar, Validator.Text.Length);
+                    Subscribe();
+                }
             }
         }
 
