@@ -196,6 +196,7 @@ namespace TouchBasedUI
         {
             CheckValidator();
             ApplyValidatorToTextBoxValue();
+            Value = Validator.Text;
         }
 
         
@@ -262,7 +263,8 @@ namespace TouchBasedUI
             // Set before validating the initial Value, so later Value assignments are coerced.
             templateApplied = true;
 
-            UpdateTextFromDP(Value);
+            // Value takes the accepted text, so a refused initial Value does not stay in it.
+            Value = UpdateTextFromDP(Value);
         }
 
         private void SubscribeTextChanged()
@@ -334,7 +336,8 @@ namespace TouchBasedUI
 
         private void textBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            if (GetText().Length >= Validator.MaxLength)
+            // Typing replaces the selection, so selected characters do not count.
+            if (GetText().Length - textBox.SelectionLength >= Validator.MaxLength)
             {
                 e.Handled = true;
             }
@@ -345,7 +348,7 @@ namespace TouchBasedUI
             // SetToUIFromValidator.
             _textBoxCaretPosition = textBox.SelectionStart;
             // Space is checked here because a TextBox does not raise PreviewTextInput for it.
-            if (GetText().Length >= Validator.MaxLength && e.Key == Key.Space)
+            if (GetText().Length - textBox.SelectionLength >= Validator.MaxLength && e.Key == Key.Space)
             {
                 e.Handled = true;
             }
