@@ -22,7 +22,7 @@ namespace TouchBasedUI
 			DependencyProperty.Register("EcoPosition",
 										typeof (EcoPositions),
 										typeof (EcoTextBlock),
-										new PropertyMetadata(EcoPositions.Right));
+										new PropertyMetadata(EcoPositions.Right, (d, e) => ((EcoTextBlock)d).UpdateEcoPosition()));
 
         public EcoTextBlock()
         {
@@ -56,11 +56,8 @@ namespace TouchBasedUI
         public EcoPositions EcoPosition
 		{
 			get { return (EcoPositions) GetValue(EcoPositionProperty); }
-			// The template changes only through this setter. The property has no change callback,
-			// so bindings, styles and the default Right never swap it.
-			set { SetValue(EcoPositionProperty, value);
-				UpdateEcoPosition();
-			}
+			// The change callback swaps the template, so markup, bindings and styles swap it too.
+			set { SetValue(EcoPositionProperty, value); }
 		}
 
 		public enum EcoPositions { Top, Right }
