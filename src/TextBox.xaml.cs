@@ -54,8 +54,10 @@ namespace TouchBasedUI
                 throw new ArgumentNullException("cnt");
             }
             featureInfo = cnt;
-            // The stored value is not written into the text box here; the text box only takes it
-            // in the batch handler.
+            // The stored value is written into the text box with TextChanged detached, as in the
+            // batch handler, so it starts no batch update.
+            UnSubscribe();
+            tbContent.Text = (string)featureInfo.Value;
             UpdateState();
             Subscribe();
             
@@ -70,13 +72,9 @@ namespace TouchBasedUI
             IsEnabled = !featureInfo.IsDisabled;
             tbName.IsEco = featureInfo.IsEco;
             string msg = aggregator.ConstraintService.GetReasonMessage(featureInfo.Reasons);
-            // An empty message leaves any current tooltip in place; a new one closes the old
-            // bubble before replacing it.
-            if (!Helpers.IsNullOrEmpty(msg))
-            {
-                (ToolTip as Bubble).Safely(tt => tt.IsOpen = false);
-                ToolTip = new  Bubble(msg); 
-            }
+            // A new message closes the old bubble before replacing it; an empty one removes it.
+            (ToolTip as Bubble).Safely(tt => tt.IsOpen = false);
+            ToolTip = Helpers.IsNullOrEmpty(msg) ? null : new Bubble(msg);
         }
 
         /// <summary>
