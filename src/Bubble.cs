@@ -50,17 +50,23 @@ namespace TouchBasedUI
             tooltipOffset = shadowMargin.Left + notchAreaMargin.Left;
 
             Loaded += Bubble_Loaded;
+            Unloaded += Bubble_Unloaded;
             // ActualWidth and ActualHeight are only known after layout, so the position is
             // recomputed on open and again on every size change.
             Opened += (s, e) => SetBubblePosition();
 
             SizeChanged += (s, e) => SetBubblePosition();
+        }
 
-            DependencyPropertyDescriptor tDescriptor = DependencyPropertyDescriptor
-                                                         .FromProperty(Bubble.PlacementTargetProperty,
-                                                                       typeof(Bubble));
-            // Lets the bubble react when its PlacementTarget is changed or cleared.
-            tDescriptor.AddValueChanged(this, Bubble_PlacementTargetChanged);
+        /// <summary>
+        /// Lets the bubble react when its PlacementTarget is changed or cleared, without a
+        /// property descriptor that would keep every bubble alive.
+        /// </summary>
+        protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+            if (e.Property == PlacementTargetProperty)
+                Bubble_PlacementTargetChanged(this, EventArgs.Empty);
         }
 
         public Bubble(object content) : this() { this.Content = content; }
@@ -118,6 +124,19 @@ namespace TouchBasedUI
             Window window = Window.GetWindow(this);
             HwndSource source = PresentationSource.FromVisual(window) as HwndSource;
             source.AddHook(this.WndProc);
+            hookedSource = source;
+        }
+
+        // The hook is removed when the bubble closes, and added again when it opens.
+        private HwndSource hookedSource;
+
+        void Bubble_Unloaded(object sender, RoutedEventArgs e)
+        {
+            if (hookedSource != null)
+            {
+                hookedSource.RemoveHook(this.WndProc);
+                hookedSource = null;
+            }
         }
 
         private IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
