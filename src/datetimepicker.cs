@@ -116,7 +116,8 @@ namespace TouchBasedUI
 		{
 			// While this is set, TimeCmb_SelectionChanged ignores the selections made below.
 			// Otherwise each one would rebuild SelectedDateTime from half-updated combos and
-			// re-enter this method.
+			// re-enter this method. Each combo's handler is removed before it is added, so
+			// repeated calls attach it once.
 			ignoreChange = true;
 
 			var lstItems = new List<MiddayItem>();
@@ -131,6 +132,7 @@ namespace TouchBasedUI
 			{
 				MiddayCmb.SelectedValue = MiddayItem.AM;
 			}
+			MiddayCmb.SelectionChanged -= new SelectionChangedEventHandler(TimeCmb_SelectionChanged);
 			MiddayCmb.SelectionChanged += new SelectionChangedEventHandler(TimeCmb_SelectionChanged);
 
 			var hours = new List<int>();
@@ -142,6 +144,7 @@ namespace TouchBasedUI
 			// "hh" is the 12-hour clock, so hour 0 gives 12 and hour 15 gives 3. The result always
 			// falls within the 1..12 list.
 			HourCmb.SelectedValue = int.Parse(dt.ToString("hh"));
+			HourCmb.SelectionChanged -= new SelectionChangedEventHandler(TimeCmb_SelectionChanged);
 			HourCmb.SelectionChanged += new SelectionChangedEventHandler(TimeCmb_SelectionChanged);
 
 			var minutes = new List<int>();
@@ -151,6 +154,7 @@ namespace TouchBasedUI
 			}
 			MinuteCmb.ItemsSource = minutes;
 			MinuteCmb.SelectedValue = dt.Minute;
+			MinuteCmb.SelectionChanged -= new SelectionChangedEventHandler(TimeCmb_SelectionChanged);
 			MinuteCmb.SelectionChanged += new SelectionChangedEventHandler(TimeCmb_SelectionChanged);
 
 			var seconds = new List<int>();
