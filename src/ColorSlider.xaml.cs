@@ -123,6 +123,7 @@ namespace TouchBasedUI
                 {
                     if (MinValue < 0 && value == "-0")
                     {
+                        isMinus = false;
                         isMinusZero = true;
                         Value = Math.Min(0, MaxValue);
                     }
