@@ -107,6 +107,9 @@ namespace TouchBasedUI
 
             Root = GetTemplateChild("Root") as FrameworkElement;
 
+            // The storyboards are built again for the new thumb and margins.
+            _onStrb = _offStrb = null;
+
             Thumb = GetTemplateChild("Thumb") as FrameworkElement;
             if (Thumb != null)
             {
@@ -141,9 +144,9 @@ namespace TouchBasedUI
         }
 
         /// <summary>
-        /// Moves the thumb with the pointer. Travel is _butWidth plus half the two inner margins:
-        /// width 40 with margins 4 and 4 gives 44. The thumb follows only while the offset is
-        /// strictly between 0 and 44, and the masks flip once it passes 22.
+        /// Moves the thumb with the pointer. Travel is _butWidth plus the two inner margins, the
+        /// same as the on position: width 40 with margins 4 and 4 gives 48. The thumb follows only
+        /// while the offset is strictly between 0 and 48, and the masks flip once it passes 24.
         /// </summary>
         private void DoDrag(System.Windows.Point curPos)
         {
@@ -152,13 +155,13 @@ namespace TouchBasedUI
                 if (IsChecked == true ^ IsRTL)
                 {
                     var dif = _initPos.X - curPos.X;
-                    if (dif > 0 && dif < _butWidth + (_butLeftMargin.Right + _butRightMargin.Left) / 2)
+                    if (dif > 0 && dif < _butWidth + (_butLeftMargin.Right + _butRightMargin.Left))
                     {
-                        Canvas.SetLeft(Thumb, IsRTL ? dif : _butWidth + (_butLeftMargin.Right + _butRightMargin.Left) / 2 - dif);
+                        Canvas.SetLeft(Thumb, IsRTL ? dif : _butWidth + (_butLeftMargin.Right + _butRightMargin.Left) - dif);
                     }
                     // The comparison binds before ^, so in right-to-left layouts IsRTL inverts the
                     // result of the half-way test.
-                    if (dif > (_butWidth + (_butLeftMargin.Right + _butRightMargin.Left) / 2) / 2 ^ IsRTL)
+                    if (dif > (_butWidth + (_butLeftMargin.Right + _butRightMargin.Left)) / 2 ^ IsRTL)
                     {
                         SetMask(false);
                     }
@@ -170,11 +173,11 @@ namespace TouchBasedUI
                 else
                 {
                     var dif = curPos.X - _initPos.X;
-                    if (dif > 0 && dif < _butWidth + (_butLeftMargin.Right + _butRightMargin.Left) / 2)
+                    if (dif > 0 && dif < _butWidth + (_butLeftMargin.Right + _butRightMargin.Left))
                     {
-                        Canvas.SetLeft(Thumb, IsRTL ? _butWidth + (_butLeftMargin.Right + _butRightMargin.Left) / 2 - dif : dif);
+                        Canvas.SetLeft(Thumb, IsRTL ? _butWidth + (_butLeftMargin.Right + _butRightMargin.Left) - dif : dif);
                     }
-                    if (dif > (_butWidth + (_butLeftMargin.Right + _butRightMargin.Left) / 2) / 2 ^ IsRTL)
+                    if (dif > (_butWidth + (_butLeftMargin.Right + _butRightMargin.Left)) / 2 ^ IsRTL)
                     {
                         SetMask(true);
                     }
@@ -194,7 +197,7 @@ namespace TouchBasedUI
             // The sign makes the threshold follow the current side. In left-to-right, an on switch
             // stays on unless dragged left by more than half the travel. An off switch turns on
             // only when dragged more than half the travel to the right. IsRTL inverts the outcome.
-            if (dif > (IsChecked == true ^ IsRTL ? -1 : 1) * (_butWidth + (_butLeftMargin.Right + _butRightMargin.Left) / 2) / 2 ^ IsRTL)
+            if (dif > (IsChecked == true ^ IsRTL ? -1 : 1) * (_butWidth + (_butLeftMargin.Right + _butRightMargin.Left)) / 2 ^ IsRTL)
             {
                 // Capture is released when this drop changed IsChecked or the press outlasted the
                 // timer. A short tap that left the state alone keeps capture, so ToggleButton's
@@ -398,7 +401,13 @@ namespace TouchBasedUI
         {
             if (_subscribed)
             {
+                // The touch is not promoted to a click, so a short tap that left the state alone
+                // toggles here, as a mouse click does.
+                bool tap = !_clickExpired;
+                bool? state = IsChecked;
                 DoDrop(e.GetTouchPoint(null).Position);
+                if (tap && IsChecked == state)
+                    OnClick();
                 this.TouchUp -= Thumb_PreviewTouchUp;
                 this.TouchMove -= Thumb_PreviewTouchMove;
                 _subscribed = false;
