@@ -142,24 +142,26 @@ namespace TouchBasedUI
         /// </summary>
         private void startupContext_OnSyncWithSplashWindow(Common.WINDOWPLACEMENT placement)
         {
+            // The shifts below are in WPF units, so they are scaled to device pixels before they
+            // are taken from the placement.
+            var source = PresentationSource.FromVisual(this);
+            var coef_x = source != null ? source.CompositionTarget.TransformFromDevice.M11 : 1;
+            var coef_y = source != null ? source.CompositionTarget.TransformFromDevice.M22 : 1;
+
             // In RTL the window starts one details-panel width further left, the same shift
             // SetWindowLayout applies.
             if (IsRTL)
             {
                 double pWidth = (double)FindResource("DetailsPanelWidth");
 
-                placement.rcNormalPosition.left -= (int)pWidth;
+                placement.rcNormalPosition.left -= (int)(pWidth / coef_x);
             }
 
-            placement.ptMaxPosition.x -= (int)Margin.Left;
-            placement.ptMaxPosition.y -= (int)Margin.Top;
+            placement.ptMaxPosition.x -= (int)(Margin.Left / coef_x);
+            placement.ptMaxPosition.y -= (int)(Margin.Top / coef_y);
 
-            placement.rcNormalPosition.left -= (int)Margin.Left;
-            placement.rcNormalPosition.top -= (int)Margin.Top;
-
-            var source = PresentationSource.FromVisual(this);
-            var coef_x = source != null ? source.CompositionTarget.TransformFromDevice.M11 : 1;
-            var coef_y = source != null ? source.CompositionTarget.TransformFromDevice.M22 : 1;
+            placement.rcNormalPosition.left -= (int)(Margin.Left / coef_x);
+            placement.rcNormalPosition.top -= (int)(Margin.Top / coef_y);
 
             Left = placement.rcNormalPosition.left * coef_x;
             Top = placement.rcNormalPosition.top * coef_y;
