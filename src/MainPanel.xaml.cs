@@ -328,8 +328,13 @@ namespace TouchBasedUI
 
                 if (favoritesPanel.presetList.SelectedItem != null)
                 {
+                    // There is no container before the list is generated, or for an item
+                    // virtualized out of view.
                     var item = (ListBoxItem)favoritesPanel.presetList.ItemContainerGenerator.ContainerFromIndex(favoritesPanel.presetList.SelectedIndex);
-                    item.Focus();
+                    if (item != null)
+                    {
+                        item.Focus();
+                    }
                 }
             }
         }
