@@ -491,12 +491,13 @@ namespace TouchBasedUI
         private void UserControl_PreviewTouchMove(object sender, TouchEventArgs e)
         {
             var pos = e.GetTouchPoint(this).Position;
-            // Moving more than 10 units on either axis from the touch-down point counts as a drag
-            // and hides the tooltip. For example, a start of (100,100) and a move to (105,112)
+            // Moving more than 10 units on either axis from the touch-down point counts as a drag:
+            // it cancels a pending tooltip and hides an open one. For example, a start of (100,100) and a move to (105,112)
             // gives a Y distance of 12, which hides it.
             if ((Math.Abs(_startPos.X - pos.X) > 10.0)
                 || (Math.Abs(_startPos.Y - pos.Y) > 10.0))
             {
+                ShowToolTipTimer.Stop();
                 HideToolTip();
             }
         }
