@@ -927,6 +927,14 @@ namespace TouchBasedUI
             {
                 TouchDropTimer.Start();
             }
+            else if (!IsDragging && _allowTouchDrag)
+            {
+                // A hold lifted without moving started no drag: panning comes back and the next
+                // touch starts as a scroll again.
+                _scroller.PanningMode = PanningMode.VerticalOnly;
+                _allowTouchDrag = false;
+                _curTouchDev = null;
+            }
         }
 
         /// <summary>
