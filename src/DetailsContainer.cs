@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Threading;
 
 namespace TouchBasedUI
 {
@@ -94,8 +95,9 @@ namespace TouchBasedUI
 			if ((Visible && ScrollableContainer != null) || !Visible)
 			{
 				Visible = true;
-				// An extent of zero means layout has not run yet, so the scroll waits for Loaded.
-				// Only the last requested item is kept.
+				// An extent of zero means layout has not run yet, so the scroll waits for Loaded,
+				// or for the next layout pass when the viewer is already loaded (a panel that was
+				// collapsed). Only the last requested item is kept.
 				if (swWithContainers.ExtentHeight != 0)
 				{
 					double offsetPer = ScrollableContainer.GetRatio(item);
@@ -104,7 +106,15 @@ namespace TouchBasedUI
 				else
 				{
 					ScrollToItem = item;
-					this.swWithContainers.Loaded += swWithContainers_Loaded;
+					this.swWithContainers.Loaded -= swWithContainers_Loaded;
+					if (this.swWithContainers.IsLoaded)
+					{
+						this.Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() => swWithContainers_Loaded(this.swWithContainers, null)));
+					}
+					else
+					{
+						this.swWithContainers.Loaded += swWithContainers_Loaded;
+					}
 				}
 			}
 			else
