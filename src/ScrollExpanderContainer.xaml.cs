@@ -125,9 +125,10 @@ namespace TouchBasedUI
                 {
                     var sum = Items.SkipWhile(el => !object.Equals(el.Key, sender)).Skip(1).Sum(ee => ee.Key.DesiredSize.Height);
 
-                    // Falls back to placing the section's end just above the headers pinned at the
+                    // Falls back to placing the section's end (below the fixed items, the sections
+                    // above, its header and its content) just above the headers pinned at the
                     // bottom.
-                    var displAbove = displ + sum + elmnt.Key.DesiredSize.Height - windowHeight;
+                    var displAbove = FixedItems.Sum(el => el.DesiredSize.Height) + displ + elmnt.Key.DesiredSize.Height + valueHeight + sum - windowHeight;
                     var posNeedToScrollAbove = GetRationForDispl(displAbove);
                     if (posNeedToScrollAbove >= 0 && posNeedToScrollAbove <= 1)
                     {
