@@ -475,7 +475,7 @@ namespace TouchBasedUI
                 }
                 else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftOrientation))
                 {
-                    var headerImages = (FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.OrientationData_wRotate);
+                    var headerImages = (FeatureOptionSetInfo)opts.FirstOrDefault(ee => ee.Type == FeatureOptionType.OrientationData_wRotate);
                     if (headerImages != null)
                     {
 
