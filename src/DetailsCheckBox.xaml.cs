@@ -195,6 +195,11 @@ namespace TouchBasedUI
                 this.ToolTip.As<Bubble>().Safely(tt => tt.IsOpen = false);
                 this.ToolTip = new Bubble(reasonMsg);
             }
+            else
+            {
+                this.ToolTip.As<Bubble>().Safely(tt => tt.IsOpen = false);
+                this.ToolTip = null;
+            }
         }
 
         /// <summary>

@@ -278,12 +278,17 @@ namespace TouchBasedUI
 
             string mesage = aggregator.ConstraintService.GetReasonMessage(scalingMode.Reasons, "");
 
-            // The panel tooltip is replaced only when there is a message. Any open bubble is
-            // closed before its replacement is set.
+            // The panel tooltip is replaced when there is a message and removed when there is
+            // none. Any open bubble is closed first.
             if (!Helpers.IsNullOrEmpty(mesage))
             {
                 (this.ToolTip as Bubble).Safely(tt => tt.IsOpen = false);
                 this.ToolTip = new Bubble(mesage);
+            }
+            else
+            {
+                (this.ToolTip as Bubble).Safely(tt => tt.IsOpen = false);
+                this.ToolTip = null;
             }
         }
 

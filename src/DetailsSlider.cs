@@ -114,6 +114,11 @@ namespace TouchBasedUI
                 (this.ToolTip as Bubble).Safely(tt => tt.IsOpen = false);
                 this.ToolTip = new Bubble(reason);
             }
+            else
+            {
+                (this.ToolTip as Bubble).Safely(tt => tt.IsOpen = false);
+                this.ToolTip = null;
+            }
         }
 
         /// <summary>

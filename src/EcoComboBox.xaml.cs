@@ -89,8 +89,7 @@ namespace TouchBasedUI
 
         /// <summary>
         /// A disabled option disables the whole control. An open restriction bubble is closed
-        /// before it is replaced, so it does not linger. With no message, the previous tooltip
-        /// stays.
+        /// before it is replaced, so it does not linger. With no message, the tooltip is removed.
         /// </summary>
         private void UpdateState()
         {
@@ -101,6 +100,11 @@ namespace TouchBasedUI
                 {
                     Helpers.Safely(Helpers.As<Bubble>(ToolTip), tt => tt.IsOpen = false);
                     ToolTip = new Bubble(message);
+                }
+                else
+                {
+                    Helpers.Safely(Helpers.As<Bubble>(ToolTip), tt => tt.IsOpen = false);
+                    ToolTip = null;
                 }
         }
 

@@ -114,6 +114,11 @@ namespace TouchBasedUI
                 Helpers.Safely(Helpers.As<Bubble>(ToolTip), tt => tt.IsOpen = false);
                 ToolTip = new Bubble(message);
             }
+            else
+            {
+                Helpers.Safely(Helpers.As<Bubble>(ToolTip), tt => tt.IsOpen = false);
+                ToolTip = null;
+            }
         }
 
         /// <summary>

@@ -81,11 +81,16 @@ namespace TouchBasedUI
         {
             IsEnabled = !featureInfo.IsDisabled;
             string msg = aggregator.ConstraintService.GetReasonMessage(featureInfo.Reasons);
-            // An empty message keeps the current tooltip; a new one closes the old bubble first.
+            // An empty message removes the tooltip; a new one closes the old bubble first.
             if (!Helpers.IsNullOrEmpty(msg))
             {
                 (ToolTip as Bubble).Safely(tt => tt.IsOpen = false);
                 ToolTip = new Bubble(msg);
+            }
+            else
+            {
+                (ToolTip as Bubble).Safely(tt => tt.IsOpen = false);
+                ToolTip = null;
             }
         }
 

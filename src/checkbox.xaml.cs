@@ -87,6 +87,11 @@ namespace TouchBasedUI
                 Helpers.As<Bubble>(ToolTip).Safely(tt => tt.IsOpen = false);
                 ToolTip = new Bubble(message);
             }
+            else
+            {
+                Helpers.As<Bubble>(ToolTip).Safely(tt => tt.IsOpen = false);
+                ToolTip = null;
+            }
         }
 
         void BatchUpdate_ValuesUpdated(object sender, ServiceUpdatedEventArgs e)
