@@ -7,7 +7,7 @@ using TouchBasedUI.Common;
 namespace TouchBasedUI
 {
     /// <summary>
-    /// Interaction logic for ComboBox.xaml
+    /// Interaction logic for EcoComboBox.xaml
     /// </summary>
     public partial class EcoComboBox : UserControl
     {
