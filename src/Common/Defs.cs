@@ -432,7 +432,7 @@ namespace TouchBasedUI.Common
             public const string DEF_ATTR_WIDTH = "WIDTH";
             public const string DEF_ATTR_XPOSITION = "XPOSITION";
             public const string DEF_ATTR_YPOSITION = "YPOSITION";
-            public const string DEF_ATTR_PUBLICY = "YRESOLUTION";
+            public const string DEF_ATTR_YRESOLUTION = "YRESOLUTION";
         }
     }
 }
