@@ -203,7 +203,7 @@ namespace TouchBasedUI.Common
         /// empty texts as the driver gives them back.
         /// </summary>
         public static readonly object WatermarkCombo_EditItem = new WatermarkData { wType = ushort.MaxValue };
-        public static readonly object WatermarkCombo_ImageItem = new WatermarkData { wType = 5, szText = string.Empty, szName = string.Empty, szFaceName = string.Empty };
+        public static readonly object WatermarkCombo_ImageItem = new WatermarkData { wType = (ushort)DevModeDef.WatermarkType.WatermarkImage, szText = string.Empty, szName = string.Empty, szFaceName = string.Empty };
 
         /// <summary>
         /// Separates the domain from the user name in a user ID ("domain\user").

@@ -15,11 +15,11 @@ namespace TouchBasedUI.Common
             string value = null;
             if (nupCountId == 0)
             {
-                value = !Object.Equals(orient, Convert.ToUInt16(2)) ? "Down" : "LeftThenRight";
+                value = !Object.Equals(orient, Convert.ToUInt16(DevModeDef.DMORIENT_LANDSCAPE)) ? "Down" : "LeftThenRight";
             }
             else if (nupCountId == Convert.ToUInt16(DevModeDef.NupCount.Pages2))
             {
-                if (Object.Equals(orient, Convert.ToUInt16(1)))
+                if (Object.Equals(orient, Convert.ToUInt16(DevModeDef.DMORIENT_PORTRAIT)))
                 {
                     value = order == Convert.ToUInt16(DevModeDef.NupOrder.OrderLRD) ? "LeftThenRight" : "RightThenLeft";
                 }
@@ -57,12 +57,12 @@ namespace TouchBasedUI.Common
             {
                 orderPageDictionary.Add(
                     (ushort)0,
-                    Object.Equals(orient, Convert.ToUInt16(2)) ? "LeftThenRight" : "Down"
+                    Object.Equals(orient, Convert.ToUInt16(DevModeDef.DMORIENT_LANDSCAPE)) ? "LeftThenRight" : "Down"
                     );
             }
             else if (nupCountId == (ushort)DevModeDef.NupCount.Pages2)
             {
-                if (Object.Equals(orient, Convert.ToUInt16(1)))
+                if (Object.Equals(orient, Convert.ToUInt16(DevModeDef.DMORIENT_PORTRAIT)))
                 {
                     orderPageDictionary.Add(
                         (ushort)DevModeDef.NupOrder.OrderLRD,
@@ -82,7 +82,7 @@ namespace TouchBasedUI.Common
                     // GetStringKeyword returns "Up" for any order except OrderLRD; the list offers
                     // it under this one key, so a lookup by another stored order finds no entry.
                     orderPageDictionary.Add(
-                        (ushort)4,
+                        (ushort)DevModeDef.NupOrder.OrderLRU,
                         "Up"
                         );
                 }
