@@ -474,9 +474,8 @@ namespace TouchBasedUI.Common
 						if (controlInfo != null)
 							control = controlInfo.CapType;
 
-						string controlId = controlInfo != null ? controlInfo.LabelControlId : null;
 						// Value 2 picks Landscape and any other value Portrait.
-						var item = Convert.ToInt32(value) == 2 ? "Landscape" : "Portrait";
+						var item = Convert.ToInt32(value) == DevModeDef.DMORIENT_LANDSCAPE ? "Landscape" : "Portrait";
 
 						var fetureDescriptor = new FeatureService.FeatureDescriptor(this.featureHandler, control);
 						var controlDescriptor = fetureDescriptor.GetControlDesc(item);
@@ -497,8 +496,7 @@ namespace TouchBasedUI.Common
 						if (controlInfo != null)
 							control = controlInfo.CapType;
 
-						string controlId = controlInfo != null ? controlInfo.LabelControlId : null;
-						var item = Convert.ToInt32(value) == 1 ? "Color" : "Grayscale";
+						var item = Convert.ToInt32(value) == (int)DevModeDef.ColorMode.Color ? "Color" : "Grayscale";
 
 						var fetureDescriptor = new FeatureService.FeatureDescriptor(this.featureHandler, control);
 						var controlDescriptor = fetureDescriptor.GetControlDesc(item);
@@ -570,8 +568,8 @@ namespace TouchBasedUI.Common
 			{
 				var assembly = Assembly.GetEntryAssembly();
 				driverVersion = assembly.GetName().Version.ToString();
-				var rtAttr = Helpers.RetrieveLinkerTimestamp(assembly.Location);
-				buildDate = rtAttr.ToString("yyyy.MM.dd");
+				var linkTime = Helpers.RetrieveLinkerTimestamp(assembly.Location);
+				buildDate = linkTime.ToString("yyyy.MM.dd");
 			}
 			else
 			{	
@@ -584,21 +582,20 @@ namespace TouchBasedUI.Common
 			var printerType = this.GetLocalizedString(this.featureHandler.GetCapabilityName(CapabilityType.ftAboutLogo),
 			                                          this.featureHandler.GetCapabilityAttribute(
 				                                          CapabilityType.ftAboutLogo, "PRINTERTYPE"));
-			var aboutLogoInfo = new AboutLogoInfo(descPrinterModel.Text, descOemName.Text,
-			                                      driverVersion,
-			                                      descAboutCopyright.Text, buildDate, printerType, null);
-			return aboutLogoInfo;
+			return new AboutLogoInfo(descPrinterModel.Text, descOemName.Text,
+			                         driverVersion,
+			                         descAboutCopyright.Text, buildDate, printerType, null);
 		}
 
 		public AfonPassworEnterStrings GetAfonPassworEnterStrings()
 		{
 			// All texts come from the eco feature. The button title reuses the dialog title.
 			AfonPassworEnterStrings res = new AfonPassworEnterStrings();
-			var tmpFeature = new FeatureService.FeatureDescriptor(this.featureHandler, CapabilityType.ftEco);
-			var controlDescriptor = tmpFeature.GetControlDesc("PasswordDialog");
+			var featureDescriptor = new FeatureService.FeatureDescriptor(this.featureHandler, CapabilityType.ftEco);
+			var controlDescriptor = featureDescriptor.GetControlDesc("PasswordDialog");
 			res.Title = controlDescriptor.Text;
 
-			controlDescriptor = tmpFeature.GetControlDesc("PasswordDialogGroup");
+			controlDescriptor = featureDescriptor.GetControlDesc("PasswordDialogGroup");
 			res.Label = controlDescriptor.Text;
 
 			res.PwdLengthErrorTitle = this.GetLocalizedMessage(CapabilityType.ftEco, "PasswordDialogMessageTitle");
@@ -606,7 +603,7 @@ namespace TouchBasedUI.Common
 			res.PwdWrongErrorTitle = this.GetLocalizedMessage(CapabilityType.ftEco, "WrongPasswordDialogMessageTitle");
 			res.PwdWrongErrorMessage = this.GetLocalizedMessage(CapabilityType.ftEco, "WrongPasswordDialogMessageText");
 
-			controlDescriptor = tmpFeature.GetControlDesc("PasswordButton");
+			controlDescriptor = featureDescriptor.GetControlDesc("PasswordButton");
 			res.PwdBtnText = controlDescriptor.Text;
 			res.PwdBtnTitle = res.Title;
 
@@ -629,16 +626,16 @@ namespace TouchBasedUI.Common
 			// config item. The promo label and link are both resolved from that code.
 			var currentServiceFneCodeString =
 				this.featureHandler.GetCapabilityItemAttribute(fetureDescriptor.Type, srvModelString, value);
-			string currentServiceFneCodeString2 =
+			string currentServiceKeyword =
 				this.featureHandler.GetCapabilityItemKeyword(fetureDescriptor.Type,
 				                                             string.Format("{0}={1}", value, currentServiceFneCodeString));
 			const string url = "URL";
-			string url2 = this.featureHandler.GetCapabilityItemAttribute(fetureDescriptor.Type,
-			                                                             string.Format("{0}={1}", value,
-			                                                                            currentServiceFneCodeString), url);
-			promoWebLink = promoLabelString = this.GetLocalizedString(fetureDescriptor.Name, url2);
+			string urlId = this.featureHandler.GetCapabilityItemAttribute(fetureDescriptor.Type,
+			                                                              string.Format("{0}={1}", value,
+			                                                                             currentServiceFneCodeString), url);
+			promoWebLink = promoLabelString = this.GetLocalizedString(fetureDescriptor.Name, urlId);
 			promoLabelString = this.featureHandler.GetLocalizedString(this.featureHandler.GetCapabilityName(CapabilityType.ftAboutService),
-			                                                          currentServiceFneCodeString2);
+			                                                          currentServiceKeyword);
 			{
 				// The buy-supplies link replaces the URL from the table only when a current code
 				// exists and the link is not empty.
@@ -687,7 +684,7 @@ namespace TouchBasedUI.Common
     			string res = string.Empty;
     			var ctPasswordRestriction = DataToOptionMapping.GetCapabilityType(type);
     
-    			var tmpFeature = new FeatureService.FeatureDescriptor(this.featureHandler, ctPasswordRestriction);
+    			var featureDescriptor = new FeatureService.FeatureDescriptor(this.featureHandler, ctPasswordRestriction);
     			// For job accounting, the Alt keys mean a fixed length. For example, digits with
     			// an interval give "PasswordInfoStaticDigit".
     			if (ctPasswordRestriction == CapabilityType.ftJobAccounting)
@@ -709,8 +706,8 @@ namespace TouchBasedUI.Common
     				}
     
     
-    				var fetureDescriptor = tmpFeature.GetControlDesc(keyword);
-    				res = fetureDescriptor.Text;
+    				var controlDescriptor = featureDescriptor.GetControlDesc(keyword);
+    				res = controlDescriptor.Text;
     			}
     			else if (ctPasswordRestriction == CapabilityType.ftPrintMode)
     			{
@@ -731,8 +728,8 @@ namespace TouchBasedUI.Common
     						          : "PasswordInfoStatic";
     				}
     
-    				var fetureDescriptor = tmpFeature.GetControlDesc(keyword);
-    				res = fetureDescriptor.Text;
+    				var controlDescriptor = featureDescriptor.GetControlDesc(keyword);
+    				res = controlDescriptor.Text;
     			}
     
     			// Other capabilities leave res as the empty string, which is still passed through
@@ -897,7 +894,7 @@ namespace TouchBasedUI.Common
 			string messageTextAlphanumeric;
 			string messageTextDigit;
 			string messageTitleAlphanumericExtended;
-			string messageTitle_;
+			string messageTitleAlphanumeric;
 			string messageTitleDigit;
 
 			string messageTextAlphanumericExtendedAlt;
@@ -916,7 +913,7 @@ namespace TouchBasedUI.Common
 				messageTextAlphanumeric = "MessageText";
 				messageTextDigit = "MessageTextDigit";
 				messageTitleAlphanumericExtended = "MessageTitleAlphanumericExtended";
-				messageTitle_ = "MessageTitle";
+				messageTitleAlphanumeric = "MessageTitle";
 				messageTitleDigit = "MessageTitleDigit";
 
 				messageTextAlphanumericExtendedAlt = "MessageTextAlphanumericExtendedAlt";
@@ -932,7 +929,7 @@ namespace TouchBasedUI.Common
 				messageTextAlphanumeric = "MessageText2Alphanumeric";
 				messageTextDigit = "MessageText2";
 				messageTitleAlphanumericExtended = "MessageTitle";
-				messageTitle_ = "MessageTitle";
+				messageTitleAlphanumeric = "MessageTitle";
 				messageTitleDigit = "MessageTitle";
 
 				messageTextAlphanumericExtendedAlt = "MessageTextAlphanumericExtended";
@@ -954,7 +951,7 @@ namespace TouchBasedUI.Common
 				messageTitle = mIsPasswordAlphanumeric
 					                ? (mAlphanumericExtended
 						                   ? this.GetLocalizedMessage(featureID, messageTitleAlphanumericExtended)
-						                   : this.GetLocalizedMessage(featureID, messageTitle_))
+						                   : this.GetLocalizedMessage(featureID, messageTitleAlphanumeric))
 					                : this.GetLocalizedMessage(featureID, messageTitleDigit);
 			}
 			else if (mPasswordLengthMax == mPasswordLengthMin)
@@ -1062,8 +1059,8 @@ namespace TouchBasedUI.Common
 
 			// Messages take two steps: the message table yields a keyword, which is then localized
 			// from the string table of the same feature.
-			var temp = featureHandler.GetMessageString(featureID, keyword);
-			return GetLocalizedString(featureID, temp);
+			var messageId = featureHandler.GetMessageString(featureID, keyword);
+			return GetLocalizedString(featureID, messageId);
 		}
 
 
@@ -1072,9 +1069,9 @@ namespace TouchBasedUI.Common
 			if (featureHandler == null)
 				return keyword;
 
-			var temp =
+			var messageId =
 				featureHandler.GetMessageString(this.featureHandler.GetCapabilityName(capType), keyword);
-			return GetLocalizedString(this.featureHandler.GetCapabilityName(capType), temp);
+			return GetLocalizedString(this.featureHandler.GetCapabilityName(capType), messageId);
 		}
 
 		public string GetStringForValue(FeatureOptionType type, object val)
@@ -1118,8 +1115,8 @@ namespace TouchBasedUI.Common
 					// The unboxing cast requires every value to be a boxed ushort; any other type
 					// throws InvalidCastException. strs lines up with vals by index.
 					var data = vals.Select(val => (ushort) val).ToArray();
-					var type0 = DataToOptionMapping.GetCapabilityType(FeatureOptionType.PaperSizeData_wPaperSize);
-					var strs = this.featureHandler.GetCapabilityStrings(type0, data);
+					var paperSizeCapability = DataToOptionMapping.GetCapabilityType(FeatureOptionType.PaperSizeData_wPaperSize);
+					var strs = this.featureHandler.GetCapabilityStrings(paperSizeCapability, data);
 					var custDictNames =
 						this.featureHandler.GetCustomPapers(false).Union(this.featureHandler.GetCustomDevicePapers()).GroupBy(itm => (object) itm.wPaperSize).ToDictionary(
 							group => group.Key, group => group.First());
@@ -1144,7 +1141,7 @@ namespace TouchBasedUI.Common
 
 						if (string.IsNullOrEmpty(item))
 						{
-							item = custDictNames.FindObject(t.val).Safely(data1 => data1.szFormName);
+							item = custDictNames.FindObject(t.val).Safely(paper => paper.szFormName);
 						}
 						return item;
 					});
@@ -1180,9 +1177,8 @@ namespace TouchBasedUI.Common
 					// Value 2 is labelled Landscape; every other value falls back to Portrait.
 					res = vals.GroupBy(val => val, val =>
 					{
-						var item = this.GetControlLocalizedString(CapabilityType.ftOrientation,
-						                                          Convert.ToInt32(val) == 2 ? "Landscape" : "Portrait");
-						return item;
+						return this.GetControlLocalizedString(CapabilityType.ftOrientation,
+						                                      Convert.ToInt32(val) == DevModeDef.DMORIENT_LANDSCAPE ? "Landscape" : "Portrait");
 					}).ToDictionary(group => group.Key, group => group.First());
 				}
 					break;
@@ -1192,9 +1188,8 @@ namespace TouchBasedUI.Common
 					// boxed ushort throws.
 					res = vals.ToDictionary(val => val, val =>
 					{
-						var item = this.GetControlLocalizedString(CapabilityType.ftPreviewLayout,
-						                                          Equals((ushort)val, (ushort)0) ? "Metric" : "Inch");
-						return item;
+						return this.GetControlLocalizedString(CapabilityType.ftPreviewLayout,
+						                                      Equals((ushort)val, (ushort)0) ? "Metric" : "Inch");
 					});
 				}
 					break;
@@ -1215,13 +1210,13 @@ namespace TouchBasedUI.Common
 								if (val == null)
 									return null;
 
-								var ChangedToWrong = val as ushort?;
-								if (ChangedToWrong == null)
+								var number = val as ushort?;
+								if (number == null)
 									return null;
 
 			                    // ItemIds is keyed by the raw option value. For example, layout
 			                    // mode 3 looks up "BookletPrinting" under the items control id.
-			                    var itemId = controlInfo.ItemIds.FindObject((ushort) ChangedToWrong);
+			                    var itemId = controlInfo.ItemIds.FindObject((ushort) number);
 			                    return this.GetItemLocalizedString(capType, controlInfo.ItemsControlId, itemId);
 
 		                    });
@@ -1273,8 +1268,8 @@ namespace TouchBasedUI.Common
 								{
 									// The work-around to make the localization properly.
 									string featureName = this.featureHandler.GetCapabilityName(ct);
-									res = res.ToDictionary(t => t.Key,
-															temp => GetLocalizedString(featureName, temp.Value));
+									res = res.ToDictionary(pair => pair.Key,
+															pair => GetLocalizedString(featureName, pair.Value));
 								}
 
 								if (res.Values.All(str => str != null))
@@ -1304,17 +1299,17 @@ namespace TouchBasedUI.Common
 
 			nint featureRef = featureHandler.GetFeature(capType);
 			// A null controlId means the feature's own name is used as the keyword.
-			string temp = (controlId == null) ? featureHandler.GetName(featureRef) : featureHandler.GetKeyword(featureHandler.GetControl(featureRef, controlId));
+			string keyword = (controlId == null) ? featureHandler.GetName(featureRef) : featureHandler.GetKeyword(featureHandler.GetControl(featureRef, controlId));
 			
 			// Fallback order: localized text, then the raw keyword, then the capability name when
 			// no keyword is found.
-			if (!string.IsNullOrEmpty(temp))
+			if (!string.IsNullOrEmpty(keyword))
 			{
-				var lstr = GetLocalizedString(featureHandler.GetCapabilityName(capType), temp);
-				if (!string.IsNullOrEmpty(lstr))
-					return lstr;
+				var localized = GetLocalizedString(featureHandler.GetCapabilityName(capType), keyword);
+				if (!string.IsNullOrEmpty(localized))
+					return localized;
 
-				return temp;
+				return keyword;
 			}
 
 			return featureHandler.GetCapabilityName(capType);
@@ -1326,14 +1321,14 @@ namespace TouchBasedUI.Common
 				return itemId;
 
 			// With no controlId, the item id itself is used as the keyword to localize.
-			string temp = controlId != null ? featureHandler.GetKeyword(capType, controlId, itemId) : itemId;
-			if (!string.IsNullOrEmpty(temp))
+			string keyword = controlId != null ? featureHandler.GetKeyword(capType, controlId, itemId) : itemId;
+			if (!string.IsNullOrEmpty(keyword))
 			{
-				var lstr = GetLocalizedString(featureHandler.GetCapabilityName(capType), temp);
-				if (!string.IsNullOrEmpty(lstr))
-					return lstr;
+				var localized = GetLocalizedString(featureHandler.GetCapabilityName(capType), keyword);
+				if (!string.IsNullOrEmpty(localized))
+					return localized;
 
-				return temp;
+				return keyword;
 			}
 
 			// Returns the item id when the driver has no keyword, so callers get the id rather
@@ -1351,11 +1346,11 @@ namespace TouchBasedUI.Common
 			var res = new Dictionary<object, string>(vals.Count);
 			foreach (var val in vals)
 			{
-				var fref = featureHandler.GetFeature(CapabilityType.ftJobAccounting);
+				var featureRef = featureHandler.GetFeature(CapabilityType.ftJobAccounting);
 				// Only a boxed ushort 0 counts as personal. A boxed int 0 does not compare equal,
 				// so it, like every other value, gets the group text. Duplicate values throw on
 				// Add.
-				var keyword = featureHandler.GetKeyword(featureHandler.GetControl(fref, Equals(val, (ushort)0) ? "PersonalRadio" : "GroupRadio"));
+				var keyword = featureHandler.GetKeyword(featureHandler.GetControl(featureRef, Equals(val, (ushort)0) ? "PersonalRadio" : "GroupRadio"));
 				res.Add(val, this.featureHandler.GetLocalizedString(featureName, keyword));
 			}
 
@@ -1367,12 +1362,11 @@ namespace TouchBasedUI.Common
 			if (vals == null)
 				throw new ArgumentNullException("vals");
 
-			var res = ConvertToStrings(vals, new Dictionary<ushort, string>
+			return ConvertToStrings(vals, new Dictionary<ushort, string>
 										{
 											{0, "All pages"},
 											{1, "Divide in to Sets"}
 										});
-			return res;
 		}
 
 		private static Dictionary<object, string> ConvertToStrings(IEnumerable<object> vals,
@@ -1395,10 +1389,10 @@ namespace TouchBasedUI.Common
 			{
 				switch ((ushort) val)
 				{
-					case 2:
+					case DevModeDef.DMORIENT_LANDSCAPE:
 						res.Add(val, "Landscape");
 						break;
-					case 1:
+					case DevModeDef.DMORIENT_PORTRAIT:
 						res.Add(val, "Portrait");
 						break;
 					default:
