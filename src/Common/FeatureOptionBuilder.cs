@@ -12,7 +12,7 @@ namespace TouchBasedUI.Common
     internal class FeatureOptionBuilder
     {
         private FeatureHandlerService service;
-        private FeatureService FEatureService;
+        private FeatureService featureService;
 
         private List<CapabilityType> createdFeatures = new List<CapabilityType>();
 
@@ -24,7 +24,7 @@ namespace TouchBasedUI.Common
             if (fService == null) { throw new ArgumentNullException("fService"); }
 
             this.service = service;
-            this.FEatureService = fService;
+            this.featureService = fService;
         }
 
         /// <summary>
@@ -181,7 +181,7 @@ namespace TouchBasedUI.Common
 
             // Runs once per option after the switch, so every builder's output gets its state from
             // devMode, mapped options included. An empty list is returned unchanged.
-            options.ForEach(el => FEatureService.UpdateOptionState(devMode, el));
+            options.ForEach(el => featureService.UpdateOptionState(devMode, el));
 
             return options;
         }
@@ -307,7 +307,7 @@ namespace TouchBasedUI.Common
             opt2.SetValue(data.bGlossy);
             // The glossy option is always in the list; only its visibility follows
             // ctGlossyPrinting.
-            opt2.IsVisible = FEatureService.IsCapabilityEnabled(CapabilityType.ctGlossyPrinting);
+            opt2.IsVisible = featureService.IsCapabilityEnabled(CapabilityType.ctGlossyPrinting);
             opts.Add(opt2);
 
             return opts;
@@ -347,11 +347,9 @@ namespace TouchBasedUI.Common
             // and custom papers are appended after them. Union removes repeats between those two
             // lists, and Distinct below removes entries that repeat a driver size.
             List<object> fieldItemsPaperSize = service.GetSetForOption(CapabilityType.ftPaperSize).Select(el => (Object)el).ToList();
-            var langService = new LangService(service);
-
             // Combine two sets fieldItemsPaperSize,fieldItemsCustomPaper
 
-            fieldItemsPaperSize.AddRange(FEatureService.GetPaperSizes().Select(itm => itm.wPaperSize)
+            fieldItemsPaperSize.AddRange(featureService.GetPaperSizes().Select(itm => itm.wPaperSize)
                 .Union(service.GetCustomDevicePapers().Select(itm => itm.wPaperSize)).Cast<object>());
             // Remove all duplicates
             fieldItemsPaperSize = fieldItemsPaperSize.Distinct().ToList();
@@ -501,9 +499,9 @@ namespace TouchBasedUI.Common
 
             IEnumerable<object> set2 = service.GetSetForOption(CapabilityType.ftPrintMode).Select(el => (Object)el).ToList();
             FeatureOptionSetInfo opt2 = new FeatureOptionSetInfo(FeatureOptionType.PrintModeData_wHoldMode, set2);
-            // The cast boxes the current value as a UInt16, the same type as the entries from
+            // The current value is boxed as a UInt16, the same type as the entries from
             // GetSetForOption. Boxed values of different integer types never compare equal.
-            opt2.SetValue((Object)(UInt16)data.wHoldMode);
+            opt2.SetValue(data.wHoldMode);
             opts.Add(opt2);
 
 
@@ -523,7 +521,7 @@ namespace TouchBasedUI.Common
 
             var confirm = String.Equals(service.GetCapabilityAttribute(CapabilityType.ftPrintMode, "CONFIRMPRINT")
                 , "TRUE", StringComparison.OrdinalIgnoreCase);
-            set = new List<object> { (UInt16)1, (UInt16)0 }; ;
+            set = new List<object> { (UInt16)1, (UInt16)0 };
             FeatureOptionSetInfo opt6 = new FeatureOptionSetInfo(FeatureOptionType.PrintModeData_wConfirm, set);
             opt6.SetValue(data.wConfirm);
             // Shown only when CONFIRMPRINT is TRUE, ignoring case. A missing attribute hides it.
@@ -553,7 +551,7 @@ namespace TouchBasedUI.Common
             opt2.SetValue(data.szUserId);
             opts.Add(opt2);
 
-            JobAccountingConfirmationType confirmType = FEatureService.GetJobAccountingConfirmationType();
+            JobAccountingConfirmationType confirmType = featureService.GetJobAccountingConfirmationType();
             // The choice list depends on the confirmation type. ctConfirmAndForColorSupport gives
             // {1, 2, 0} and ctConfirmForColorOnlySupport gives {2, 0}. Anything else, ctNotSupport
             // included, gives {1, 0}.
@@ -763,9 +761,9 @@ namespace TouchBasedUI.Common
             UInt16 data = (UInt16)o;
 
             // Fixed to 0 to 3 whatever the driver reports.
-            IEnumerable<object> yesNoSet = new List<UInt16> { 0, 1, 2, 3 }.Select(el => (Object)el);
+            IEnumerable<object> set = new List<UInt16> { 0, 1, 2, 3 }.Select(el => (Object)el);
 
-            var opt = new FeatureOptionSetInfo(FeatureOptionType.RasterCompression, yesNoSet);
+            var opt = new FeatureOptionSetInfo(FeatureOptionType.RasterCompression, set);
             opt.SetValue(data);
             opts.Add(opt);
 
@@ -783,7 +781,6 @@ namespace TouchBasedUI.Common
         {
             List<FeatureOptionInfo> opts = new List<FeatureOptionInfo>(1);
             WatermarkData currentData = (WatermarkData)o;
-            var langService = new LangService(service);
 
             List<Object> avlWatermarks = new List<Object>();
             // Read from service.DefaultDevMode, not from the devMode passed to GetFeatureOptions.
@@ -791,7 +788,7 @@ namespace TouchBasedUI.Common
                 GetFeatureData<WatermarkData>(CapabilityType.ftWaterMark);
 
             avlWatermarks.Add(fromDm);
-            avlWatermarks.AddRange(FEatureService.GetWatermarks().Cast<Object>());
+            avlWatermarks.AddRange(featureService.GetWatermarks().Cast<Object>());
             // Distinct keeps the first occurrence, so the default-devmode watermark stays at
             // position 0 even when the service list holds an equal entry.
             avlWatermarks = avlWatermarks.Distinct().ToList();
@@ -814,12 +811,12 @@ namespace TouchBasedUI.Common
             else
             {
                 //Re-assign charset from old-one to new one, ie attribute only changed
-                var tmp = (WatermarkData)avlWatermarks[index];
+                var matched = (WatermarkData)avlWatermarks[index];
                 // The matched entry takes the charset of the current data and is written back into
                 // the list. The selected entry then carries the current charset rather than the
                 // stored one.
-                tmp.wCharset = currentData.wCharset;
-                avlWatermarks[index] = tmp;
+                matched.wCharset = currentData.wCharset;
+                avlWatermarks[index] = matched;
             }
 
 
@@ -846,9 +843,9 @@ namespace TouchBasedUI.Common
 
             // The header/footer button is added only when ctHeaderFooter is enabled, looked up by
             // feature name. It carries the current header/footer data, not watermark data.
-            if (FEatureService.IsCapabilityEnabled(((IFeatureService)FEatureService).GetFeatureName(CapabilityType.ctHeaderFooter)))
+            if (featureService.IsCapabilityEnabled(featureService.GetFeatureName(CapabilityType.ctHeaderFooter)))
             {
-                HeaderFooterData headerFooter = FEatureService.GetFeatureData_Current<HeaderFooterData>(CapabilityType.ctHeaderFooter);
+                HeaderFooterData headerFooter = featureService.GetFeatureData_Current<HeaderFooterData>(CapabilityType.ctHeaderFooter);
                 var opt2 = new FeatureOptionInfo(FeatureOptionType.FooterHeaderButton);
                 opt2.SetValue(headerFooter);
                 opts.Add(opt2);
@@ -874,17 +871,17 @@ namespace TouchBasedUI.Common
         {
             List<FeatureOptionInfo> opts = new List<FeatureOptionInfo>(1);
             UInt16 data = (UInt16)o;
-            String str = service.GetCapabilityAttribute(CapabilityType.ftEcoPreview, "FPPT");
+            String fppt = service.GetCapabilityAttribute(CapabilityType.ftEcoPreview, "FPPT");
 
             // Example: FPPT TRUE, ignoring case, gives {0, 2}; any other or missing value gives
             // {0, 1}. The set always has exactly two entries.
-            UInt16 before = 1;
-            if (String.Equals(str, "TRUE", StringComparison.OrdinalIgnoreCase))
+            UInt16 previewType = 1;
+            if (String.Equals(fppt, "TRUE", StringComparison.OrdinalIgnoreCase))
             {
-                before = 2;
+                previewType = 2;
             }
 
-            List<UInt16> listItems = new List<UInt16> { 0, before };
+            List<UInt16> listItems = new List<UInt16> { 0, previewType };
             IEnumerable<object> set = listItems.Select(el => (Object)el);
             FeatureOptionSetInfo opt = new FeatureOptionSetInfo(FeatureOptionType.EcoPreview, set);
             opt.SetValue(data);
@@ -993,7 +990,7 @@ namespace TouchBasedUI.Common
             // Fit-to-page sizes start from the driver's paper-size set and are passed through
             // UpdateSetForScalingPaperSize before use.
             List<ushort> set = service.GetSetForOption(CapabilityType.ftPaperSize);
-            set = FEatureService.UpdateSetForScalingPaperSize(set);
+            set = featureService.UpdateSetForScalingPaperSize(set);
             List<object> fieldItems = new List<Object>(set.Count);
             fieldItems.AddRange(set.Select(el => (Object)el));
 
@@ -1009,17 +1006,17 @@ namespace TouchBasedUI.Common
 
             // The minimum ratio is 25 when MINRATIO is missing or empty. The maximum stays 400
             // whatever the attributes say.
-            ushort min = 25;
-            string str1 = service.GetCapabilityAttribute(CapabilityType.ftScaling, "MINRATIO");
-            if (!String.IsNullOrEmpty(str1))
+            ushort min = (ushort)DevModeDef.ScalePercent.PercentMin;
+            string minRatio = service.GetCapabilityAttribute(CapabilityType.ftScaling, "MINRATIO");
+            if (!String.IsNullOrEmpty(minRatio))
             {
                 // Convert.ToUInt16 with base 10 throws FormatException on non-numeric text and
                 // OverflowException outside 0 to 65535. This differs from the TryParse fallbacks
                 // used for copies and layout.
-                min = Convert.ToUInt16(str1, 10);
+                min = Convert.ToUInt16(minRatio, 10);
             }
 
-            FeatureOptionIntRangeInfo opt3 = new FeatureOptionIntRangeInfo(FeatureOptionType.ScalingData_wERRatio, min, 400);
+            FeatureOptionIntRangeInfo opt3 = new FeatureOptionIntRangeInfo(FeatureOptionType.ScalingData_wERRatio, min, (int)DevModeDef.ScalePercent.PercentMax);
             opt3.SetValue(data.wERRatio);
             opts.Add(opt3);
 
@@ -1030,13 +1027,13 @@ namespace TouchBasedUI.Common
             List<FeatureOptionInfo> opts = new List<FeatureOptionInfo>(1);
             LayoutData data = (LayoutData)o;
 
-            bool duplexEnabled = FEatureService.IsCapabilityEnabled(CapabilityType.ftDuplex);
+            bool duplexEnabled = featureService.IsCapabilityEnabled(CapabilityType.ftDuplex);
 
             // Booklet mode needs three things: PREBOOKLET not FALSE (a missing attribute passes),
             // duplex enabled, and ftBookletFinishing enabled.
             bool boockletEnabled = !String.Equals(service.GetCapabilityAttribute(CapabilityType.ctNupBorder, "PREBOOKLET"),
                 "FALSE", StringComparison.OrdinalIgnoreCase) && duplexEnabled;
-            boockletEnabled = FEatureService.IsCapabilityEnabled(CapabilityType.ftBookletFinishing) && boockletEnabled;
+            boockletEnabled = featureService.IsCapabilityEnabled(CapabilityType.ftBookletFinishing) && boockletEnabled;
 
             // Modes 0 to 2 are always offered, 3 needs duplex and 4 needs booklet. With duplex off
             // the list is {0, 1, 2} whatever the booklet settings.
@@ -1049,68 +1046,68 @@ namespace TouchBasedUI.Common
             {
                 layoutSourceData.Add(4);
             }
-            var fieldItems = layoutSourceData.Select(el => (Object)el);
-            FeatureOptionSetInfo opt = new FeatureOptionSetInfo(FeatureOptionType.LayoutData_wLayoutMode, fieldItems);
+            var layoutModes = layoutSourceData.Select(el => (Object)el);
+            FeatureOptionSetInfo opt = new FeatureOptionSetInfo(FeatureOptionType.LayoutData_wLayoutMode, layoutModes);
             opt.SetValue(data.wLayoutMode);
             opts.Add(opt);
 
-            var fieldItems2 = new List<UInt16> { 0, 1, 2, 3, 4, 5 }.Select(el => (Object)el);
-            FeatureOptionSetInfo opt2 = new FeatureOptionSetInfo(FeatureOptionType.LayoutData_wNupCount, fieldItems2);
+            var nupCounts = new List<UInt16> { 0, 1, 2, 3, 4, 5 }.Select(el => (Object)el);
+            FeatureOptionSetInfo opt2 = new FeatureOptionSetInfo(FeatureOptionType.LayoutData_wNupCount, nupCounts);
             opt2.SetValue(data.wNupCount);
             opts.Add(opt2);
 
             // Shares the N-up count set with wNupCount. The two layout options below also share
             // one set.
-            FeatureOptionSetInfo opt3 = new FeatureOptionSetInfo(FeatureOptionType.LayoutData_wBookletNupCount, fieldItems2);
+            FeatureOptionSetInfo opt3 = new FeatureOptionSetInfo(FeatureOptionType.LayoutData_wBookletNupCount, nupCounts);
             opt3.SetValue(data.wBookletNupCount);
             opts.Add(opt3);
 
-            var fieldItems3 = new List<UInt16> { 0, 4, 2, 3, 1 }.Select(el => (Object)el);
-            FeatureOptionSetInfo opt4 = new FeatureOptionSetInfo(FeatureOptionType.LayoutData_wBookletNupLayout, fieldItems3);
+            var nupLayouts = new List<UInt16> { 0, 4, 2, 3, 1 }.Select(el => (Object)el);
+            FeatureOptionSetInfo opt4 = new FeatureOptionSetInfo(FeatureOptionType.LayoutData_wBookletNupLayout, nupLayouts);
             opt4.SetValue(data.wBookletNupLayout);
             opts.Add(opt4);
 
-            FeatureOptionSetInfo opt44 = new FeatureOptionSetInfo(FeatureOptionType.LayoutData_wNupLayout, fieldItems3);
+            FeatureOptionSetInfo opt44 = new FeatureOptionSetInfo(FeatureOptionType.LayoutData_wNupLayout, nupLayouts);
             opt44.SetValue(data.wNupLayout);
             opts.Add(opt44);
 
-            IEnumerable<object> fieldItems5 = service.GetSetForOption(CapabilityType.ctNupBorder).Select(el => (Object)el);
-            FeatureOptionSetInfo opt5 = new FeatureOptionSetInfo(FeatureOptionType.LayoutData_wNupBorder, fieldItems5);
+            IEnumerable<object> nupBorders = service.GetSetForOption(CapabilityType.ctNupBorder).Select(el => (Object)el);
+            FeatureOptionSetInfo opt5 = new FeatureOptionSetInfo(FeatureOptionType.LayoutData_wNupBorder, nupBorders);
             // The single border option shows the booklet border when wLayoutMode is 3 and the
             // normal border otherwise.
-            opt5.SetValue(data.wLayoutMode == 3 ? data.wBookletNupBorder : data.wNupBorder);
+            opt5.SetValue(data.wLayoutMode == (ushort)DevModeDef.LayoutMode.LayoutBooklet ? data.wBookletNupBorder : data.wNupBorder);
             opts.Add(opt5);
 
-            IEnumerable<object> fieldItems4 = new List<UInt16> { 1, 2, 3 }.Select(el => (Object)el);
-            FeatureOptionSetInfo opt6 = new FeatureOptionSetInfo(FeatureOptionType.LayoutData_wPosterCount, fieldItems4);
+            IEnumerable<object> posterCounts = new List<UInt16> { 1, 2, 3 }.Select(el => (Object)el);
+            FeatureOptionSetInfo opt6 = new FeatureOptionSetInfo(FeatureOptionType.LayoutData_wPosterCount, posterCounts);
             opt6.SetValue(data.wPosterCount);
             opts.Add(opt6);
 
             // The overlap range is fixed at 0 to 254.
-            FeatureOptionIntRangeInfo opt61 = new FeatureOptionIntRangeInfo(FeatureOptionType.LayoutData_wPosterOverlap, 0, 254);
+            FeatureOptionIntRangeInfo opt61 = new FeatureOptionIntRangeInfo(FeatureOptionType.LayoutData_wPosterOverlap, (int)DevModeDef.PosterOverlap.PosterOverlapMin, (int)DevModeDef.PosterOverlap.PosterOverlapMax);
             opt61.SetValue(data.wPosterOverlap);
             opts.Add(opt61);
 
-            IEnumerable<object> fieldItems7 = new List<UInt16> { 0, 1 }.Select(el => (Object)el);
-            FeatureOptionSetInfo opt7 = new FeatureOptionSetInfo(FeatureOptionType.LayoutData_wFoldMethod, fieldItems7);
+            IEnumerable<object> foldMethods = new List<UInt16> { 0, 1 }.Select(el => (Object)el);
+            FeatureOptionSetInfo opt7 = new FeatureOptionSetInfo(FeatureOptionType.LayoutData_wFoldMethod, foldMethods);
             opt7.SetValue(data.wFoldMethod);
             opts.Add(opt7);
 
-            string str1 = service.GetCapabilityAttribute(CapabilityType.ftLayout, "MAXSHEETSPERSET");
+            string maxSheetsPerSet = service.GetCapabilityAttribute(CapabilityType.ftLayout, "MAXSHEETSPERSET");
             int max = 0;
             // A missing or non-numeric MAXSHEETSPERSET falls back to 15. In the default unchecked
             // context the UInt16 cast wraps out-of-range values: 70000 becomes 4464 and -1 becomes
             // 65535.
-            if (!Int32.TryParse(str1, out max))
+            if (!Int32.TryParse(maxSheetsPerSet, out max))
             {
-                max = 15;
+                max = (int)DevModeDef.FoldMethodSheetsPerSet.SheetsPerSetMax;
             }
-            FeatureOptionIntRangeInfo opt8 = new FeatureOptionIntRangeInfo(FeatureOptionType.LayoutData_wSheetsPerSet, 1, (UInt16)max);
+            FeatureOptionIntRangeInfo opt8 = new FeatureOptionIntRangeInfo(FeatureOptionType.LayoutData_wSheetsPerSet, (int)DevModeDef.FoldMethodSheetsPerSet.SheetsPerSetMin, (UInt16)max);
             opt8.SetValue(data.wSheetsPerSet);
             opts.Add(opt8);
 
-            IEnumerable<object> fieldItems9 = new List<UInt16> { 0, 1 }.Select(el => (Object)el);
-            FeatureOptionSetInfo opt9 = new FeatureOptionSetInfo(FeatureOptionType.LayoutData_bInchUnits, fieldItems9);
+            IEnumerable<object> inchUnits = new List<UInt16> { 0, 1 }.Select(el => (Object)el);
+            FeatureOptionSetInfo opt9 = new FeatureOptionSetInfo(FeatureOptionType.LayoutData_bInchUnits, inchUnits);
             opt9.SetValue(data.bInchUnits);
             opts.Add(opt9);
             return opts;
@@ -1120,17 +1117,17 @@ namespace TouchBasedUI.Common
             List<FeatureOptionInfo> opts = new List<FeatureOptionInfo>(1);
             UInt16 data = (UInt16)o;
 
-            string str1 = service.GetCapabilityAttribute(CapabilityType.ftCopies, "MAX");
+            string maxCopies = service.GetCapabilityAttribute(CapabilityType.ftCopies, "MAX");
             int max = 0;
             // TryParse fails on null, empty or non-numeric text, which gives the 999 default. The
             // same UInt16 wrap applies to parsed values outside 0 to 65535.
-            if (!Int32.TryParse(str1, out max))
+            if (!Int32.TryParse(maxCopies, out max))
             {
-                max = 999;
+                max = (int)DevModeDef.CopiesCount.CopiesMax;
             }
 
             // The lower bound is always 1, whatever MAX says.
-            FeatureOptionIntRangeInfo opt = new FeatureOptionIntRangeInfo(FeatureOptionType.Copies, 1, (UInt16)max);
+            FeatureOptionIntRangeInfo opt = new FeatureOptionIntRangeInfo(FeatureOptionType.Copies, (int)DevModeDef.CopiesCount.CopiesMin, (UInt16)max);
             opt.SetValue(data);
             opts.Add(opt);
 
@@ -1141,10 +1138,10 @@ namespace TouchBasedUI.Common
             List<FeatureOptionInfo> opts = new List<FeatureOptionInfo>(1);
             UInt16 data = (UInt16)o;
 
-            IEnumerable<object> fieldItems4 = new List<UInt16> { 0, 1 }.Select(el => (Object)el);
+            IEnumerable<object> set = new List<UInt16> { 0, 1 }.Select(el => (Object)el);
 
 
-            FeatureOptionSetInfo opt = new FeatureOptionSetInfo(FeatureOptionType.PreviewLayout, fieldItems4);
+            FeatureOptionSetInfo opt = new FeatureOptionSetInfo(FeatureOptionType.PreviewLayout, set);
             opt.SetValue(data);
             opts.Add(opt);
 
