@@ -557,8 +557,8 @@ namespace TouchBasedUI.Common
 
 			var descPrinterModel = fetureDescriptor.GetControlDesc("PrinterModel");
 			var descOemName = fetureDescriptor.GetControlDesc("OemName");
-			var fetureDescriptor2 = new FeatureService.FeatureDescriptor(this.featureHandler, CapabilityType.ftAboutInfo);
-			var descAboutCopyright = fetureDescriptor2.GetControlDesc("AboutCopyright");
+			var aboutInfoDescriptor = new FeatureService.FeatureDescriptor(this.featureHandler, CapabilityType.ftAboutInfo);
+			var descAboutCopyright = aboutInfoDescriptor.GetControlDesc("AboutCopyright");
 
 			string driverVersion = null;
 			string buildDate = null;
@@ -573,8 +573,8 @@ namespace TouchBasedUI.Common
 			}
 			else
 			{	
-				var descAboutDriverVersion = fetureDescriptor2.GetControlDesc("AboutDriverVersion");
-				var descAboutBuildtDate = fetureDescriptor2.GetControlDesc("AboutBuildDate");
+				var descAboutDriverVersion = aboutInfoDescriptor.GetControlDesc("AboutDriverVersion");
+				var descAboutBuildtDate = aboutInfoDescriptor.GetControlDesc("AboutBuildDate");
 				driverVersion = descAboutDriverVersion.Text;
 				buildDate = descAboutBuildtDate.Text;
 			}
