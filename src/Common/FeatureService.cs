@@ -423,7 +423,7 @@ namespace TouchBasedUI.Common
             {
                 return data;
             }
-            if (type == FeatureOptionType.LayoutData_wNupBorder && ((LayoutData)data).wLayoutMode == 3)
+            if (type == FeatureOptionType.LayoutData_wNupBorder && ((LayoutData)data).wLayoutMode == (int)DevModeDef.LayoutMode.LayoutBooklet)
             {
                 return ((LayoutData)data).wBookletNupBorder;
             }
@@ -451,7 +451,7 @@ namespace TouchBasedUI.Common
             {
                 return data;
             }
-            if (type == FeatureOptionType.LayoutData_wNupBorder && ((LayoutData)data).wLayoutMode == 3)
+            if (type == FeatureOptionType.LayoutData_wNupBorder && ((LayoutData)data).wLayoutMode == (int)DevModeDef.LayoutMode.LayoutBooklet)
             {
                 path = new[] { "wBookletNupBorder" };
             }
