@@ -661,7 +661,7 @@ namespace TouchBasedUI.Common.Services
             // bBlackOptimization is reset to 0 only when wColorMode is 0; the && keeps the field
             // untouched for any other color mode. This checks newDM itself, after ValidateEx has
             // run.
-            if ((colorMode.wColorMode == 0) && ValidateValue<ushort>(ref colorMode.bBlackOptimization, 0))
+            if ((colorMode.wColorMode == (int)DevModeDef.ColorMode.Gray) && ValidateValue<ushort>(ref colorMode.bBlackOptimization, 0))
             {
                 // The data is written back only when a value actually differed, so an unchanged
                 // devmode is not touched.
