@@ -44,14 +44,12 @@ namespace TouchBasedUI.Common
                 {
                     case FeatureOptionType.PaperSizeData_wPaperWidth:
                     {
-                        CapabilityType scapability = DataToOptionMapping.GetCapabilityType(Type);
-                        result = _langService.GetLocalizedMessage(scapability, "Width");
+                        result = _langService.GetLocalizedMessage(DataToOptionMapping.GetCapabilityType(Type), "Width");
                     }
                         break;
                     case FeatureOptionType.PaperSizeData_wPaperLength:
                     {
-                        CapabilityType scapability = DataToOptionMapping.GetCapabilityType(Type);
-                        result = _langService.GetLocalizedMessage(scapability, "Lenght");
+                        result = _langService.GetLocalizedMessage(DataToOptionMapping.GetCapabilityType(Type), "Lenght");
                     }
                         break;
                     case FeatureOptionType.OrientationData_wRotate:
