@@ -142,8 +142,7 @@ namespace TouchBasedUI.Common
         private byte[] GetImageFromStorage()
         {
             byte[] image = null;
-            var key = CurrentPresetName;
-            key = String.Format(propBagImageKeyTemplate, key);
+            var key = String.Format(propBagImageKeyTemplate, CurrentPresetName);
 
             if (!string.IsNullOrWhiteSpace(key))
             {
