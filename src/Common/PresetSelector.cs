@@ -128,13 +128,8 @@ namespace TouchBasedUI.Common
             var preset = GetPreset(name);
             return preset != null && Enum.GetValues(typeof(CapabilityType)).Cast<CapabilityType>()
                 .Where(type => DataToOptionMapping.GetOptionTypes(type) != null && this.handler.IsCapabilityEnabled(type))
-                .All(type => this.handler.CompareDevmodes(type, preset.DevMode.DevModePtr, this.service.CurrentDevMode.DevModePtr) == SameSettings);
+                .All(type => this.handler.CompareDevmodes(type, preset.DevMode.DevModePtr, this.service.CurrentDevMode.DevModePtr) == Defs.DEF_VAL_DEFAULT_COMPARE);
         }
-
-        /// <summary>
-        /// What the driver's CompareDevmodes answers for equal data.
-        /// </summary>
-        private const string SameSettings = "DEFAULT_COMPARE";
 
         /// <summary>
         /// Applies the preset's settings to the current ones through the batch update, so every
