@@ -39,22 +39,22 @@ namespace TouchBasedUI
             pnOffset[1] = 16 * ((wGreen * 2) - wRed - wBlue) / colorDelta;//green
             pnOffset[2] = 16 * ((wRed * 2) - wGreen - wBlue) / colorDelta;//red
 
-            int currentPixelRGB = 0;
+            int nLinePointer = 0;
             // Pixels are 4 bytes and byte 3 is never touched. Rows are assumed packed with no
             // extra stride.
             int nLinePitch = width * 4;
             for (int h = 0; h < height; h++) //y ( Vertical )
             {
-                int nCurPointer = currentPixelRGB;
+                int nCurPointer = nLinePointer;
                 for (int w = 0; w < width; w++)   //x ( Horizontal )
                 {
-                    byte byt1 = bytes[nCurPointer + 2];
-                    byte byt2 = bytes[nCurPointer + 1];
-                    byte byt3 = bytes[nCurPointer];
+                    byte red = bytes[nCurPointer + 2];
+                    byte green = bytes[nCurPointer + 1];
+                    byte blue = bytes[nCurPointer];
 
                     // The weights sum to 256. Byte 2 is weighted as red and byte 0 as blue, the
                     // reverse of AdjustCMS. Gray uses the input bytes before the palette.
-                    int gray = (byt1 * 77 + byt2 * 150 + byt3 * 29 + 128) / 256;  //계산법
+                    int gray = (red * 77 + green * 150 + blue * 29 + 128) / 256;  //계산법
 
                     for (int c = 0; c < 3; c++)
                     {
@@ -74,7 +74,7 @@ namespace TouchBasedUI
                     }
                     nCurPointer += 4;//next pixel (4 bytes)
                 }
-                currentPixelRGB += nLinePitch;//to set a line pointer
+                nLinePointer += nLinePitch;//to set a line pointer
             }
         }
 
@@ -170,7 +170,6 @@ namespace TouchBasedUI
                 ushort[] interval = { 0, 16, 32, 48, 64, 80, 96, 112, 128, 144, 160, 176, 192, 208, 224, 240, 255 };
                 int nR, nG, nB;
                 nR = nG = nB = 0;
-                ushort[] pnLUT = pwCMS3DLUT;
                 int nIndex = 0;
                 // Nodes are written blue fastest, then green, then red, so node (r, g, b) sits at
                 // ((r*17 + g)*17 + b)*3. The strides 3, 51 and 867 in tBASE_RGB_LUT8_INFO depend
@@ -187,9 +186,9 @@ namespace TouchBasedUI
                     // otherwise the node keeps its grid value.
                     ApplyColorPreference(tRGBColor, pref);
 
-                    pnLUT[nIndex] = (ushort)(tRGBColor.nR);
-                    pnLUT[nIndex + 1] = (ushort)(tRGBColor.nG);
-                    pnLUT[nIndex + 2] = (ushort)(tRGBColor.nB);
+                    pwCMS3DLUT[nIndex] = (ushort)(tRGBColor.nR);
+                    pwCMS3DLUT[nIndex + 1] = (ushort)(tRGBColor.nG);
+                    pwCMS3DLUT[nIndex + 2] = (ushort)(tRGBColor.nB);
                     nIndex += nOutputs;
 
                     if (++nB > 16)
@@ -204,9 +203,9 @@ namespace TouchBasedUI
                 }
                 // The white corner is written as 255, 255, 255 without going through
                 // ApplyColorPreference.
-                pnLUT[nIndex] = 255;
-                pnLUT[nIndex + 1] = 255;
-                pnLUT[nIndex + 2] = 255;
+                pwCMS3DLUT[nIndex] = 255;
+                pwCMS3DLUT[nIndex + 1] = 255;
+                pwCMS3DLUT[nIndex + 2] = 255;
 
                 TSCMS3DLUT tSCMS3DLUT = new TSCMS3DLUT(tBASE_RGB_LUT8_INFO);
                 tSCMS3DLUT.pcLUT = pwCMS3DLUT;
@@ -475,12 +474,11 @@ namespace TouchBasedUI
                             lightnessCoeff = (pLab.rCIEL - rMinLC) / (minLMod - rMinLC);
                         }
 
-                        int nSkinObj = nWhichColor;
                         // Maps the hue linearly within segment k from [rSrcHue[k], rSrcHue[k+1]]
                         // onto [rDstHue[k], rDstHue[k+1]]. The band ends keep rDstHue equal to
                         // rSrcHue, except entry 14 for a positive sky level, so the shift is 0
                         // there. At skin level 3, hue 30.93 targets 36.93.
-                        float rTemp = (float)((((rSrcHue[nSkinObj + 1] - pLab.rHue) * pPref.rDstHue[nSkinObj] + (pLab.rHue - rSrcHue[nSkinObj]) * pPref.rDstHue[nSkinObj + 1]) / (rSrcHue[nSkinObj + 1] - rSrcHue[nSkinObj])));
+                        float rTemp = ((rSrcHue[nWhichColor + 1] - pLab.rHue) * pPref.rDstHue[nWhichColor] + (pLab.rHue - rSrcHue[nWhichColor]) * pPref.rDstHue[nWhichColor + 1]) / (rSrcHue[nWhichColor + 1] - rSrcHue[nWhichColor]);
                         float rDiffHue = rTemp - pLab.rHue;
                         newHue = pLab.rHue + (rDiffHue * modCoeff * lightnessCoeff);
 
@@ -561,9 +559,9 @@ namespace TouchBasedUI
         {
             // Normalises by the white point used throughout (95.05, 100, 108.9); LAB2XYZ clamps X
             // and Z to the same values.
-            float rS = (float)(pXYZ.rX / 95.05f);
-            float rT = (float)(pXYZ.rY / 100.0f);
-            float rU = (float)(pXYZ.rZ / 108.9f);
+            float rS = pXYZ.rX / 95.05f;
+            float rT = pXYZ.rY / 100.0f;
+            float rU = pXYZ.rZ / 108.9f;
 
             // 0.008856 and 903.3 are the CIE Lab split point and linear slope; 0.137931... is
             // 16/116.
@@ -681,7 +679,7 @@ namespace TouchBasedUI
             }
 
             //X 계산
-            float fx = (float)(fy + pLab.rCIEA / 500.0f);
+            float fx = fy + pLab.rCIEA / 500.0f;
             float color = fx * fx * fx;
             X = 95.05f * color;
             // Inverts the linear Lab segment when the cube falls below the threshold.
@@ -694,7 +692,7 @@ namespace TouchBasedUI
             if (X > 95.05f) X = 95.05f;
 
             //Z 계산
-            float fz = (float)(fy - pLab.rCIEB / 200.0f);
+            float fz = fy - pLab.rCIEB / 200.0f;
             float tmp = fz * fz * fz;
             Z = 108.9f * tmp;
             if (tmp <= 0.008856)
