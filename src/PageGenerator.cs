@@ -51,19 +51,19 @@ namespace TouchBasedUI
                                                                                       };
 
         /// <summary>
-        /// All three arguments are required. pgs is the full page tree that every page lookup by Id
-        /// or Name searches.
+        /// All three arguments are required. featureTree is the full page tree that every page
+        /// lookup by Id or Name searches.
         /// </summary>
-        public PageGenerator(AggregatorBuilder builder, FeatureTree pgs, List<FeatureOptionInfo> opts)
+        public PageGenerator(AggregatorBuilder builder, FeatureTree featureTree, List<FeatureOptionInfo> opts)
         {
             if (builder == null)
             {
                 throw new ArgumentNullException("builder");
             }
 
-            if (pgs == null)
+            if (featureTree == null)
             {
-                throw new ArgumentNullException("pgs");
+                throw new ArgumentNullException("featureTree");
             }
 
             if (opts == null)
@@ -73,44 +73,44 @@ namespace TouchBasedUI
 
             this.builder = builder;
             this.opts = opts;
-            this.pgs = pgs;
+            this.featureTree = featureTree;
         }
 
         public FrameworkElement GenerateMainTab(Panel parent)
         {
-            return GenerateMainTab(parent, pgs, opts, builder.Main);
+            return GenerateMainTab(parent, featureTree, opts, builder.Main);
         }
 
         /// <summary>
-        /// Returns a button that opens the about window, or null when pgs2 has no "AboutButton"
-        /// with a popup Id or when pgs has no page with that Id. A new window is built on every
+        /// Returns a button that opens the about window, or null when tab has no "AboutButton"
+        /// with a popup Id or when featureTree has no page with that Id. A new window is built on every
         /// click.
         /// </summary>
-        public Button GenerateButtonsInToolbarAbout(FeatureTree pgs2)
+        public Button GenerateButtonsInToolbarAbout(FeatureTree tab)
         {
-            var btns = pgs2.Items.Where(el => el.Type == PageItemType.Button && !String.IsNullOrWhiteSpace(el.PupUp)).ToList();
+            var btns = tab.Items.Where(el => el.Type == PageItemType.Button && !String.IsNullOrWhiteSpace(el.PupUp)).ToList();
 
             var btnAbout = btns.FirstOrDefault(EL => EL.Name == "AboutButton");
 
             if (btnAbout != null)
             {
                 {
-                    var AboutPage = pgs.Items.FirstOrDefault(el => el.Id == btnAbout.PupUp);
+                    var aboutPage = featureTree.Items.FirstOrDefault(el => el.Id == btnAbout.PupUp);
 
-                    if (AboutPage != null)
+                    if (aboutPage != null)
                     {
                         var btn = new Button();
 
                         btn.Click += (s, arg) =>
                                          {
-                                             var Generateds = CreateAboutPage(AboutPage, builder.Main);
+                                             var aboutWindow = CreateAboutPage(aboutPage, builder.Main);
                                              // The main window is made the owner, so the modal
                                              // dialog stays above it and CenterOwner in
                                              // CreateAboutPage can centre on it.
-                                             Generateds.Owner = Application.Current.MainWindow;
-                                             Generateds.KeyDown += popup_KeyDown;
-                                             Generateds.ShowDialog();
-                                             Generateds.KeyDown -= popup_KeyDown;
+                                             aboutWindow.Owner = Application.Current.MainWindow;
+                                             aboutWindow.KeyDown += popup_KeyDown;
+                                             aboutWindow.ShowDialog();
+                                             aboutWindow.KeyDown -= popup_KeyDown;
                                          };
                         return btn;
                     }
@@ -121,23 +121,23 @@ namespace TouchBasedUI
         }
 
         /// <summary>
-        /// Returns at most one entry. The result is empty when pgs2 has no "DetailSettingsButton"
-        /// with a popup Id, or when pgs has no page with that Id.
+        /// Returns at most one entry. The result is empty when tab has no "DetailSettingsButton"
+        /// with a popup Id, or when featureTree has no page with that Id.
         /// </summary>
         public Dictionary<Button, DetailsContainer> GenerateButtonsInToolbarForRightSide
-            (FeatureTree root, FeatureTree pgs2, List<FeatureOptionInfo> opts,
+            (FeatureTree root, FeatureTree tab, List<FeatureOptionInfo> opts,
              Action<Button, DetailsContainer> inserter)
         {
             var mapping = new Dictionary<Button, DetailsContainer>();
 
-            var btns = pgs2.Items.Where(el => el.Type == PageItemType.Button && !String.IsNullOrWhiteSpace(el.PupUp)).ToList();
+            var btns = tab.Items.Where(el => el.Type == PageItemType.Button && !String.IsNullOrWhiteSpace(el.PupUp)).ToList();
 
             var btnDetals = btns.FirstOrDefault(EL => EL.Name == "DetailSettingsButton");
 
             if (btnDetals != null)
             {
                 {
-                    var detailSettingsPage = pgs.Items.FirstOrDefault(el => el.Id == btnDetals.PupUp);
+                    var detailSettingsPage = featureTree.Items.FirstOrDefault(el => el.Id == btnDetals.PupUp);
                     if (detailSettingsPage != null)
                     {
                         DetailsContainer detailsContainer = null;
@@ -180,10 +180,10 @@ namespace TouchBasedUI
                             // getDetailsContainer on the previous line makes sure that has
                             // happened. If no page has Id "Eco", FirstOrDefault returns the
                             // default pair, and its null Value is passed on.
-                            var pageToDetailItemMap = PageToDetailItemMap.FirstOrDefault(el => el.Key.Id == "Eco");
+                            var ecoPage = PageToDetailItemMap.FirstOrDefault(el => el.Key.Id == "Eco");
 
                             if (dc != null)
-                                dc.SetSelectedItem(pageToDetailItemMap.Value);
+                                dc.SetSelectedItem(ecoPage.Value);
                         }; 
                         // The value stored here is whatever detailsContainer holds right now. The
                         // container itself is only created by getDetailsContainer on the first
@@ -201,22 +201,22 @@ namespace TouchBasedUI
         /// per-page panels and the hoisted common features are then passed together through
         /// SetItems.
         /// </summary>
-        DetailsContainer GeneratePagesForDetails(FeatureTree root, FeatureTree pageS, List<FeatureOptionInfo> opts, Action<DetailsContainer> inserter)
+        DetailsContainer GeneratePagesForDetails(FeatureTree root, FeatureTree detailSettingsPage, List<FeatureOptionInfo> opts, Action<DetailsContainer> inserter)
         {
 
-            var Title = builder.Main.LangService.GetLocalizedString(pageS.Id, pageS.Name);
+            var title = builder.Main.LangService.GetLocalizedString(detailSettingsPage.Id, detailSettingsPage.Name);
 
-            var detailsContainer = new DetailsContainer(Title);
+            var detailsContainer = new DetailsContainer(title);
 
             inserter(detailsContainer);
 
-            // Pages are taken from the whole tree pgs, not from pageS. A page is kept when its
-            // Name equals the Id of an item listed under the detail page, and the result follows
-            // the order of pgs, not of pageS.
-            var pages = pgs.Items.Where(el => (el.Type == PageItemType.Page || el.Type == PageItemType.UIAdvancedPropertiesPage) &&
-                                              pageS.Items.Select(e2 => e2.Id).Contains(el.Name)).ToList();
+            // Pages are taken from the whole featureTree, not from detailSettingsPage. A page is
+            // kept when its Name equals the Id of an item listed under the detail page, and the
+            // result follows the order of featureTree, not of detailSettingsPage.
+            var pages = featureTree.Items.Where(el => (el.Type == PageItemType.Page || el.Type == PageItemType.UIAdvancedPropertiesPage) &&
+                                              detailSettingsPage.Items.Select(e2 => e2.Id).Contains(el.Name)).ToList();
 
-            var skipExeptions = new List<FeatureTree>();
+            var commonFeatures = new List<FeatureTree>();
 
             // Features found in every detail page are hoisted into one shared list instead of
             // being repeated per page. The candidates are the direct Feature items of the first
@@ -227,40 +227,39 @@ namespace TouchBasedUI
             {
                 var detailMain = pages.First();
 
-                var pageDops = pages.Skip(1);
+                var otherPages = pages.Skip(1);
 
                 foreach (FeatureTree feature in detailMain.Items)
                 {
                     if (feature.Type == PageItemType.Feature)
                     {
-                        if (pageDops.All(el => el.Items.Any(ee => String.Equals(ee.Id, feature.Id, StringComparison.OrdinalIgnoreCase) && ee.Type == PageItemType.Feature)))
-                            skipExeptions.Add(feature);
+                        if (otherPages.All(el => el.Items.Any(ee => String.Equals(ee.Id, feature.Id, StringComparison.OrdinalIgnoreCase) && ee.Type == PageItemType.Feature)))
+                            commonFeatures.Add(feature);
                     }
 
                 }
             }
 
-            var detailCntrl1 = new List<object>();
+            var commonControls = new List<object>();
 
-            foreach (FeatureTree feature in skipExeptions)
+            foreach (FeatureTree feature in commonFeatures)
             {
-                var features = CreateFeature(detailCntrl1, feature, opts, builder.Main, builder, true);
-                features.ToList();
+                CreateFeature(commonControls, feature, opts, builder.Main, builder, true);
             }
 
   
-            var detailCntrl2 = new List<object>();
+            var pageControls = new List<object>();
 
             foreach (FeatureTree page in pages)
             {
-                // Each page panel is added to detailCntrl2 inside GeneratePageForDetails. The
+                // Each page panel is added to pageControls inside GeneratePageForDetails. The
                 // returned panel is not needed here.
-                var p = GeneratePageForDetails(detailCntrl2, root, page, opts, skipExeptions);
+                GeneratePageForDetails(pageControls, root, page, opts, commonFeatures);
             }
 
             // Every element added to both lists is a FrameworkElement, so these casts hold. The
             // per-page panels go first and the hoisted common features second.
-            detailsContainer.SetItems(detailCntrl2.Select(el => (FrameworkElement)el).ToList(), detailCntrl1.Select(el => (FrameworkElement)el).ToList());
+            detailsContainer.SetItems(pageControls.Select(el => (FrameworkElement)el).ToList(), commonControls.Select(el => (FrameworkElement)el).ToList());
 
             return detailsContainer;
         }
@@ -289,7 +288,7 @@ namespace TouchBasedUI
                 switch (item.Type)
                 {
                     case PageItemType.Feature:
-                        CreateFeature(parent.Children, item, opts, builder.Main, builder, true).ToList();
+                        CreateFeature(parent.Children, item, opts, builder.Main, builder, true);
                         break;
                     case PageItemType.Button:
                         // Only buttons known to popupCreators become controls. Other item types
@@ -313,11 +312,11 @@ namespace TouchBasedUI
 
         public Button EcoDetailsButton;
 
-        List<FrameworkElement> EcoPreview = new List<FrameworkElement>();
+        List<FrameworkElement> ecoPreviews = new List<FrameworkElement>();
 
         public List<FrameworkElement> GetEcoPreviw()
         {
-            return EcoPreview;
+            return ecoPreviews;
         }
 
         /// <summary>
@@ -439,13 +438,13 @@ namespace TouchBasedUI
         /// Materialising exactly once keeps every control from being built twice and every event
         /// handler from being attached twice.
         /// </summary>
-        List<FrameworkElement> CreateFeature(IList parentList, FeatureTree frp, List<FeatureOptionInfo> opts, ServiceAggregator aggregator, AggregatorBuilder builder, bool isDetails = false)
+        List<FrameworkElement> CreateFeature(IList parentList, FeatureTree feature, List<FeatureOptionInfo> opts, ServiceAggregator aggregator, AggregatorBuilder builder, bool isDetails = false)
         {
-            var featureNulables = isDetails
-                ? CreateDetailsFeature(frp, opts, aggregator, builder)
-                : CreateFeatureMain(frp, opts, aggregator, builder);
+            var lazyFeatures = isDetails
+                ? CreateDetailsFeature(feature, opts, aggregator, builder)
+                : CreateFeatureMain(feature, opts, aggregator, builder);
 
-            var features = featureNulables.ToList();
+            var features = lazyFeatures.ToList();
 
             foreach (FrameworkElement element in features)
             {
@@ -463,49 +462,49 @@ namespace TouchBasedUI
         /// opts.First throws InvalidOperationException when the option it needs is missing from
         /// opts.
         /// </summary>
-        IEnumerable<FrameworkElement> CreateFeatureMain(FeatureTree frp, List<FeatureOptionInfo> opts, ServiceAggregator aggregator, AggregatorBuilder builder)
+        IEnumerable<FrameworkElement> CreateFeatureMain(FeatureTree feature, List<FeatureOptionInfo> opts, ServiceAggregator aggregator, AggregatorBuilder builder)
         {
-            if (aggregator.Service.IsCapabilityEnabled(frp.Id))
+            if (aggregator.Service.IsCapabilityEnabled(feature.Id))
             {
                 FrameworkElement res = null;
 
-                if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftCopies))
+                if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftCopies))
                 {
                     res = new UShortRange((FeatureOptionIntRangeInfo)opts.First(ee => ee.Type == FeatureOptionType.Copies), aggregator, "CopiesSpin");
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftOrientation))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftOrientation))
                 {
-                    var headerImages = (FeatureOptionSetInfo)opts.FirstOrDefault(ee => ee.Type == FeatureOptionType.OrientationData_wRotate);
-                    if (headerImages != null)
+                    var rotateOption = (FeatureOptionSetInfo)opts.FirstOrDefault(ee => ee.Type == FeatureOptionType.OrientationData_wRotate);
+                    if (rotateOption != null)
                     {
 
                         var sp = new DockPanel();
                         sp.Children.Add(new ImagedListBox(opts.First(ee => ee.Type == FeatureOptionType.OrientationData_wOrientation) as FeatureOptionSetInfo, aggregator, string.Empty, string.Empty));
-                        var blOpt = new CheckBox {Margin = new Thickness(25, 0, 5, 15)};
-                        blOpt.SetContent(headerImages, aggregator, headerImages.Set[0], string.Empty);
-                        sp.Children.Add(blOpt);
+                        var rotateCheck = new CheckBox {Margin = new Thickness(25, 0, 5, 15)};
+                        rotateCheck.SetContent(rotateOption, aggregator, rotateOption.Set[0], string.Empty);
+                        sp.Children.Add(rotateCheck);
 
                         res = sp;
                     }
                     else
                         res = new ImagedListBox(opts.First(ee => ee.Type == FeatureOptionType.OrientationData_wOrientation) as FeatureOptionSetInfo, aggregator, string.Empty, string.Empty);
                 }
-                else if (frp.Id == "Quality")
+                else if (feature.Id == "Quality")
                 {
                     res = new EcoComboBox();
                     ((EcoComboBox)res).SetContent(opts.First(ee => ee.Type == FeatureOptionType.QualityData_wQuality) as FeatureOptionSetInfo, aggregator, string.Empty, string.Empty);
                 }
-                else if (frp.Id == "PaperSize")
+                else if (feature.Id == "PaperSize")
                 {
                     res = new EcoComboBox();
                     ((EcoComboBox)res).SetContent(opts.First(ee => ee.Type == FeatureOptionType.PaperSizeData_wPaperSize) as FeatureOptionSetInfo, aggregator, "PaperSizeCombo", "SizeStatic");
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftCollate))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftCollate))
                 {
                     res = new CheckBox();
                     ((CheckBox)res).SetContent(opts.First(ee => ee.Type == FeatureOptionType.Collate), aggregator, string.Empty);
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftBlackOptimizationEx))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftBlackOptimizationEx))
                 {
                     var option = opts.First(ee => ee.Type == FeatureOptionType.BlackOptimizationEx) as FeatureOptionSetInfo;
                     if (option != null)
@@ -525,12 +524,12 @@ namespace TouchBasedUI
                         }
                     }
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftDuplex))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftDuplex))
                 {
-                    var header = opts.FirstOrDefault(ee => ee.Type == FeatureOptionType.DuplexData_wDuplex) as FeatureOptionSetInfo;
-                    if (header != null)
+                    var duplexOption = opts.FirstOrDefault(ee => ee.Type == FeatureOptionType.DuplexData_wDuplex) as FeatureOptionSetInfo;
+                    if (duplexOption != null)
                     {
-                        var dis = new DuplexImageSource(header,
+                        var imageSource = new DuplexImageSource(duplexOption,
                                                         aggregator.BatchUpdate,
                                                         aggregator.Service,
                                                         aggregator.ConstraintService,
@@ -539,15 +538,15 @@ namespace TouchBasedUI
                                                         false
                             );
 
-                        res = new ImagedListBox(header, aggregator, string.Empty, string.Empty, dis) { EcoPosition = EcoTextBlock.EcoPositions.Top };
+                        res = new ImagedListBox(duplexOption, aggregator, string.Empty, string.Empty, imageSource) { EcoPosition = EcoTextBlock.EcoPositions.Top };
                     }
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftDuplexManual))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftDuplexManual))
                 {
-                    var header = opts.FirstOrDefault(ee => ee.Type == FeatureOptionType.DuplexManualData_wDuplex) as FeatureOptionSetInfo;
-                    if (header != null)
+                    var duplexOption = opts.FirstOrDefault(ee => ee.Type == FeatureOptionType.DuplexManualData_wDuplex) as FeatureOptionSetInfo;
+                    if (duplexOption != null)
                     {
-                        var dis = new DuplexImageSource(header,
+                        var imageSource = new DuplexImageSource(duplexOption,
                                                         aggregator.BatchUpdate,
                                                         aggregator.Service,
                                                         aggregator.ConstraintService,
@@ -556,33 +555,33 @@ namespace TouchBasedUI
                                                         false
                             );
 
-                        res = new ImagedListBox(header, aggregator, string.Empty, string.Empty, dis) { EcoPosition = EcoTextBlock.EcoPositions.Top };
+                        res = new ImagedListBox(duplexOption, aggregator, string.Empty, string.Empty, imageSource) { EcoPosition = EcoTextBlock.EcoPositions.Top };
                     }
 
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftColorMode))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftColorMode))
                 {
-                    var header = opts.FirstOrDefault(ee => ee.Type == FeatureOptionType.ColorModeData_wColorMode) as FeatureOptionSetInfo;
+                    var colorModeOption = opts.FirstOrDefault(ee => ee.Type == FeatureOptionType.ColorModeData_wColorMode) as FeatureOptionSetInfo;
 
-                    if (header != null)
+                    if (colorModeOption != null)
                     {
-                        var dis = new ColorModeImageSource(header,
+                        var imageSource = new ColorModeImageSource(colorModeOption,
                                                            aggregator.BatchUpdate,
                                                            aggregator.Service,
                                                            (FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.OrientationData_wOrientation),
                                                            aggregator.LangService);
 
-                        var listBox = new ImagedListBox(header, aggregator, string.Empty, string.Empty, dis) { EcoPosition = EcoTextBlock.EcoPositions.Top };
+                        var listBox = new ImagedListBox(colorModeOption, aggregator, string.Empty, string.Empty, imageSource) { EcoPosition = EcoTextBlock.EcoPositions.Top };
                         res = listBox;
-                        var checkbox = opts.FirstOrDefault(ee => ee.Type == FeatureOptionType.ColorModeData_bBlackOptimization) as FeatureOptionSetInfo;
-                        if (checkbox != null)
+                        var blackOptimization = opts.FirstOrDefault(ee => ee.Type == FeatureOptionType.ColorModeData_bBlackOptimization) as FeatureOptionSetInfo;
+                        if (blackOptimization != null)
                         {
                             if (aggregator.Service.IsCapabilityEnabled(aggregator.Service.GetFeatureName(CapabilityType.ctBlackOptimization)))
                             {
                                 var sp = new DockPanel();
                                 sp.Children.Add(res);
                                 var blOpt = new CheckBox { Margin = new Thickness(25, 0, 5, 15) };
-                                blOpt.SetContent(checkbox, aggregator, checkbox.Set[0], string.Empty, true);
+                                blOpt.SetContent(blackOptimization, aggregator, blackOptimization.Set[0], string.Empty, true);
                                 // The black optimisation checkbox is enabled only while the
                                 // selected colour mode value is 1.
                                 listBox.cbContent.SelectionChanged += (o, e) =>
@@ -604,45 +603,45 @@ namespace TouchBasedUI
                         }
                     }
                 }
-                else if (frp.Id == "PaperType")
+                else if (feature.Id == "PaperType")
                 {
                     res = new EcoComboBox();
-                    ((EcoComboBox)res).SetContent(opts.First(ee => ee.Type == FeatureOptionType.PaperType) as FeatureOptionSetInfo, aggregator, String.Format("{0}{1}", frp.Id, "Combo"), String.Format("{0}{1}", frp.Id, "Static"));
+                    ((EcoComboBox)res).SetContent(opts.First(ee => ee.Type == FeatureOptionType.PaperType) as FeatureOptionSetInfo, aggregator, String.Format("{0}{1}", feature.Id, "Combo"), String.Format("{0}{1}", feature.Id, "Static"));
                 }
-                else if (frp.Id == "PaperSource")
+                else if (feature.Id == "PaperSource")
                 {
                     res = new EcoComboBox();
-                    ((EcoComboBox)res).SetContent(opts.First(ee => ee.Type == FeatureOptionType.PaperSource) as FeatureOptionSetInfo, aggregator, String.Format("{0}{1}", frp.Id, "Combo"), String.Format("{0}{1}", frp.Id, "Static"));
+                    ((EcoComboBox)res).SetContent(opts.First(ee => ee.Type == FeatureOptionType.PaperSource) as FeatureOptionSetInfo, aggregator, String.Format("{0}{1}", feature.Id, "Combo"), String.Format("{0}{1}", feature.Id, "Static"));
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftFineEdgeTrapping))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftFineEdgeTrapping))
                 {
                     res = new CheckBox();
                     ((CheckBox)res).SetContent(opts.First(ee => ee.Type == FeatureOptionType.FineEdgeTrapping), aggregator, String.Empty);
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftPatternOptimizer))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftPatternOptimizer))
                 {
                     res = new CheckBox();
                     ((CheckBox)res).SetContent(opts.First(ee => ee.Type == FeatureOptionType.PatternOptimizer), aggregator, String.Empty);
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftAllTextBlack))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftAllTextBlack))
                 {
                     res = new CheckBox();
 
                     ((CheckBox)res).SetContent(opts.First(ee => ee.Type == FeatureOptionType.AllTextBlack), aggregator, String.Empty);
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftTonerSave))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftTonerSave))
                 {
                     res = new CheckBox();
 
                     ((CheckBox)res).SetContent(opts.First(ee => ee.Type == FeatureOptionType.TonerSave), aggregator, (ushort)2, (ushort)1, String.Empty);
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftSkipBlankPages))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftSkipBlankPages))
                 {
                     res = new CheckBox();
 
                     ((CheckBox)res).SetContent(opts.First(ee => ee.Type == FeatureOptionType.SkipBlankPages), aggregator, String.Empty);
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftLayout))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftLayout))
                 {
                     res = new Layout(
                         (FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.LayoutData_wLayoutMode),
@@ -659,23 +658,23 @@ namespace TouchBasedUI
                         (FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.LayoutData_bInchUnits),
                         aggregator);
                 }
-                else if (frp.Id == "OutputBin")
+                else if (feature.Id == "OutputBin")
                 {
                     res = new EcoComboBox();
-                    ((EcoComboBox)res).SetContent(opts.First(ee => ee.Type == FeatureOptionType.OutputBin) as FeatureOptionSetInfo, aggregator, String.Format("{0}{1}", frp.Id, "Combo"), String.Format("{0}{1}", frp.Id, "Static"));
+                    ((EcoComboBox)res).SetContent(opts.First(ee => ee.Type == FeatureOptionType.OutputBin) as FeatureOptionSetInfo, aggregator, String.Format("{0}{1}", feature.Id, "Combo"), String.Format("{0}{1}", feature.Id, "Static"));
 
                 }
-                else if (frp.Id == "DocumentType")
+                else if (feature.Id == "DocumentType")
                 {
                     res = new EcoComboBox();
                     ((EcoComboBox)res).SetContent(opts.First(ee => ee.Type == FeatureOptionType.DocumentType) as FeatureOptionSetInfo, aggregator, string.Empty, string.Empty);
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftGrayscaleEnhancement))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftGrayscaleEnhancement))
                 {
                     res = new EcoComboBox();
-                    ((EcoComboBox)res).SetContent(opts.First(ee => ee.Type == FeatureOptionType.GrayscaleEnhancement) as FeatureOptionSetInfo, aggregator, String.Format("{0}{1}", frp.Id, "Combo"), String.Format("{0}{1}", frp.Id, "Static"));
+                    ((EcoComboBox)res).SetContent(opts.First(ee => ee.Type == FeatureOptionType.GrayscaleEnhancement) as FeatureOptionSetInfo, aggregator, String.Format("{0}{1}", feature.Id, "Combo"), String.Format("{0}{1}", feature.Id, "Static"));
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftEcoPrintingSimulator))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftEcoPrintingSimulator))
                 {
                     // The eco simulator yields no control of its own. It adds a preview to
                     // EcoPreview and replaces EcoDetailsButton with the button that preview uses.
@@ -696,21 +695,21 @@ namespace TouchBasedUI
                     var wPriority = opts.First(ee => ee.Type == FeatureOptionType.QualityData_wQuality) as FeatureOptionSetInfo;
 
                     var preview = new EcoPreview(ecoOptions, wtype, wLayoutMode, wNupCount, duplex, wColorMode, wTonerSave, wPriority, EcoDetailsButton, aggregator);
-                    EcoPreview.Add(preview);
+                    ecoPreviews.Add(preview);
                 }
 
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftEcoPreview))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftEcoPreview))
                 {
                     res = new CheckBox();
                     ((CheckBox)res).SetContent((FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.EcoPreview), aggregator, (ushort)0, string.Empty, false);
 
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftPhotoQuality))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftPhotoQuality))
                 {
                     res = new EcoComboBox();
                     ((EcoComboBox)res).SetContent(opts.First(ee => ee.Type == FeatureOptionType.PhotoQuality) as FeatureOptionSetInfo, aggregator, string.Empty, string.Empty);
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftXrayContrastEnhancement))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftXrayContrastEnhancement))
                 {
                     res = new EcoComboBox();
                     ((EcoComboBox)res).SetContent(opts.First(ee => ee.Type == FeatureOptionType.XrayContrastEnhancement) as FeatureOptionSetInfo, aggregator, string.Empty, string.Empty);
@@ -731,24 +730,22 @@ namespace TouchBasedUI
         /// give a combo and a button. A disabled capability yields nothing, and missing options
         /// make opts.First throw.
         /// </summary>
-        IEnumerable<FrameworkElement> CreateDetailsFeature(FeatureTree frp, List<FeatureOptionInfo> opts, ServiceAggregator aggregator, AggregatorBuilder builder)
+        IEnumerable<FrameworkElement> CreateDetailsFeature(FeatureTree feature, List<FeatureOptionInfo> opts, ServiceAggregator aggregator, AggregatorBuilder builder)
         {
-            if (aggregator.Service.IsCapabilityEnabled(frp.Id))
+            if (aggregator.Service.IsCapabilityEnabled(feature.Id))
             {
                 FrameworkElement res = null;
 
-                if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftCopies))
+                if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftCopies))
                 {
                     res = new UShortRange((FeatureOptionIntRangeInfo)opts.First(ee => ee.Type == FeatureOptionType.Copies), aggregator, "CopiesSpin");
                 }
-                else if (frp.Id == "Orientation")
+                else if (feature.Id == "Orientation")
                 {
-                    var dc = new DetailsCombobox((FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.OrientationData_wOrientation),
+                    res = new DetailsCombobox((FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.OrientationData_wOrientation),
                                                  aggregator, string.Empty, string.Empty);
-
-                    res = dc;
                 }
-                else if (frp.Id == "Quality")
+                else if (feature.Id == "Quality")
                 {
                     // The quality combo is yielded before the glossy checkbox, so it comes first
                     // in the parent list.
@@ -756,7 +753,7 @@ namespace TouchBasedUI
 
                     res = new DetailsCheckBox(opts.First(ee => ee.Type == FeatureOptionType.QualityData_bGlossy), aggregator, "GlossyCheck", "GlossyCheck");
                 }
-                else if (frp.Id == "PaperSize")
+                else if (feature.Id == "PaperSize")
                 {
                     var optionInfo = (FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.PaperSizeData_wPaperSize);
 
@@ -785,7 +782,7 @@ namespace TouchBasedUI
 
                             // ShowDialog returns bool?, and GetValueOrDefault turns null into
                             // false. The value is written only when the dialog was accepted.
-                            if ((bool)paperSizePopup.ShowDialog().GetValueOrDefault())
+                            if (paperSizePopup.ShowDialog().GetValueOrDefault())
                             {
                                 // When the dialog closes with no current size, the device default
                                 // paper size is applied instead.
@@ -818,7 +815,7 @@ namespace TouchBasedUI
                     res = combo;
 
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftBlackOptimizationEx))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftBlackOptimizationEx))
                 {
                     var option = opts.FirstOrDefault(ee => ee.Type == FeatureOptionType.BlackOptimizationEx) as FeatureOptionSetInfo;
                     if (option != null)
@@ -833,90 +830,90 @@ namespace TouchBasedUI
                         }
                     }
                 }
-                else if (frp.Id == "Collate")
+                else if (feature.Id == "Collate")
                 {
                     res = new CheckBox();
                     ((CheckBox)res).SetContent(opts.First(ee => ee.Type == FeatureOptionType.Collate), aggregator, string.Empty);
                 }
-                else if (frp.Id == "Duplex")
+                else if (feature.Id == "Duplex")
                 {
                     res = new DetailsCombobox((FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.DuplexData_wDuplex),
                                        aggregator, string.Empty, string.Empty);
 
                 }
-                else if (frp.Id == "ColorMode")
+                else if (feature.Id == "ColorMode")
                 {
                     res = new DetailsCombobox((FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.ColorModeData_wColorMode),
                                        aggregator, string.Empty, string.Empty);
                 }
-                else if (frp.Id == "PaperType")
+                else if (feature.Id == "PaperType")
                 {
-                    res = new DetailsCombobox((FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.PaperType), aggregator, String.Format("{0}{1}", frp.Id, "Combo"), String.Format("{0}{1}", frp.Id, "Static"));
+                    res = new DetailsCombobox((FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.PaperType), aggregator, String.Format("{0}{1}", feature.Id, "Combo"), String.Format("{0}{1}", feature.Id, "Static"));
                 }
-                else if (frp.Id == "PaperSource")
+                else if (feature.Id == "PaperSource")
                 {
-                    res = new DetailsCombobox((FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.PaperSource), aggregator, String.Format("{0}{1}", frp.Id, "Combo"), String.Format("{0}{1}", frp.Id, "Static"));
+                    res = new DetailsCombobox((FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.PaperSource), aggregator, String.Format("{0}{1}", feature.Id, "Combo"), String.Format("{0}{1}", feature.Id, "Static"));
                 }
-                else if (frp.Id == "GrayscaleEnhancement")
+                else if (feature.Id == "GrayscaleEnhancement")
                 {
-                    res = new DetailsCheckBox((FeatureOptionInfo)opts.First(ee => ee.Type == FeatureOptionType.GrayscaleEnhancement), aggregator, String.Empty, String.Empty);
+                    res = new DetailsCheckBox(opts.First(ee => ee.Type == FeatureOptionType.GrayscaleEnhancement), aggregator, String.Empty, String.Empty);
                 }
-                else if (frp.Id == "OutputBin")
+                else if (feature.Id == "OutputBin")
                 {
-                    res = new DetailsCombobox((FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.OutputBin), aggregator, String.Format("{0}{1}", frp.Id, "Combo"), String.Format("{0}{1}", frp.Id, "Static"));
+                    res = new DetailsCombobox((FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.OutputBin), aggregator, String.Format("{0}{1}", feature.Id, "Combo"), String.Format("{0}{1}", feature.Id, "Static"));
                 }
-                else if (frp.Id == "DocumentType")
+                else if (feature.Id == "DocumentType")
                 {
                     res = new DetailsCombobox((FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.DocumentType), aggregator, String.Empty, String.Empty);
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftFineEdgeTrapping))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftFineEdgeTrapping))
                 {
-                    res = new DetailsCheckBox((FeatureOptionInfo)opts.First(ee => ee.Type == FeatureOptionType.FineEdgeTrapping), aggregator, String.Empty, String.Empty);
+                    res = new DetailsCheckBox(opts.First(ee => ee.Type == FeatureOptionType.FineEdgeTrapping), aggregator, String.Empty, String.Empty);
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftPatternOptimizer))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftPatternOptimizer))
                 {
-                    res = new DetailsCheckBox((FeatureOptionInfo)opts.First(ee => ee.Type == FeatureOptionType.PatternOptimizer), aggregator, String.Empty, String.Empty);
+                    res = new DetailsCheckBox(opts.First(ee => ee.Type == FeatureOptionType.PatternOptimizer), aggregator, String.Empty, String.Empty);
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftAllTextBlack))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftAllTextBlack))
                 {
-                    res = new DetailsCheckBox((FeatureOptionInfo)opts.First(ee => ee.Type == FeatureOptionType.AllTextBlack), aggregator, String.Empty, String.Empty);
+                    res = new DetailsCheckBox(opts.First(ee => ee.Type == FeatureOptionType.AllTextBlack), aggregator, String.Empty, String.Empty);
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftTonerSave))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftTonerSave))
                 {
                     res = new DetailsCheckBox(opts.First(ee => ee.Type == FeatureOptionType.TonerSave), aggregator, (ushort)2, (ushort)1, String.Empty, String.Empty);
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftSkipBlankPages))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftSkipBlankPages))
                 {
                     res = new DetailsCheckBox(opts.First(ee => ee.Type == FeatureOptionType.SkipBlankPages), aggregator, String.Empty, String.Empty);
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftFineEdge))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftFineEdge))
                 {
                     res = new DetailsSlider((FeatureOptionSetInfo)(opts.First(ee => ee.Type == FeatureOptionType.FineEdge)), aggregator, String.Empty, String.Empty);
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftFineTrapping))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftFineTrapping))
                 {
                     res = new DetailsSlider((FeatureOptionSetInfo)(opts.First(ee => ee.Type == FeatureOptionType.FineTrapping)), aggregator, String.Empty, String.Empty);
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftRasterCompression))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftRasterCompression))
                 {
                     res = new DetailsCombobox((FeatureOptionSetInfo)(opts.First(ee => ee.Type == FeatureOptionType.RasterCompression)), aggregator, "LevelCombo", "LevelStatic");
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftDarkenText))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftDarkenText))
                 {
                     res = new DetailsSlider((FeatureOptionSetInfo)(opts.First(ee => ee.Type == FeatureOptionType.DarkenText)), aggregator, String.Empty, String.Empty);
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftEcoPrintingConfirm))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftEcoPrintingConfirm))
                 {
                     res = new DetailsCheckBox(opts.First(ee => ee.Type == FeatureOptionType.EcoPrintingConfirm), aggregator, string.Empty, string.Empty);
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftEco))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftEco))
                 {
                     DetailsButton pwdButton;
                     var strs = aggregator.LangService.GetAfonPassworEnterStrings();
                     pwdButton = new DetailsButton();
                     pwdButton.tbName.Text = strs.PwdBtnTitle;
                     pwdButton.button.Content = strs.PwdBtnText;
-                    var pwdopt = (FeatureOptionInfo)opts.First(ee => ee.Type == FeatureOptionType.EcoPrintingData_szPassword);
+                    var pwdopt = opts.First(ee => ee.Type == FeatureOptionType.EcoPrintingData_szPassword);
                     // The password button stays in the container but is collapsed when its option
                     // is not visible.
                     if (!pwdopt.IsVisible)
@@ -925,7 +922,7 @@ namespace TouchBasedUI
                     }
 
                     RoutedEventHandler pwdHandler
-                        = (param0, param1) =>
+                        = (sender, e) =>
                           {
                               EcoAfonPasswordPopup popup = new EcoAfonPasswordPopup(pwdopt, strs, aggregator);
                               popup.Owner = Application.Current.MainWindow;
@@ -942,7 +939,7 @@ namespace TouchBasedUI
                         opts.FirstOrDefault(ee => ee.Type == FeatureOptionType.EcoPrintingData_Duplex_wDuplex) as
                         FeatureOptionSetInfo;
 
-                    var orientation = new DuplexImageSource(duplexOpt,
+                    var duplexImages = new DuplexImageSource(duplexOpt,
                                                             aggregator.BatchUpdate,
                                                             aggregator.Service,
                                                             aggregator.ConstraintService,
@@ -955,7 +952,7 @@ namespace TouchBasedUI
                     var duplex = new DetailsImagedListBox(duplexOpt,
                                                            aggregator,
                                                            "DuplexCombo",
-                                                           "Duplex", orientation);
+                                                           "Duplex", duplexImages);
 
 
 
@@ -978,7 +975,7 @@ namespace TouchBasedUI
                                                       "TonerSaveCombo", "TonerSave"), pwdButton, aggregator);
 
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftScaling))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftScaling))
                 {
                     res = new DetailsScaling((FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.ScalingData_wScalingMode),
                                           (FeatureOptionIntRangeInfo)opts.First(ee => ee.Type == FeatureOptionType.ScalingData_wERRatio),
@@ -986,7 +983,7 @@ namespace TouchBasedUI
                                           (FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.PaperSizeData_wPaperSize), aggregator);
                 }
 
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftWaterMark))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftWaterMark))
                 {
                     var waterMarkData = (FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.WaterMark_szName);
 
@@ -1026,7 +1023,7 @@ namespace TouchBasedUI
 
                                 watermarkPopup.KeyDown += popup_KeyDown;
 
-                                if ((bool)watermarkPopup.ShowDialog().GetValueOrDefault())
+                                if (watermarkPopup.ShowDialog().GetValueOrDefault())
                                 {
                                     waterMarkData.SetValue(watermarkPopup.WatermarkItem);
 
@@ -1065,25 +1062,25 @@ namespace TouchBasedUI
 
                         var details = new DetailsButton();
 
-                        var txts = aggregator.LangService.GetFetureDescriptor(CapabilityType.ftWaterMark);
-                        var s1 = txts.GetControlDesc("HeaderFooterCheckbox");
-                        var s2 = txts.GetControlDesc("HeaderFooterDetailsButton");
+                        var descriptor = aggregator.LangService.GetFetureDescriptor(CapabilityType.ftWaterMark);
+                        var checkboxDesc = descriptor.GetControlDesc("HeaderFooterCheckbox");
+                        var buttonDesc = descriptor.GetControlDesc("HeaderFooterDetailsButton");
 
-                        details.tbName.Text = s1.Text;
-                        details.button.Content = s2.Text;
+                        details.tbName.Text = checkboxDesc.Text;
+                        details.button.Content = buttonDesc.Text;
 
-                        if (!s2.ToolTip.IsNullOrEmpty())
+                        if (!buttonDesc.ToolTip.IsNullOrEmpty())
                         {
-                            details.tbName.ToolTip = new Bubble(s2.ToolTip);
-                            details.button.ToolTip = new Bubble(s2.ToolTip);
+                            details.tbName.ToolTip = new Bubble(buttonDesc.ToolTip);
+                            details.button.ToolTip = new Bubble(buttonDesc.ToolTip);
                         }
 
                         HelpService.SetHelpScope(details.tbName, new HelpScope { Feature = FeatureOptionType.FooterHeaderButton });
                         HelpService.SetHelpScope(details.button, new HelpScope { Feature = FeatureOptionType.FooterHeaderButton });
 
-                        var hfVal = (FeatureOptionInfo)opts.First(ee => ee.Type == FeatureOptionType.FooterHeaderButton);
+                        var hfVal = opts.First(ee => ee.Type == FeatureOptionType.FooterHeaderButton);
 
-                        headerFooterHandler = (param0, param1) =>
+                        headerFooterHandler = (sender, e) =>
                         {
                             // The popup gets the current and the default header/footer data. The
                             // value is stored only when the dialog returns true. A false or null
@@ -1114,23 +1111,23 @@ namespace TouchBasedUI
 
                     res = combo;
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftPrintOrder))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftPrintOrder))
                 {
-                    res = new DetailsCombobox((FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.PrintOrder), aggregator, String.Format("{0}{1}", frp.Id, "Combo"), String.Format("{0}{1}", frp.Id, "Static"));
+                    res = new DetailsCombobox((FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.PrintOrder), aggregator, String.Format("{0}{1}", feature.Id, "Combo"), String.Format("{0}{1}", feature.Id, "Static"));
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftPrintMode))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftPrintMode))
                 {
                     res = new PrintModeCombobox((FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.PrintModeData_wHoldMode),
                                           (FeatureOptionTextInfo)opts.First(ee => ee.Type == FeatureOptionType.PrintModeData_szJobName),
                                           (FeatureOptionTextInfo)opts.First(ee => ee.Type == FeatureOptionType.PrintModeData_szUserId),
                                           (FeatureOptionTextInfo)opts.First(ee => ee.Type == FeatureOptionType.PrintModeData_szPassword),
                                           (FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.PrintModeData_wConfirm),
-                                          (FeatureOptionInfo)opts.First(ee => ee.Type == FeatureOptionType.PrintModeData_stDateTime),
+                                          opts.First(ee => ee.Type == FeatureOptionType.PrintModeData_stDateTime),
                                           (FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.PrintModeData_wUserBoxIndex),
-                                          (FeatureOptionInfo)opts.First(ee => ee.Type == FeatureOptionType.PrintModeData_bStore),
+                                          opts.First(ee => ee.Type == FeatureOptionType.PrintModeData_bStore),
                                           aggregator);
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftPreviewLayout))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftPreviewLayout))
                 {
                     var previewInfo = (FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.PreviewLayout);
 
@@ -1138,17 +1135,17 @@ namespace TouchBasedUI
 
                     res = new DetailsImagedListBox(previewInfo, aggregator, string.Empty, string.Empty, inchConvert);
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftJobAccounting))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftJobAccounting))
                 {
-                    res = new JobAccountinButton((FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.JobAccounting_wType), (FeatureOptionInfo)opts.First(ee => ee.Type == FeatureOptionType.JobAccounting_szPinCode), (FeatureOptionInfo)opts.First(ee => ee.Type == FeatureOptionType.JobAccounting_szUserId), (FeatureOptionInfo)opts.First(ee => ee.Type == FeatureOptionType.JobAccounting_UserIdType), (FeatureOptionInfo)opts.First(ee => ee.Type == FeatureOptionType.JobAccounting_szPassword), (FeatureOptionInfo)opts.First(ee => ee.Type == FeatureOptionType.JobAccounting_wPermission), (FeatureOptionInfo)opts.First(ee => ee.Type == FeatureOptionType.JobAccounting_wEncryption), (FeatureOptionInfo)opts.First(ee => ee.Type == FeatureOptionType.JobAccounting_wConfirm), (FeatureOptionInfo)opts.First(ee => ee.Type == FeatureOptionType.JobAccounting_szPinCode2), (FeatureOptionInfo)opts.First(ee => ee.Type == FeatureOptionType.JobAccounting_IdEncryption), (FeatureOptionInfo)(FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.JobAccounting_PinCodeEncryption), aggregator);
+                    res = new JobAccountinButton((FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.JobAccounting_wType), opts.First(ee => ee.Type == FeatureOptionType.JobAccounting_szPinCode), opts.First(ee => ee.Type == FeatureOptionType.JobAccounting_szUserId), opts.First(ee => ee.Type == FeatureOptionType.JobAccounting_UserIdType), opts.First(ee => ee.Type == FeatureOptionType.JobAccounting_szPassword), opts.First(ee => ee.Type == FeatureOptionType.JobAccounting_wPermission), opts.First(ee => ee.Type == FeatureOptionType.JobAccounting_wEncryption), opts.First(ee => ee.Type == FeatureOptionType.JobAccounting_wConfirm), opts.First(ee => ee.Type == FeatureOptionType.JobAccounting_szPinCode2), opts.First(ee => ee.Type == FeatureOptionType.JobAccounting_IdEncryption), (FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.JobAccounting_PinCodeEncryption), aggregator);
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftPhotoQuality))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftPhotoQuality))
                 {
-                    res = new DetailsCombobox((FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.PhotoQuality), aggregator, String.Format("{0}{1}", frp.Id, "Combo"), String.Format("{0}{1}", frp.Id, "Static"));
+                    res = new DetailsCombobox((FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.PhotoQuality), aggregator, String.Format("{0}{1}", feature.Id, "Combo"), String.Format("{0}{1}", feature.Id, "Static"));
                 }
-                else if (frp.Id == aggregator.Service.GetFeatureName(CapabilityType.ftXrayContrastEnhancement))
+                else if (feature.Id == aggregator.Service.GetFeatureName(CapabilityType.ftXrayContrastEnhancement))
                 {
-                    res = new DetailsCombobox((FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.XrayContrastEnhancement), aggregator, String.Format("{0}{1}", frp.Id, "Combo"), String.Format("{0}{1}", frp.Id, "Static"));
+                    res = new DetailsCombobox((FeatureOptionSetInfo)opts.First(ee => ee.Type == FeatureOptionType.XrayContrastEnhancement), aggregator, String.Format("{0}{1}", feature.Id, "Combo"), String.Format("{0}{1}", feature.Id, "Static"));
                 }
                 if (res != null)
                 {
@@ -1169,12 +1166,12 @@ namespace TouchBasedUI
             }
         }
 
-        Window CreateAboutPage(FeatureTree frp, ServiceAggregator aggregator)
+        Window CreateAboutPage(FeatureTree aboutPage, ServiceAggregator aggregator)
         {
-            var res1 = new List<UIElement>();
+            var items = new List<UIElement>();
 
             //About Logo
-            if (frp.Items.Any(el => Equals(el.Id, aggregator.Service.GetFeatureName(CapabilityType.ftAboutLogo))))
+            if (aboutPage.Items.Any(el => Equals(el.Id, aggregator.Service.GetFeatureName(CapabilityType.ftAboutLogo))))
             {
                 // The logo information is fetched once per generator and reused each time the
                 // about window opens.
@@ -1183,23 +1180,23 @@ namespace TouchBasedUI
 
                 var logo = new AboutLogo(aboutLogoInfo) { Margin = new Thickness(0, 0, 0, 10) };
 
-                res1.Add(logo);
+                items.Add(logo);
             }
 
-            if (frp.Items.Any(el => Equals(el.Id, aggregator.Service.GetFeatureName(CapabilityType.ftAboutService))))
+            if (aboutPage.Items.Any(el => Equals(el.Id, aggregator.Service.GetFeatureName(CapabilityType.ftAboutService))))
             {
                 if (aboutServiceInfo == null)
                     aboutServiceInfo = aggregator.LangService.GetAboutServiceInfo();
 
                 var settings = new AboutService(aboutServiceInfo) { Margin = new Thickness(0, 0, 0, 40) };
 
-                res1.Add(settings);
+                items.Add(settings);
 
             }
 
-            var popup = new AboutWindow(res1, aggregator.LangService);
+            var popup = new AboutWindow(items, aggregator.LangService);
 
-            popup.Title = aggregator.LangService.GetLocalizedString(frp.Id, frp.Name);
+            popup.Title = aggregator.LangService.GetLocalizedString(aboutPage.Id, aboutPage.Name);
             // This centres on the owner that the caller sets before ShowDialog.
             popup.WindowStartupLocation = WindowStartupLocation.CenterOwner;
 
@@ -1232,7 +1229,7 @@ namespace TouchBasedUI
             detailsButton.button.Content = aggregator.LangService.GetLocalizedString(page.Id, buttonItem.Name);
 
             RoutedEventHandler btnHandler
-                = (param0, param1) =>
+                = (sender, e) =>
                   {
                       // A new popup is created on each click, so no dialog state carries over
                       // between openings.
@@ -1254,7 +1251,7 @@ namespace TouchBasedUI
 
         AggregatorBuilder builder;
 
-        FeatureTree pgs;
+        FeatureTree featureTree;
         List<FeatureOptionInfo> opts;
 
         #endregion
