@@ -114,9 +114,7 @@ namespace TouchBasedUI
 
             // Same reuse rule as the duplex source: existing items are kept when the keys are
             // unchanged.
-            var newsrc = NeedNewCollection(set) ? CreateNew(set) : Source;
-
-            Source = newsrc;
+            Source = NeedNewCollection(set) ? CreateNew(set) : Source;
             UpdateImages();
         }
 
@@ -152,8 +150,7 @@ namespace TouchBasedUI
         /// </summary>
         public void UpdateImages(bool updateStates = false)
         {
-            var source = Source;
-            foreach (var el in source)
+            foreach (var el in Source)
             {
                 el.Image = ImageCache.Instance.GetImage(GetImagePathForOption(Option.Type, el.Key, Orientation));
                 el.Tooltip = langService.GetControlItemTooltip(Option.Type, el.Key);
@@ -182,7 +179,7 @@ namespace TouchBasedUI
         {
             string result = null;
 
-            if (Equals(Convert.ToUInt16(orientation.Value), Convert.ToUInt16(1)))
+            if (Equals(Convert.ToUInt16(orientation.Value), Convert.ToUInt16(DevModeDef.DMORIENT_PORTRAIT)))
             {
                 if (Equals(key, Convert.ToUInt16(DevModeDef.ColorMode.Color)))
                 {

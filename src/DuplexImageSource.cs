@@ -81,8 +81,7 @@ namespace TouchBasedUI
         /// </summary>
         bool CheckChanged()
         {
-            bool res = false;
-            res = Option.Set.Count != itmStates.Count;
+            bool res = Option.Set.Count != itmStates.Count;
             if (!res)
             {
                 foreach (var itm in Option.Set)
@@ -159,9 +158,7 @@ namespace TouchBasedUI
             // The existing collection and its items are kept whenever they still hold exactly the
             // same keys. Bound views then keep the same objects, and only images and tooltips
             // change in place.
-            var newsrc = NeedNewCollection(set) ? CreateNew(set) : Source;
-
-            Source = newsrc;
+            Source = NeedNewCollection(set) ? CreateNew(set) : Source;
             UpdateImages();
         }
 
@@ -204,17 +201,15 @@ namespace TouchBasedUI
         /// </summary>
         public void UpdateImages(bool updateStates = false)
         {
-            var source = Source;
-
             ImageSource warn_src = null;
             ImageSource err_src = null;
             if(updateStates)
             {
-                warn_src = ImageCache.Instance.GetImage("pack://application:,,,/TouchBasedUI;component/Res/Favorite/list/favor_list_war_ic.png");
-                err_src = ImageCache.Instance.GetImage("pack://application:,,,/TouchBasedUI;component/Res/Favorite/list/favor_list_erro_ic.png");
+                warn_src = ImageCache.Instance.GetImage(ImageCache.WarningIconSource);
+                err_src = ImageCache.Instance.GetImage(ImageCache.ErrorIconSource);
             }
 
-            foreach (var el in source)
+            foreach (var el in Source)
             {
                 if (updateStates)
                 {
@@ -285,7 +280,7 @@ namespace TouchBasedUI
         {
             string result = null;
 
-            if (Equals(Convert.ToUInt16(orientation.Value), Convert.ToUInt16(1)))
+            if (Equals(Convert.ToUInt16(orientation.Value), Convert.ToUInt16(DevModeDef.DMORIENT_PORTRAIT)))
             {
                 if (Equals(key, Convert.ToUInt16(DevModeDef.DuplexMode.DuplexPrinter)))
                 {
@@ -334,7 +329,7 @@ namespace TouchBasedUI
         {
             string result = null;
 
-            if (Equals(Convert.ToUInt16(orientation.Value), Convert.ToUInt16(1)))
+            if (Equals(Convert.ToUInt16(orientation.Value), Convert.ToUInt16(DevModeDef.DMORIENT_PORTRAIT)))
             {
                 if (Equals(key, Convert.ToUInt16(DevModeDef.DuplexMode.DuplexPrinter)))
                 {
