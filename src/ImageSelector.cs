@@ -47,9 +47,9 @@ namespace TouchBasedUI
             switch (type)
             {
                 case FeatureOptionType.OrientationData_wOrientation:
-                    // Convert.ToInt32 accepts any numeric key type; 2 gets one icon and every
-                    // other value the other.
-                    if (Convert.ToInt32(key) == 2)
+                    // Convert.ToInt32 accepts any numeric key type; landscape gets one icon and
+                    // every other value the other.
+                    if (Convert.ToInt32(key) == DevModeDef.DMORIENT_LANDSCAPE)
                     {
                         result = "pack://application:,,,/TouchBasedUI;component/Res/List/list_ot_ic_p.png";
                     }
