@@ -402,8 +402,6 @@ namespace TouchBasedUI
 		/// </summary>
 		public void UpdateImages(bool updateStates = false)
 		{
-			var list = Source;
-
 			System.Windows.Media.ImageSource warningIcon = null;
 			System.Windows.Media.ImageSource errorIcon = null;
 			if (updateStates)
@@ -414,7 +412,7 @@ namespace TouchBasedUI
 
 			// Every constructor runs Update, which assigns a non-null Source, so the list exists
 			// after construction.
-			foreach (var item in list)
+			foreach (var item in Source)
 			{
 				if (updateStates)
 				{
@@ -621,8 +619,6 @@ namespace TouchBasedUI
 
 		public void UpdateImages(bool updateStates = false)
 		{
-			var list = Source;
-			
 			System.Windows.Media.ImageSource warningIcon = null;
 			System.Windows.Media.ImageSource errorIcon = null;
 			if (updateStates)
@@ -631,7 +627,7 @@ namespace TouchBasedUI
 				errorIcon = ImageCache.Instance.GetImage(ImageCache.ErrorIconSource);
 			}
 
-			foreach (var item in list)
+			foreach (var item in Source)
 			{
 				if (updateStates)
 				{
