@@ -29,7 +29,7 @@ namespace TouchBasedUI
         /// </summary>
         private static readonly int[] NupPages = { 1, 2, 4, 6, 9, 16, 8 };
 
-        private readonly FeatureOptionInfo jogMode;
+        private readonly FeatureOptionInfo orientation;
         private readonly FeatureOptionInfo layoutMode;
         private readonly FeatureOptionInfo nupCount;
         private readonly FeatureOptionInfo colorMode;
@@ -45,7 +45,7 @@ namespace TouchBasedUI
 
         #endregion
 
-        public Preview(FeatureOptionInfo jogMode, FeatureOptionSetInfo orientation, FeatureOptionInfo layoutMode, FeatureOptionInfo nupCount,
+        public Preview(FeatureOptionInfo orientation, FeatureOptionSetInfo rotate, FeatureOptionInfo layoutMode, FeatureOptionInfo nupCount,
             FeatureOptionInfo colorMode, FeatureOptionInfo duplex, FeatureOptionInfo nupLayout, FeatureOptionInfo secureMode,
             FeatureOptionInfo posterDivision, FeatureOptionSetInfo paperSize, FeatureOptionInfo width, FeatureOptionInfo height,
             FeatureOptionSetInfo previewLayout, FeatureOptionSetInfo waterMark, FeatureOptionSetInfo quality, FeatureOptionSetInfo ecoType,
@@ -55,7 +55,7 @@ namespace TouchBasedUI
             if (aggregator == null)
                 throw new ArgumentNullException("aggregator");
 
-            this.jogMode = jogMode;
+            this.orientation = orientation;
             this.layoutMode = layoutMode;
             this.nupCount = nupCount;
             this.colorMode = colorMode;
@@ -97,7 +97,7 @@ namespace TouchBasedUI
                     pw = NumberOf(width);
                     ph = NumberOf(height);
                 }
-                bool landscape = NumberOf(jogMode) == DevModeDef.DMORIENT_LANDSCAPE;
+                bool landscape = NumberOf(orientation) == DevModeDef.DMORIENT_LANDSCAPE;
                 if (landscape != pw > ph)
                 {
                     double t = pw;
