@@ -175,7 +175,7 @@ namespace TouchBasedUI
         private void UpdateEcoCalculation()
         {
             double paper = 0;
-            double engery = 0;
+            double energy = 0;
             double CO2 = 0;
             //Calculate pawer preview only if eco mode is enabled, asi no eco data exist.
             if((aggregator.Service.GetEcoState(ecoType.Value) == EcoState.esOn ||
@@ -191,11 +191,11 @@ namespace TouchBasedUI
                     (ushort)toner.Value,
                     (ushort)quality.Value,
                     ref paper,
-                    ref engery,
+                    ref energy,
                     ref CO2);
             }
 
-            SetHeightFromPercantage(paper, engery, CO2);
+            SetHeightFromPercantage(paper, energy, CO2);
         }
 
         /// <summary>
@@ -286,27 +286,27 @@ namespace TouchBasedUI
             ushort tonerMode, ushort quality, ref double savedPaper, ref double nSavedEnergy, ref double nSavedCORate)
         {
 			// Duplex values 1 and 2 put two pages on each sheet.
-			int nPprFactor = (1 == duplex || 2 == duplex) ? 2 : 1;
+			int nPprFactor = ((ushort)DevModeDef.DuplexMode.DuplexLongEdge == duplex || (ushort)DevModeDef.DuplexMode.DuplexShortEdge == duplex) ? 2 : 1;
 			int nPageFactor = 1;
 			// nPageFactor is pages per side; unknown layout or n-up codes leave it at 1.
 			switch (layoutMode)
 			{
-			case 1:// multiple up mode
+			case (ushort)DevModeDef.LayoutMode.LayoutMultiple:// multiple up mode
 				switch (nupCount)
 				{
-				case 1://2up
+				case (ushort)DevModeDef.NupCount.Pages2://2up
 					nPageFactor = 2;
 					break;
-				case 2://4up
+				case (ushort)DevModeDef.NupCount.Pages4://4up
 					nPageFactor = 4;
 					break;
-				case 3://6up
+				case (ushort)DevModeDef.NupCount.Pages6://6up
 					nPageFactor = 6;
 					break;
-				case 4://9up
+				case (ushort)DevModeDef.NupCount.Pages9://9up
 					nPageFactor = 9;
 					break;
-				case 5://16up
+				case (ushort)DevModeDef.NupCount.Pages16://16up
 					nPageFactor = 16;
 					break;
 				default:
@@ -314,7 +314,7 @@ namespace TouchBasedUI
 				}
 				break;
 			// Booklet counts two pages per side on both sides, 4 pages per sheet.
-			case 3://Booket mode
+			case (ushort)DevModeDef.LayoutMode.LayoutBooklet://Booket mode
 				nPageFactor = 2;
 				nPprFactor = 2;
 				break;
@@ -353,7 +353,7 @@ namespace TouchBasedUI
 					dSetTonerEfficiency = dSetTonerEfficiency / nPageFactor;
 
                 // Any colorMode other than 1 is treated as mono.
-                if (colorMode != 1)//MONO
+                if (colorMode != (ushort)DevModeDef.ColorMode.Color)//MONO
                 {
                     // fTRRMono is a percentage, and this reduction applies only when the colour
                     // mode capability is enabled.
@@ -363,7 +363,7 @@ namespace TouchBasedUI
 
                 if (aggregator.Service.IsCapabilityEnabled(aggregator.Service.GetFeatureName(CapabilityType.ftQuality)))
                 {
-                    FeatureOptionSetInfo foiQuality = aggregator.Service.GetFeatureOption(TouchBasedUI.Common.FeatureOptionType.QualityData_wQuality) as FeatureOptionSetInfo;
+                    FeatureOptionSetInfo foiQuality = aggregator.Service.GetFeatureOption(FeatureOptionType.QualityData_wQuality) as FeatureOptionSetInfo;
                     // Without a quality option set, or with an empty one, quality leaves toner use
                     // unchanged.
                     if (foiQuality != null && foiQuality.Set.Count > 0)
@@ -388,9 +388,9 @@ namespace TouchBasedUI
 			float fSavingRateToner = (float)( 100 - dSetTonerEfficiency);
 			// Total CO2 weight of paper, toner and energy for the chosen colour mode; colorMode 1
 			// selects the colour weights.
-			double dNoEcoCO2 = ecoOptLoc.fCO2PrintingPaper + (colorMode == 1/*CT_COLOR*/ ? ecoOptLoc.fCO2TonerColor : ecoOptLoc.fCO2TonerMono) + (colorMode == 1/*CT_COLOR*/ ? ecoOptLoc.fCO2EnergyColor : ecoOptLoc.fCO2EnergyMono);
+			double dNoEcoCO2 = ecoOptLoc.fCO2PrintingPaper + (colorMode == (ushort)DevModeDef.ColorMode.Color ? ecoOptLoc.fCO2TonerColor : ecoOptLoc.fCO2TonerMono) + (colorMode == (ushort)DevModeDef.ColorMode.Color ? ecoOptLoc.fCO2EnergyColor : ecoOptLoc.fCO2EnergyMono);
 			//% of co2 that is saved
-			double dEcoCO2 = (float)(ecoOptLoc.fCO2PrintingPaper * (100 - 100d / ((double)nPageFactor * nPprFactor)) + (colorMode == 1/*CT_COLOR*/ ? (double)ecoOptLoc.fCO2TonerColor : (double)ecoOptLoc.fCO2TonerMono) * fSavingRateToner + (colorMode == 1/*CT_COLOR*/ ? (double)ecoOptLoc.fCO2EnergyColor : (double)ecoOptLoc.fCO2EnergyMono)  * (100 - 100d / nPageFactor));
+			double dEcoCO2 = (float)(ecoOptLoc.fCO2PrintingPaper * (100 - 100d / ((double)nPageFactor * nPprFactor)) + (colorMode == (ushort)DevModeDef.ColorMode.Color ? (double)ecoOptLoc.fCO2TonerColor : (double)ecoOptLoc.fCO2TonerMono) * fSavingRateToner + (colorMode == (ushort)DevModeDef.ColorMode.Color ? (double)ecoOptLoc.fCO2EnergyColor : (double)ecoOptLoc.fCO2EnergyMono)  * (100 - 100d / nPageFactor));
 
 			// Each weight is multiplied by its saved percentage, so the quotient is a weighted
 			// average percent, rounded by +0.5 and truncation. Example with all three weights
