@@ -12,8 +12,8 @@ namespace TouchBasedUI
     /// </summary>
     public partial class ColorSlider : System.Windows.Controls.UserControl, INotifyPropertyChanged
     {
-        ICommand g_IncrementCmd;
-        ICommand g_DecrementCmd;
+        ICommand incrementCommand;
+        ICommand decrementCommand;
 
         public ColorSlider()
         {
@@ -27,7 +27,7 @@ namespace TouchBasedUI
             {
                 // Raising LostFocus on the box commits typed text through its binding before the
                 // wheel steps the value.
-                DisplayedValueTxt.RaiseEvent(new RoutedEventArgs(TouchBasedUI.ColorSlider.LostFocusEvent));
+                DisplayedValueTxt.RaiseEvent(new RoutedEventArgs(LostFocusEvent));
             };
             this.MouseWheel += ColorSlider_MouseWheel;
             DisplayedValueTxt.TextChanged += DisplayedValueTxt_TextChanged;
@@ -37,7 +37,7 @@ namespace TouchBasedUI
         {
             get
             {
-                return g_IncrementCmd ?? (g_IncrementCmd = new RelayCommand(o => Increment()));
+                return incrementCommand ?? (incrementCommand = new RelayCommand(o => Increment()));
             }
         }
 
@@ -58,7 +58,7 @@ namespace TouchBasedUI
         {
             get
             {
-                return g_DecrementCmd ?? (g_DecrementCmd = new RelayCommand(o => Decrement()));
+                return decrementCommand ?? (decrementCommand = new RelayCommand(o => Decrement()));
             }
         }
 
@@ -134,7 +134,7 @@ namespace TouchBasedUI
 
                         // A failed parse leaves 0, which is then clamped, e.g. "abc" with MinValue
                         // 10 becomes 10.
-                        double.TryParse(value.ToString(), System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.CurrentCulture, out newValue);
+                        double.TryParse(value, System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.CurrentCulture, out newValue);
 
                         if (newValue > MaxValue)
                             newValue = MaxValue;
@@ -219,7 +219,7 @@ namespace TouchBasedUI
         private void ColorSlider_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
             // Empty text yields '\0'; only digits are accepted, optionally after a leading minus.
-            char first = (char)e.Text.FirstOrDefault();
+            char first = e.Text.FirstOrDefault();
             if (first == '-')
                 e.Handled = !e.Text.Skip(1).All(cc => Char.IsNumber(cc));
             else
