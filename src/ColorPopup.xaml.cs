@@ -35,13 +35,13 @@ namespace TouchBasedUI
             this.aggregator = aggregator;
             // Gathers the adjustment options the device reports and drops the null ones.
             // ToDictionary throws if two options share a Type.
-            this.optionInfos = DataToOptionMapping.GetOptionTypes(CapabilityType.ftAdjustment).Select(type => { return aggregator.Service.GetFeatureOption(type); }).Where(option => option != null).ToDictionary(option => option.Type);
+            this.optionInfos = DataToOptionMapping.GetOptionTypes(CapabilityType.ftAdjustment).Select(type => aggregator.Service.GetFeatureOption(type)).Where(option => option != null).ToDictionary(option => option.Type);
             // OptionValues is the working copy the sliders edit. The option infos are only written
             // back and sent to the device when the popup closes with OK.
             this.OptionValues = optionInfos.ToDictionary(pair => pair.Key, pair => Convert.ToInt32(pair.Value.Value));
 
             FeatureOptionInfo colorOption = this.aggregator.Service.GetFeatureOption(FeatureOptionType.ColorModeData_wColorMode);
-            this.isColor = colorOption != null && Convert.ToInt16(colorOption.Value) == 1;
+            this.isColor = colorOption != null && Convert.ToInt16(colorOption.Value) == (int)DevModeDef.ColorMode.Color;
             FeatureOptionInfo preferredColorOption = this.aggregator.Service.GetFeatureOption(FeatureOptionType.ColorAdjustment_UsePreferredColor);
             this.isUsePreferredColorSupported = preferredColorOption == null ? false : preferredColorOption.IsVisible;
 
@@ -189,11 +189,9 @@ namespace TouchBasedUI
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
-            DependencyObject panel = GetTemplateChild("BottomPanel");
-            Grid bottomPanel = panel as Grid;
-            Style buttonStyle = (Style)FindResource("CommonButtonStyle");
+            Grid bottomPanel = GetTemplateChild("BottomPanel") as Grid;
             ResetButton = new Button();
-            ResetButton.Style = buttonStyle;
+            ResetButton.Style = (Style)FindResource("CommonButtonStyle");
             ResetButton.Width = 130;
             ResetButton.HorizontalAlignment = HorizontalAlignment.Left;
             ResetButton.Content = aggregator.LangService.GetLocalizedString("Common", "Reset");
@@ -308,7 +306,7 @@ namespace TouchBasedUI
             openFileName.maxFile = openFileName.file.Length;
             openFileName.fileTitle = new string(new char[64]);
             openFileName.maxFileTitle = openFileName.fileTitle.Length;
-            openFileName.flags = 0x00001000 | 0x00000800;
+            openFileName.flags = LibWrap.OFN_FILEMUSTEXIST | LibWrap.OFN_PATHMUSTEXIST;
             if (LibWrap.GetOpenFileName(openFileName))
             {
                 string file = LibWrap.ToCSharpFormat(openFileName.file);
