@@ -1,4 +1,5 @@
 using System;
+using static TouchBasedUI.PrefColorConstants;
 
 namespace TouchBasedUI
 {
@@ -334,38 +335,38 @@ namespace TouchBasedUI
                     int nBasisCat = -1;
 
                     //Skin 변경에 해당하는 색조 범위. 컬러 skin 위한 최소, 최대.. 
-                    if (pPref.nSkinLevel != 0 && pLab.rHue >= rSrcHue[0] && pLab.rHue <= rSrcHue[4])
+                    if (pPref.nSkinLevel != 0 && pLab.rHue >= rSrcHue[SKIN_RGT_MOST] && pLab.rHue <= rSrcHue[SKIN_LFT_MOST])
                     {
-                        nWhichColor = 3; //default
-                        if (pLab.rHue < rSrcHue[1])
+                        nWhichColor = SKIN_LFT; //default
+                        if (pLab.rHue < rSrcHue[SKIN_RGT])
                         {
-                            nWhichColor = 0;
+                            nWhichColor = SKIN_RGT_MOST;
                         }
-                        else if (pLab.rHue < rSrcHue[2])
+                        else if (pLab.rHue < rSrcHue[SKIN])
                         {
-                            nWhichColor = 1;
+                            nWhichColor = SKIN_RGT;
                         }
-                        else if (pLab.rHue < rSrcHue[3])
+                        else if (pLab.rHue < rSrcHue[SKIN_LFT])
                         {
-                            nWhichColor = 2;
+                            nWhichColor = SKIN;
                         }
                     }
 
                     //Grass 변경에 해당하는 색조 범위
-                    if (pPref.nGrassLevel != 0 && pLab.rHue >= rSrcHue[5] && pLab.rHue <= rSrcHue[9])
+                    if (pPref.nGrassLevel != 0 && pLab.rHue >= rSrcHue[GRASS_RGT_MOST] && pLab.rHue <= rSrcHue[GRASS_LFT_MOST])
                     {
-                        nWhichColor = 8; //default
-                        if (pLab.rHue < rSrcHue[6])
+                        nWhichColor = GRASS_LFT; //default
+                        if (pLab.rHue < rSrcHue[GRASS_RGT])
                         {
-                            nWhichColor = 5;
+                            nWhichColor = GRASS_RGT_MOST;
                         }
-                        else if (pLab.rHue < rSrcHue[7])
+                        else if (pLab.rHue < rSrcHue[GRASS])
                         {
-                            nWhichColor = 6;
+                            nWhichColor = GRASS_RGT;
                         }
-                        else if (pLab.rHue < rSrcHue[8])
+                        else if (pLab.rHue < rSrcHue[GRASS_LFT])
                         {
-                            nWhichColor = 7;
+                            nWhichColor = GRASS;
                         }
                         // Grass chroma is raised only for positive grass levels; sky chroma below
                         // is raised for any non-zero sky level.
@@ -373,40 +374,40 @@ namespace TouchBasedUI
                         {
                             switch (nWhichColor)
                             {
-                                case 5:
-                                case 6:
-                                    nBasisCat = 5; break;
-                                case 7:
-                                case 8:
-                                    nBasisCat = 7; break;
+                                case GRASS_RGT_MOST:
+                                case GRASS_RGT:
+                                    nBasisCat = GRASS_RGT_MOST; break;
+                                case GRASS:
+                                case GRASS_LFT:
+                                    nBasisCat = GRASS; break;
                             }
                         }
                     }
 
                     //sky 변경에 해당하는 색조 범위 
-                    if (pPref.nSkyLevel != 0 && pLab.rHue >= rSrcHue[10] && pLab.rHue <= rSrcHue[14])
+                    if (pPref.nSkyLevel != 0 && pLab.rHue >= rSrcHue[SKY_RGT_MOST] && pLab.rHue <= rSrcHue[SKY_LFT_MOST])
                     {
-                        nWhichColor = 13; //default
-                        if (pLab.rHue < rSrcHue[11])
+                        nWhichColor = SKY_LFT; //default
+                        if (pLab.rHue < rSrcHue[SKY_RGT])
                         {
-                            nWhichColor = 10;
+                            nWhichColor = SKY_RGT_MOST;
                         }
-                        else if (pLab.rHue < rSrcHue[12])
+                        else if (pLab.rHue < rSrcHue[SKY])
                         {
-                            nWhichColor = 11;
+                            nWhichColor = SKY_RGT;
                         }
-                        else if (pLab.rHue < rSrcHue[13])
+                        else if (pLab.rHue < rSrcHue[SKY_LFT])
                         {
-                            nWhichColor = 12;
+                            nWhichColor = SKY;
                         }
                         switch (nWhichColor)
                         {
-                            case 10:
-                            case 11:
-                                nBasisCat = 10; break;
-                            case 12:
-                            case 13:
-                                nBasisCat = 12; break;
+                            case SKY_RGT_MOST:
+                            case SKY_RGT:
+                                nBasisCat = SKY_RGT_MOST; break;
+                            case SKY:
+                            case SKY_LFT:
+                                nBasisCat = SKY; break;
                         }
                     }
 
@@ -430,10 +431,10 @@ namespace TouchBasedUI
                         int nCoeff = 0;
                         switch (nBasisCat)
                         {
-                            case 5: nCoeff = 2; coef1 = (nShiftHue - rSrcHue[nBasisCat]) / (rSrcHue[nBasisCat + 2] - rSrcHue[nBasisCat]); break;
-                            case 7: nCoeff = 2; coef1 = (rSrcHue[nBasisCat + 2] - nShiftHue) / (rSrcHue[nBasisCat + 2] - rSrcHue[nBasisCat]); break;
-                            case 10: coef1 = (nShiftHue - rSrcHue[nBasisCat]) / (rSrcHue[nBasisCat + 2] - rSrcHue[nBasisCat]); nCoeff = 4; break;
-                            case 12: nCoeff = 4; coef1 = (rSrcHue[nBasisCat + 2] - nShiftHue) / (rSrcHue[nBasisCat + 2] - rSrcHue[nBasisCat]); break;
+                            case GRASS_RGT_MOST: nCoeff = 2; coef1 = (nShiftHue - rSrcHue[nBasisCat]) / (rSrcHue[nBasisCat + 2] - rSrcHue[nBasisCat]); break;
+                            case GRASS: nCoeff = 2; coef1 = (rSrcHue[nBasisCat + 2] - nShiftHue) / (rSrcHue[nBasisCat + 2] - rSrcHue[nBasisCat]); break;
+                            case SKY_RGT_MOST: coef1 = (nShiftHue - rSrcHue[nBasisCat]) / (rSrcHue[nBasisCat + 2] - rSrcHue[nBasisCat]); nCoeff = 4; break;
+                            case SKY: nCoeff = 4; coef1 = (rSrcHue[nBasisCat + 2] - nShiftHue) / (rSrcHue[nBasisCat + 2] - rSrcHue[nBasisCat]); break;
                             default: coef1 = 0; break;
                         }
 
@@ -933,29 +934,29 @@ namespace TouchBasedUI
                 int nSkyDelta = rLevelTableSky[pPref.nSkyLevel + 3];
 
                 //기존 hue 값에 +(요소들의 레벨별 색상 차이) 만큼 +회전 더해주어서. 색상 변경
-                pPref.rDstHue[0] = rSrcHue[0];
-                pPref.rDstHue[1] = rSrcHue[1] + nSkinDelta;
-                pPref.rDstHue[2] = rSrcHue[2] + nSkinDelta;
-                pPref.rDstHue[3] = rSrcHue[3] + nSkinDelta;
-                pPref.rDstHue[4] = rSrcHue[4];
+                pPref.rDstHue[SKIN_RGT_MOST] = rSrcHue[SKIN_RGT_MOST];
+                pPref.rDstHue[SKIN_RGT] = rSrcHue[SKIN_RGT] + nSkinDelta;
+                pPref.rDstHue[SKIN] = rSrcHue[SKIN] + nSkinDelta;
+                pPref.rDstHue[SKIN_LFT] = rSrcHue[SKIN_LFT] + nSkinDelta;
+                pPref.rDstHue[SKIN_LFT_MOST] = rSrcHue[SKIN_LFT_MOST];
 
-                pPref.rDstHue[5] = rSrcHue[5];
-                pPref.rDstHue[6] = rSrcHue[6] + nGrassDelta;
-                pPref.rDstHue[7] = rSrcHue[7] + nGrassDelta;
-                pPref.rDstHue[8] = rSrcHue[8] + nGrassDelta;
-                pPref.rDstHue[9] = rSrcHue[9];
+                pPref.rDstHue[GRASS_RGT_MOST] = rSrcHue[GRASS_RGT_MOST];
+                pPref.rDstHue[GRASS_RGT] = rSrcHue[GRASS_RGT] + nGrassDelta;
+                pPref.rDstHue[GRASS] = rSrcHue[GRASS] + nGrassDelta;
+                pPref.rDstHue[GRASS_LFT] = rSrcHue[GRASS_LFT] + nGrassDelta;
+                pPref.rDstHue[GRASS_LFT_MOST] = rSrcHue[GRASS_LFT_MOST];
 
-                pPref.rDstHue[10] = rSrcHue[10];
-                pPref.rDstHue[11] = rSrcHue[11] + nSkyDelta;
-                pPref.rDstHue[12] = rSrcHue[12] + nSkyDelta;
-                pPref.rDstHue[13] = rSrcHue[13] + nSkyDelta;
-                pPref.rDstHue[14] = rSrcHue[14];
+                pPref.rDstHue[SKY_RGT_MOST] = rSrcHue[SKY_RGT_MOST];
+                pPref.rDstHue[SKY_RGT] = rSrcHue[SKY_RGT] + nSkyDelta;
+                pPref.rDstHue[SKY] = rSrcHue[SKY] + nSkyDelta;
+                pPref.rDstHue[SKY_LFT] = rSrcHue[SKY_LFT] + nSkyDelta;
+                pPref.rDstHue[SKY_LFT_MOST] = rSrcHue[SKY_LFT_MOST];
 
                 // A positive sky level also moves the top of the sky band itself by nSkyDelta
                 // instead of keeping it fixed.
                 if (nSkyDelta > 0)
                 {
-                    pPref.rDstHue[14] = pPref.rDstHue[14] + nSkyDelta;
+                    pPref.rDstHue[SKY_LFT_MOST] = pPref.rDstHue[SKY_LFT_MOST] + nSkyDelta;
                 }
                 RetVal = 1;
             }

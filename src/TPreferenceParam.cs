@@ -11,7 +11,7 @@ namespace TouchBasedUI
         /// <summary>
         /// Always allocated with 15 entries, so indexes 0 to 14 are valid.
         /// </summary>
-        public float[] rDstHue = new float[15];  //記憶色目標色相
+        public float[] rDstHue = new float[PrefColorConstants.MAX_PREFERENCE_COLOR];  //記憶色目標色相
 
         public TPreferenceParam()
         {
