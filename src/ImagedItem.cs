@@ -125,7 +125,7 @@ namespace TouchBasedUI
 		{
 			// The constructor guarantees a non-null Key, so this cannot throw
 			// NullReferenceException.
-			return (Key).ToString();
+			return Key.ToString();
 		}
 
 		#region Helpers for interface realization
