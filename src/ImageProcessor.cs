@@ -1,4 +1,5 @@
 using System;
+using static TouchBasedUI.PrefColorConstants;
 
 namespace TouchBasedUI
 {
@@ -39,22 +40,22 @@ namespace TouchBasedUI
             pnOffset[1] = 16 * ((wGreen * 2) - wRed - wBlue) / colorDelta;//green
             pnOffset[2] = 16 * ((wRed * 2) - wGreen - wBlue) / colorDelta;//red
 
-            int currentPixelRGB = 0;
+            int nLinePointer = 0;
             // Pixels are 4 bytes and byte 3 is never touched. Rows are assumed packed with no
             // extra stride.
             int nLinePitch = width * 4;
             for (int h = 0; h < height; h++) //y ( Vertical )
             {
-                int nCurPointer = currentPixelRGB;
+                int nCurPointer = nLinePointer;
                 for (int w = 0; w < width; w++)   //x ( Horizontal )
                 {
-                    byte byt1 = bytes[nCurPointer + 2];
-                    byte byt2 = bytes[nCurPointer + 1];
-                    byte byt3 = bytes[nCurPointer];
+                    byte red = bytes[nCurPointer + 2];
+                    byte green = bytes[nCurPointer + 1];
+                    byte blue = bytes[nCurPointer];
 
                     // The weights sum to 256. Byte 2 is weighted as red and byte 0 as blue, the
                     // reverse of AdjustCMS. Gray uses the input bytes before the palette.
-                    int gray = (byt1 * 77 + byt2 * 150 + byt3 * 29 + 128) / 256;  //계산법
+                    int gray = (red * 77 + green * 150 + blue * 29 + 128) / 256;  //계산법
 
                     for (int c = 0; c < 3; c++)
                     {
@@ -74,7 +75,7 @@ namespace TouchBasedUI
                     }
                     nCurPointer += 4;//next pixel (4 bytes)
                 }
-                currentPixelRGB += nLinePitch;//to set a line pointer
+                nLinePointer += nLinePitch;//to set a line pointer
             }
         }
 
@@ -170,7 +171,6 @@ namespace TouchBasedUI
                 ushort[] interval = { 0, 16, 32, 48, 64, 80, 96, 112, 128, 144, 160, 176, 192, 208, 224, 240, 255 };
                 int nR, nG, nB;
                 nR = nG = nB = 0;
-                ushort[] pnLUT = pwCMS3DLUT;
                 int nIndex = 0;
                 // Nodes are written blue fastest, then green, then red, so node (r, g, b) sits at
                 // ((r*17 + g)*17 + b)*3. The strides 3, 51 and 867 in tBASE_RGB_LUT8_INFO depend
@@ -187,9 +187,9 @@ namespace TouchBasedUI
                     // otherwise the node keeps its grid value.
                     ApplyColorPreference(tRGBColor, pref);
 
-                    pnLUT[nIndex] = (ushort)(tRGBColor.nR);
-                    pnLUT[nIndex + 1] = (ushort)(tRGBColor.nG);
-                    pnLUT[nIndex + 2] = (ushort)(tRGBColor.nB);
+                    pwCMS3DLUT[nIndex] = (ushort)(tRGBColor.nR);
+                    pwCMS3DLUT[nIndex + 1] = (ushort)(tRGBColor.nG);
+                    pwCMS3DLUT[nIndex + 2] = (ushort)(tRGBColor.nB);
                     nIndex += nOutputs;
 
                     if (++nB > 16)
@@ -204,9 +204,9 @@ namespace TouchBasedUI
                 }
                 // The white corner is written as 255, 255, 255 without going through
                 // ApplyColorPreference.
-                pnLUT[nIndex] = 255;
-                pnLUT[nIndex + 1] = 255;
-                pnLUT[nIndex + 2] = 255;
+                pwCMS3DLUT[nIndex] = 255;
+                pwCMS3DLUT[nIndex + 1] = 255;
+                pwCMS3DLUT[nIndex + 2] = 255;
 
                 TSCMS3DLUT tSCMS3DLUT = new TSCMS3DLUT(tBASE_RGB_LUT8_INFO);
                 tSCMS3DLUT.pcLUT = pwCMS3DLUT;
@@ -335,38 +335,38 @@ namespace TouchBasedUI
                     int nBasisCat = -1;
 
                     //Skin 변경에 해당하는 색조 범위. 컬러 skin 위한 최소, 최대.. 
-                    if (pPref.nSkinLevel != 0 && pLab.rHue >= rSrcHue[0] && pLab.rHue <= rSrcHue[4])
+                    if (pPref.nSkinLevel != 0 && pLab.rHue >= rSrcHue[SKIN_RGT_MOST] && pLab.rHue <= rSrcHue[SKIN_LFT_MOST])
                     {
-                        nWhichColor = 3; //default
-                        if (pLab.rHue < rSrcHue[1])
+                        nWhichColor = SKIN_LFT; //default
+                        if (pLab.rHue < rSrcHue[SKIN_RGT])
                         {
-                            nWhichColor = 0;
+                            nWhichColor = SKIN_RGT_MOST;
                         }
-                        else if (pLab.rHue < rSrcHue[2])
+                        else if (pLab.rHue < rSrcHue[SKIN])
                         {
-                            nWhichColor = 1;
+                            nWhichColor = SKIN_RGT;
                         }
-                        else if (pLab.rHue < rSrcHue[3])
+                        else if (pLab.rHue < rSrcHue[SKIN_LFT])
                         {
-                            nWhichColor = 2;
+                            nWhichColor = SKIN;
                         }
                     }
 
                     //Grass 변경에 해당하는 색조 범위
-                    if (pPref.nGrassLevel != 0 && pLab.rHue >= rSrcHue[5] && pLab.rHue <= rSrcHue[9])
+                    if (pPref.nGrassLevel != 0 && pLab.rHue >= rSrcHue[GRASS_RGT_MOST] && pLab.rHue <= rSrcHue[GRASS_LFT_MOST])
                     {
-                        nWhichColor = 8; //default
-                        if (pLab.rHue < rSrcHue[6])
+                        nWhichColor = GRASS_LFT; //default
+                        if (pLab.rHue < rSrcHue[GRASS_RGT])
                         {
-                            nWhichColor = 5;
+                            nWhichColor = GRASS_RGT_MOST;
                         }
-                        else if (pLab.rHue < rSrcHue[7])
+                        else if (pLab.rHue < rSrcHue[GRASS])
                         {
-                            nWhichColor = 6;
+                            nWhichColor = GRASS_RGT;
                         }
-                        else if (pLab.rHue < rSrcHue[8])
+                        else if (pLab.rHue < rSrcHue[GRASS_LFT])
                         {
-                            nWhichColor = 7;
+                            nWhichColor = GRASS;
                         }
                         // Grass chroma is raised only for positive grass levels; sky chroma below
                         // is raised for any non-zero sky level.
@@ -374,40 +374,40 @@ namespace TouchBasedUI
                         {
                             switch (nWhichColor)
                             {
-                                case 5:
-                                case 6:
-                                    nBasisCat = 5; break;
-                                case 7:
-                                case 8:
-                                    nBasisCat = 7; break;
+                                case GRASS_RGT_MOST:
+                                case GRASS_RGT:
+                                    nBasisCat = GRASS_RGT_MOST; break;
+                                case GRASS:
+                                case GRASS_LFT:
+                                    nBasisCat = GRASS; break;
                             }
                         }
                     }
 
                     //sky 변경에 해당하는 색조 범위 
-                    if (pPref.nSkyLevel != 0 && pLab.rHue >= rSrcHue[10] && pLab.rHue <= rSrcHue[14])
+                    if (pPref.nSkyLevel != 0 && pLab.rHue >= rSrcHue[SKY_RGT_MOST] && pLab.rHue <= rSrcHue[SKY_LFT_MOST])
                     {
-                        nWhichColor = 13; //default
-                        if (pLab.rHue < rSrcHue[11])
+                        nWhichColor = SKY_LFT; //default
+                        if (pLab.rHue < rSrcHue[SKY_RGT])
                         {
-                            nWhichColor = 10;
+                            nWhichColor = SKY_RGT_MOST;
                         }
-                        else if (pLab.rHue < rSrcHue[12])
+                        else if (pLab.rHue < rSrcHue[SKY])
                         {
-                            nWhichColor = 11;
+                            nWhichColor = SKY_RGT;
                         }
-                        else if (pLab.rHue < rSrcHue[13])
+                        else if (pLab.rHue < rSrcHue[SKY_LFT])
                         {
-                            nWhichColor = 12;
+                            nWhichColor = SKY;
                         }
                         switch (nWhichColor)
                         {
-                            case 10:
-                            case 11:
-                                nBasisCat = 10; break;
-                            case 12:
-                            case 13:
-                                nBasisCat = 12; break;
+                            case SKY_RGT_MOST:
+                            case SKY_RGT:
+                                nBasisCat = SKY_RGT_MOST; break;
+                            case SKY:
+                            case SKY_LFT:
+                                nBasisCat = SKY; break;
                         }
                     }
 
@@ -431,10 +431,10 @@ namespace TouchBasedUI
                         int nCoeff = 0;
                         switch (nBasisCat)
                         {
-                            case 5: nCoeff = 2; coef1 = (nShiftHue - rSrcHue[nBasisCat]) / (rSrcHue[nBasisCat + 2] - rSrcHue[nBasisCat]); break;
-                            case 7: nCoeff = 2; coef1 = (rSrcHue[nBasisCat + 2] - nShiftHue) / (rSrcHue[nBasisCat + 2] - rSrcHue[nBasisCat]); break;
-                            case 10: coef1 = (nShiftHue - rSrcHue[nBasisCat]) / (rSrcHue[nBasisCat + 2] - rSrcHue[nBasisCat]); nCoeff = 4; break;
-                            case 12: nCoeff = 4; coef1 = (rSrcHue[nBasisCat + 2] - nShiftHue) / (rSrcHue[nBasisCat + 2] - rSrcHue[nBasisCat]); break;
+                            case GRASS_RGT_MOST: nCoeff = 2; coef1 = (nShiftHue - rSrcHue[nBasisCat]) / (rSrcHue[nBasisCat + 2] - rSrcHue[nBasisCat]); break;
+                            case GRASS: nCoeff = 2; coef1 = (rSrcHue[nBasisCat + 2] - nShiftHue) / (rSrcHue[nBasisCat + 2] - rSrcHue[nBasisCat]); break;
+                            case SKY_RGT_MOST: coef1 = (nShiftHue - rSrcHue[nBasisCat]) / (rSrcHue[nBasisCat + 2] - rSrcHue[nBasisCat]); nCoeff = 4; break;
+                            case SKY: nCoeff = 4; coef1 = (rSrcHue[nBasisCat + 2] - nShiftHue) / (rSrcHue[nBasisCat + 2] - rSrcHue[nBasisCat]); break;
                             default: coef1 = 0; break;
                         }
 
@@ -475,12 +475,11 @@ namespace TouchBasedUI
                             lightnessCoeff = (pLab.rCIEL - rMinLC) / (minLMod - rMinLC);
                         }
 
-                        int nSkinObj = nWhichColor;
                         // Maps the hue linearly within segment k from [rSrcHue[k], rSrcHue[k+1]]
                         // onto [rDstHue[k], rDstHue[k+1]]. The band ends keep rDstHue equal to
                         // rSrcHue, except entry 14 for a positive sky level, so the shift is 0
                         // there. At skin level 3, hue 30.93 targets 36.93.
-                        float rTemp = (float)((((rSrcHue[nSkinObj + 1] - pLab.rHue) * pPref.rDstHue[nSkinObj] + (pLab.rHue - rSrcHue[nSkinObj]) * pPref.rDstHue[nSkinObj + 1]) / (rSrcHue[nSkinObj + 1] - rSrcHue[nSkinObj])));
+                        float rTemp = ((rSrcHue[nWhichColor + 1] - pLab.rHue) * pPref.rDstHue[nWhichColor] + (pLab.rHue - rSrcHue[nWhichColor]) * pPref.rDstHue[nWhichColor + 1]) / (rSrcHue[nWhichColor + 1] - rSrcHue[nWhichColor]);
                         float rDiffHue = rTemp - pLab.rHue;
                         newHue = pLab.rHue + (rDiffHue * modCoeff * lightnessCoeff);
 
@@ -561,9 +560,9 @@ namespace TouchBasedUI
         {
             // Normalises by the white point used throughout (95.05, 100, 108.9); LAB2XYZ clamps X
             // and Z to the same values.
-            float rS = (float)(pXYZ.rX / 95.05f);
-            float rT = (float)(pXYZ.rY / 100.0f);
-            float rU = (float)(pXYZ.rZ / 108.9f);
+            float rS = pXYZ.rX / 95.05f;
+            float rT = pXYZ.rY / 100.0f;
+            float rU = pXYZ.rZ / 108.9f;
 
             // 0.008856 and 903.3 are the CIE Lab split point and linear slope; 0.137931... is
             // 16/116.
@@ -681,7 +680,7 @@ namespace TouchBasedUI
             }
 
             //X 계산
-            float fx = (float)(fy + pLab.rCIEA / 500.0f);
+            float fx = fy + pLab.rCIEA / 500.0f;
             float color = fx * fx * fx;
             X = 95.05f * color;
             // Inverts the linear Lab segment when the cube falls below the threshold.
@@ -694,7 +693,7 @@ namespace TouchBasedUI
             if (X > 95.05f) X = 95.05f;
 
             //Z 계산
-            float fz = (float)(fy - pLab.rCIEB / 200.0f);
+            float fz = fy - pLab.rCIEB / 200.0f;
             float tmp = fz * fz * fz;
             Z = 108.9f * tmp;
             if (tmp <= 0.008856)
@@ -935,29 +934,29 @@ namespace TouchBasedUI
                 int nSkyDelta = rLevelTableSky[pPref.nSkyLevel + 3];
 
                 //기존 hue 값에 +(요소들의 레벨별 색상 차이) 만큼 +회전 더해주어서. 색상 변경
-                pPref.rDstHue[0] = rSrcHue[0];
-                pPref.rDstHue[1] = rSrcHue[1] + nSkinDelta;
-                pPref.rDstHue[2] = rSrcHue[2] + nSkinDelta;
-                pPref.rDstHue[3] = rSrcHue[3] + nSkinDelta;
-                pPref.rDstHue[4] = rSrcHue[4];
+                pPref.rDstHue[SKIN_RGT_MOST] = rSrcHue[SKIN_RGT_MOST];
+                pPref.rDstHue[SKIN_RGT] = rSrcHue[SKIN_RGT] + nSkinDelta;
+                pPref.rDstHue[SKIN] = rSrcHue[SKIN] + nSkinDelta;
+                pPref.rDstHue[SKIN_LFT] = rSrcHue[SKIN_LFT] + nSkinDelta;
+                pPref.rDstHue[SKIN_LFT_MOST] = rSrcHue[SKIN_LFT_MOST];
 
-                pPref.rDstHue[5] = rSrcHue[5];
-                pPref.rDstHue[6] = rSrcHue[6] + nGrassDelta;
-                pPref.rDstHue[7] = rSrcHue[7] + nGrassDelta;
-                pPref.rDstHue[8] = rSrcHue[8] + nGrassDelta;
-                pPref.rDstHue[9] = rSrcHue[9];
+                pPref.rDstHue[GRASS_RGT_MOST] = rSrcHue[GRASS_RGT_MOST];
+                pPref.rDstHue[GRASS_RGT] = rSrcHue[GRASS_RGT] + nGrassDelta;
+                pPref.rDstHue[GRASS] = rSrcHue[GRASS] + nGrassDelta;
+                pPref.rDstHue[GRASS_LFT] = rSrcHue[GRASS_LFT] + nGrassDelta;
+                pPref.rDstHue[GRASS_LFT_MOST] = rSrcHue[GRASS_LFT_MOST];
 
-                pPref.rDstHue[10] = rSrcHue[10];
-                pPref.rDstHue[11] = rSrcHue[11] + nSkyDelta;
-                pPref.rDstHue[12] = rSrcHue[12] + nSkyDelta;
-                pPref.rDstHue[13] = rSrcHue[13] + nSkyDelta;
-                pPref.rDstHue[14] = rSrcHue[14];
+                pPref.rDstHue[SKY_RGT_MOST] = rSrcHue[SKY_RGT_MOST];
+                pPref.rDstHue[SKY_RGT] = rSrcHue[SKY_RGT] + nSkyDelta;
+                pPref.rDstHue[SKY] = rSrcHue[SKY] + nSkyDelta;
+                pPref.rDstHue[SKY_LFT] = rSrcHue[SKY_LFT] + nSkyDelta;
+                pPref.rDstHue[SKY_LFT_MOST] = rSrcHue[SKY_LFT_MOST];
 
                 // A positive sky level also moves the top of the sky band itself by nSkyDelta
                 // instead of keeping it fixed.
                 if (nSkyDelta > 0)
                 {
-                    pPref.rDstHue[14] = pPref.rDstHue[14] + nSkyDelta;
+                    pPref.rDstHue[SKY_LFT_MOST] = pPref.rDstHue[SKY_LFT_MOST] + nSkyDelta;
                 }
                 RetVal = 1;
             }
