@@ -72,7 +72,7 @@ namespace TouchBasedUI
             FavoritePopup dialog = new FavoritePopup(ServiceAggregatorBuilder.Main, FavoritePopup.DialogType.Add, PresetViewModel.GetAvailablePresetImages());
 
             // Defaults shown in the dialog; the values it returns are read back after OK.
-            dialog.IconId = 2003;
+            dialog.IconId = PresetViewModel.DefaultPresetIconId;
             dialog.IsShared = false;
             dialog.Owner = Application.Current.MainWindow;
 

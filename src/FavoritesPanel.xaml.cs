@@ -16,12 +16,12 @@ namespace TouchBasedUI
     /// <summary>
     /// Interaction logic for FavoritesPanel.xaml
     /// </summary>
-    public partial class FavoritesPanel: System.Windows.Controls.UserControl, System.ComponentModel.INotifyPropertyChanged, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector
+    public partial class FavoritesPanel: System.Windows.Controls.UserControl, System.ComponentModel.INotifyPropertyChanged
     {
         private const int s_dragStartIndex = 1;
         private const double s_itemsDragScale = 0.9;
         private const double s_scrollOffset = 3;
-        private readonly double s_scrollTolerance;
+        private readonly double _scrollTolerance;
         private readonly double _listBoxItemHeight;
 
         private bool isChangedFromSelectedPreset;
@@ -52,7 +52,7 @@ namespace TouchBasedUI
             // The "ListBoxItemHeight" resource must be a boxed double, or the cast throws. Half of
             // it is the edge band for auto-scroll during a drag.
             _listBoxItemHeight = (double)FindResource("ListBoxItemHeight");
-            s_scrollTolerance = _listBoxItemHeight/2;
+            _scrollTolerance = _listBoxItemHeight/2;
 
             // A mouse held 300 ms on an item starts a drag. A touch held 1 s allows a drag, and a
             // touch drop is delayed 300 ms.
@@ -359,19 +359,19 @@ namespace TouchBasedUI
                     // applied.
                     if (result.HasValue && result.Value)
                     {                        
-                        var l = new System.Collections.Generic.List<FeatureOptionInfo>()
+                        var editedOptions = new System.Collections.Generic.List<FeatureOptionInfo>()
                         {
-                            (FeatureOptionInfo)holdCopy,
+                            holdCopy,
                             jobNameCopy,
                             userNameCopy,
-                            (FeatureOptionInfo)accessCodeCopy,
+                            accessCodeCopy,
                             deleteCopy,
                             timeCopy,
-                            (FeatureOptionInfo)boxCopy,
-                            (FeatureOptionInfo)storeCopy
+                            boxCopy,
+                            storeCopy
                         };
 
-                        mainServiceAggregator.Service.UpdateOptions(preset.GetPresetItem(), l);
+                        mainServiceAggregator.Service.UpdateOptions(preset.GetPresetItem(), editedOptions);
 
                         // Queued so the preset is applied after the selection event has finished.
                         Dispatcher.BeginInvoke(new Action(() =>
@@ -458,7 +458,7 @@ namespace TouchBasedUI
             }
             else
             {
-                popup.IconId = 2003;
+                popup.IconId = PresetViewModel.DefaultPresetIconId;
             }
             popup.IsShared = preset.IsShared;
 
@@ -645,19 +645,19 @@ namespace TouchBasedUI
             }
 
             //scroll if near to bang
-            if (curPos.Y < s_scrollTolerance && _scroller.VerticalOffset > 0)
+            if (curPos.Y < _scrollTolerance && _scroller.VerticalOffset > 0)
             {
                 _scroller.ScrollToVerticalOffset(_scroller.VerticalOffset - s_scrollOffset);
                 _startPos.Y += s_scrollOffset;
             }
-            else if (curPos.Y > presetList.ActualHeight - s_scrollTolerance && _scroller.ScrollableHeight > _scroller.VerticalOffset)
+            else if (curPos.Y > presetList.ActualHeight - _scrollTolerance && _scroller.ScrollableHeight > _scroller.VerticalOffset)
             {
                 _scroller.ScrollToVerticalOffset(_scroller.VerticalOffset + s_scrollOffset);
                 _startPos.Y -= s_scrollOffset;
             }
 
             int oldIndex = PresetCollection.IndexOf(_dragItem);
-            double deltaY = curPos.Y - (_startPos.Y);
+            double deltaY = curPos.Y - _startPos.Y;
             int newIndex = oldIndex;
 
             // Index 0 never moves, and nothing moves into it. Going down needs oldIndex >= 1;
