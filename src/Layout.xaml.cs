@@ -62,7 +62,7 @@ namespace TouchBasedUI
 
       this.aggregator = aggregator;
       // bInchUnits is passed on without a null check, so a null or non-set value fails only when
-      // _bInchUnits is first read in UpdateValues.
+      // IsInchUnits is first read in UpdateValues.
       this.SetContent(layoutMode as FeatureOptionSetInfo, nupCount as FeatureOptionSetInfo, nupOrder as FeatureOptionSetInfo, nupBorder as FeatureOptionSetInfo, duplex as FeatureOptionSetInfo, orientation as FeatureOptionSetInfo, posterCount, posterOverlap,
         bookletFoldMethod, bookletSheetPerSet, bookletFinishing, bInchUnits as FeatureOptionSetInfo);
       this.aggregator.BatchUpdate.ValuesUpdated += new EventHandler<ServiceUpdatedEventArgs>(BatchUpdate_ValuesUpdated);
@@ -231,7 +231,7 @@ namespace TouchBasedUI
       // The unboxing cast needs a boxed UInt16. A null SelectedValue, for example when the current
       // value is not in the set, throws here. Sheets per set is editable only for fold method key
       // 1.
-      grdSheetPerSet.IsEnabled = (UInt16)cbFoldMethod.SelectedValue == 1;
+      grdSheetPerSet.IsEnabled = (UInt16)cbFoldMethod.SelectedValue == (UInt16)DevModeDef.FoldMethod.DriverDivideOnSet;
 
       string posterOverlapTooltip = aggregator.LangService.GetControlTooltip(this.posterOverlap.Type);
       if (!Helpers.IsNullOrEmpty(posterOverlapTooltip))
@@ -249,8 +249,8 @@ namespace TouchBasedUI
       if (!Helpers.IsNullOrEmpty(sheetPerSetTooltip))
         nsSheetPerSet.ToolTip = new Bubble(sheetPerSetTooltip);
 
-      // The localized pattern becomes a .NET format string filled at 333 with the min and max
-      // limits: whole numbers for mm, two decimals for inches.
+      // The localized pattern becomes a .NET format string, filled in UpdateValues with the min
+      // and max limits: whole numbers for mm, two decimals for inches.
       overlapMmStringFormat = Helpers.ToCSharpFormat(aggregator.LangService.GetControlLocalizedString(CapabilityType.ftLayout, "PosterOverlapLimitMmStatic"), "%s", ":#0");
       overlapInchStringFormat = Helpers.ToCSharpFormat(aggregator.LangService.GetControlLocalizedString(CapabilityType.ftLayout, "PosterOverlapLimitInchStatic"), "%s", ":#0.00");
 
@@ -313,19 +313,19 @@ namespace TouchBasedUI
       cbPaperLayout.SelectedValue = posterCount.Value;
 
       // Example: a max of 500 gives 50 mm, or 500 / 254 = 1.9685, which rounds to 1.97 inch.
-      nsPosterOverlap.MaxValue = Math.Round(_posterOverlapMaxValue / (_bInchUnits ? overlapInchDevider : overlapMmDevider), _bInchUnits ? 2 : 0);
-      nsPosterOverlap.MinValue = Math.Round(_posterOverlapMinValue / (_bInchUnits ? overlapInchDevider : overlapMmDevider), _bInchUnits ? 2 : 0);
+      nsPosterOverlap.MaxValue = Math.Round(_posterOverlapMaxValue / (IsInchUnits ? overlapInchDevider : overlapMmDevider), IsInchUnits ? 2 : 0);
+      nsPosterOverlap.MinValue = Math.Round(_posterOverlapMinValue / (IsInchUnits ? overlapInchDevider : overlapMmDevider), IsInchUnits ? 2 : 0);
       // 0.04 inch is 10.16 driver units, about one millimetre, matching the mm step of 1.
-      nsPosterOverlap.Step = _bInchUnits ? 0.04 : 1;
+      nsPosterOverlap.Step = IsInchUnits ? 0.04 : 1;
       
-      tbPosterOverlapLimit.Text = string.Format(_bInchUnits ? overlapInchStringFormat : overlapMmStringFormat, nsPosterOverlap.MinValue, nsPosterOverlap.MaxValue);
-      string posterOverlapLimitStaticTooltip = _bInchUnits ? overlapInchStringTooltip : overlapMmStringTooltip;
+      tbPosterOverlapLimit.Text = string.Format(IsInchUnits ? overlapInchStringFormat : overlapMmStringFormat, nsPosterOverlap.MinValue, nsPosterOverlap.MaxValue);
+      string posterOverlapLimitStaticTooltip = IsInchUnits ? overlapInchStringTooltip : overlapMmStringTooltip;
       if (!Helpers.IsNullOrEmpty(posterOverlapLimitStaticTooltip))
         tbPosterOverlapLimit.ToolTip = new Bubble(posterOverlapLimitStaticTooltip);
 
       // The same conversion as the limits, but with halves rounded away from zero. 150 gives 15 mm
       // or 0.59 inch.
-      nsPosterOverlap.Value = Math.Round(((UInt16)posterOverlap.Value) / (_bInchUnits ? overlapInchDevider : overlapMmDevider), _bInchUnits ? 2 : 0, MidpointRounding.AwayFromZero);
+      nsPosterOverlap.Value = Math.Round(((UInt16)posterOverlap.Value) / (IsInchUnits ? overlapInchDevider : overlapMmDevider), IsInchUnits ? 2 : 0, MidpointRounding.AwayFromZero);
 
       nsSheetPerSet.Value = (UInt16)bookletSheetPerSet.Value;
 
@@ -376,10 +376,10 @@ namespace TouchBasedUI
     {
       // Snaps the entry to the shown precision before converting, so the stored value follows what
       // is displayed.
-      nsPosterOverlap.Value = Math.Round(nsPosterOverlap.Value, _bInchUnits ? 2 : 0, MidpointRounding.AwayFromZero);
+      nsPosterOverlap.Value = Math.Round(nsPosterOverlap.Value, IsInchUnits ? 2 : 0, MidpointRounding.AwayFromZero);
       // The cast drops the fraction: 0.59 inch is 149.86 units and is stored as 149; 15 mm is
       // stored as 150.
-      UInt16 value = (UInt16)(nsPosterOverlap.Value * (_bInchUnits ? overlapInchDevider : overlapMmDevider));
+      UInt16 value = (UInt16)(nsPosterOverlap.Value * (IsInchUnits ? overlapInchDevider : overlapMmDevider));
       if (!object.Equals(posterOverlap.Value, value))
       {
         posterOverlap.SetValue(value);
@@ -393,7 +393,7 @@ namespace TouchBasedUI
       {
         bookletFoldMethod.SetValue(cbFoldMethod.SelectedValue);
         // Same rule as at construction: only fold method key 1 enables sheets per set.
-        grdSheetPerSet.IsEnabled = (UInt16)cbFoldMethod.SelectedValue == 1;
+        grdSheetPerSet.IsEnabled = (UInt16)cbFoldMethod.SelectedValue == (UInt16)DevModeDef.FoldMethod.DriverDivideOnSet;
         aggregator.BatchUpdate.Update(sender as FrameworkElement, bookletFoldMethod);
       }
     }
@@ -452,9 +452,8 @@ namespace TouchBasedUI
 
       // The selector is created and bound only on the first call. Later calls just swap its
       // translations so the binding stays in place.
-      var nupOrderSelector_ = nupOrderSelector as DefaultImageSelector;
-      if (nupOrderSelector_ != null)
-        nupOrderSelector_.SetTranslations(pageOrderTranslations);
+      if (nupOrderSelector != null)
+        nupOrderSelector.SetTranslations(pageOrderTranslations);
       else
       {
         nupOrderSelector = new DefaultImageSelector(nupOrder, aggregator.BatchUpdate, aggregator.Service, pageOrderTranslations, false, aggregator.LangService, false);
@@ -485,7 +484,7 @@ namespace TouchBasedUI
         nupCount.SetValue(cbNupCount.SelectedValue);
         // For count key 0 the layout mode is not part of the batch. Any other count sends it along
         // with count and order.
-        if ((UInt16)cbNupCount.SelectedValue == 0)
+        if ((UInt16)cbNupCount.SelectedValue == (UInt16)DevModeDef.NupCount.Page1)
           aggregator.BatchUpdate.Update(sender as FrameworkElement, nupCount, nupOrder);
         else
           aggregator.BatchUpdate.Update(sender as FrameworkElement, layoutMode, nupCount, nupOrder);
@@ -526,16 +525,16 @@ namespace TouchBasedUI
       // The unboxing cast needs the value boxed as UInt16.
       switch ((UInt16)layoutMode.Value)
       {
-        case 3:
+        case (UInt16)DevModeDef.LayoutMode.LayoutBooklet:
           SetUIStatesBookletMode();
           break;
-        case 4:
+        case (UInt16)DevModeDef.LayoutMode.LayoutPreFormattedBooklet:
           SetUIStatesPreFormatedBookletMode();
           break;
-        case 1:
+        case (UInt16)DevModeDef.LayoutMode.LayoutMultiple:
           SetUIStatesMultipleMode();
           break;
-        case 2:
+        case (UInt16)DevModeDef.LayoutMode.LayoutPoster:
           SetUIStatesPosterMode();
           break;
         default:
@@ -671,7 +670,7 @@ namespace TouchBasedUI
     /// <summary>
     /// Inch units apply only when the flag's value is 1; any other value means mm.
     /// </summary>
-    private bool _bInchUnits { get { return Equals((UInt16)bInchUnits.Value, (UInt16)1); } }
+    private bool IsInchUnits { get { return Equals((UInt16)bInchUnits.Value, (UInt16)1); } }
 
     private double _posterOverlapMinValue;
     private double _posterOverlapMaxValue;
