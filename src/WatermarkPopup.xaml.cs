@@ -63,7 +63,7 @@ namespace TouchBasedUI
 		{
 			get
 			{
-				return currentColorMode.wColorMode == 1;
+				return currentColorMode.wColorMode == (ushort)DevModeDef.ColorMode.Color;
 			}
 		}
 
@@ -199,7 +199,7 @@ namespace TouchBasedUI
 
 
 				this.CurrentWatermark = new WatermarkViewModel(selectedData);
-				this.CurrentWatermark.PropertyChanged += (param0, param1) =>
+				this.CurrentWatermark.PropertyChanged += (sender, e) =>
 				{
 					this.UpdatePreview();
 				};
@@ -209,7 +209,7 @@ namespace TouchBasedUI
 
 			{
 				// The background image is chosen by orientation (p/l) and colour mode (c/g).
-				string backgroundUri = string.Format("pack://application:,,,/TouchBasedUI;component/Res/Preview/ps_{0}_{1}_1up.png", currentOrientationData.wOrientation == 1 ? "p" : "l", IsColorMode ? "c" : "g");
+				string backgroundUri = string.Format("pack://application:,,,/TouchBasedUI;component/Res/Preview/ps_{0}_{1}_1up.png", currentOrientationData.wOrientation == DevModeDef.DMORIENT_PORTRAIT ? "p" : "l", IsColorMode ? "c" : "g");
 				this.previewBackground.Source = new BitmapImage(new Uri(backgroundUri, UriKind.RelativeOrAbsolute));
 				// Must run after CurrentWatermark is assigned, since UpdatePreview reads
 				// CurrentWatermark.Data.
@@ -217,41 +217,41 @@ namespace TouchBasedUI
 			}
 
 			this.lbFile.Text = aggregator.LangService.GetControlLocalizedString(CapabilityType.ftWaterMark, "StaticWatermarkImagePath");
-			var tooltip1 = aggregator.LangService.GetControlLabelTooltip(FeatureOptionType.WaterMark_szName, "StaticWatermarkImagePath");
-			if (!tooltip1.IsNullOrEmpty())
+			var fileTooltip = aggregator.LangService.GetControlLabelTooltip(FeatureOptionType.WaterMark_szName, "StaticWatermarkImagePath");
+			if (!fileTooltip.IsNullOrEmpty())
 			{
-				this.lbFile.ToolTip = new Bubble(tooltip1);
+				this.lbFile.ToolTip = new Bubble(fileTooltip);
 			}
 			this.btOpen.Content = aggregator.LangService.GetControlLocalizedString(CapabilityType.ftWaterMark, "ButtonLoadImage");
-			var tooltip2 = aggregator.LangService.GetControlLabelTooltip(FeatureOptionType.WaterMark_szName, "ButtonLoadImage");
-			if (!tooltip2.IsNullOrEmpty())
+			var openTooltip = aggregator.LangService.GetControlLabelTooltip(FeatureOptionType.WaterMark_szName, "ButtonLoadImage");
+			if (!openTooltip.IsNullOrEmpty())
 			{
-				this.btOpen.ToolTip = new Bubble(tooltip2);
+				this.btOpen.ToolTip = new Bubble(openTooltip);
 			}
 
 			this.lbName.Text = aggregator.LangService.GetControlLocalizedString(CapabilityType.ftWaterMark, "StaticWatermarkName");
-			var tooltip3 = aggregator.LangService.GetControlLabelTooltip(FeatureOptionType.WaterMark_szName, "StaticWatermarkName");
-			if (!tooltip3.IsNullOrEmpty())
+			var nameTooltip = aggregator.LangService.GetControlLabelTooltip(FeatureOptionType.WaterMark_szName, "StaticWatermarkName");
+			if (!nameTooltip.IsNullOrEmpty())
 			{
-				this.lbName.ToolTip = new Bubble(tooltip3);
+				this.lbName.ToolTip = new Bubble(nameTooltip);
 			}
 
 			this.lbScale.Text = aggregator.LangService.GetControlLocalizedString(CapabilityType.ftWaterMark, "StaticScaling");
 			// Keep in step with the 10 and 1000 shown in lbScaleRange below.
 			nsScale.MinValue = 10;
 			nsScale.MaxValue = 1000;
-			var tooltip5 = aggregator.LangService.GetControlLabelTooltip(FeatureOptionType.WaterMark_szName, "StaticScaling");
-			if (!tooltip5.IsNullOrEmpty())
+			var scaleTooltip = aggregator.LangService.GetControlLabelTooltip(FeatureOptionType.WaterMark_szName, "StaticScaling");
+			if (!scaleTooltip.IsNullOrEmpty())
 			{
-				this.lbScale.ToolTip = new Bubble(tooltip5);
-				this.nsScale.ToolTip = new Bubble(tooltip5);
-				this.lbScaleRange.ToolTip = new Bubble(tooltip5);
+				this.lbScale.ToolTip = new Bubble(scaleTooltip);
+				this.nsScale.ToolTip = new Bubble(scaleTooltip);
+				this.lbScaleRange.ToolTip = new Bubble(scaleTooltip);
 			}
 
-			var str = aggregator.LangService.GetControlLocalizedString(CapabilityType.ftWaterMark, "StaticScalingRestriction");
+			var scaleRestriction = aggregator.LangService.GetControlLocalizedString(CapabilityType.ftWaterMark, "StaticScalingRestriction");
 			// The localized text uses %d placeholders, which are converted so string.Format can
 			// fill in the range.
-			var format = str.ToCSharpFormat("%d", "");
+			var format = scaleRestriction.ToCSharpFormat("%d", "");
 			lbScaleRange.Text = string.Format(format, 10, 1000);
 		}
 
@@ -281,7 +281,7 @@ namespace TouchBasedUI
 				int paperLength = currentPaperSize.wPaperLength > 0 ? currentPaperSize.wPaperLength : 2970 /* A4 */;
 				var pictureHeight = (int)(paperLength * IMAGE_QUALITY_FACTOR);
 
-				bool isPortraitOrientation = (currentOrientationData.wOrientation == 1);
+				bool isPortraitOrientation = (currentOrientationData.wOrientation == DevModeDef.DMORIENT_PORTRAIT);
 				if (!isPortraitOrientation)
 				{
 					var temp = pictureWidth;
@@ -312,7 +312,7 @@ namespace TouchBasedUI
 				// The drawing area is inset from the page edges. For a 210 x 297 portrait preview
 				// the values are 26, 30, 158, 227, and for a 297 x 210 landscape preview they are
 				// 26, 21, 245, 162.
-				RECT rect = currentOrientationData.wOrientation == 1 ? new RECT(26, 30, previewWriteableBitmap.PixelWidth - 26 * 2, previewWriteableBitmap.PixelHeight - (30 + 40)) : new RECT(26, 21, previewWriteableBitmap.PixelWidth - 26 * 2, previewWriteableBitmap.PixelHeight - (21 + 21 + 6));
+				RECT rect = currentOrientationData.wOrientation == DevModeDef.DMORIENT_PORTRAIT ? new RECT(26, 30, previewWriteableBitmap.PixelWidth - 26 * 2, previewWriteableBitmap.PixelHeight - (30 + 40)) : new RECT(26, 21, previewWriteableBitmap.PixelWidth - 26 * 2, previewWriteableBitmap.PixelHeight - (21 + 21 + 6));
 				this.aggregator.Service.DrawWatermarkImage(watermark, previewWriteableBitmap.PixelWidth, previewWriteableBitmap.PixelHeight, IMAGE_QUALITY_FACTOR, rect, pixBuff);
 
 				// Bgra32 read as a little-endian int gives 0xAARRGGBB. Pure white pixels get alpha
@@ -657,8 +657,8 @@ namespace TouchBasedUI
 			ofn.maxFile = ofn.file.Length;
 			ofn.fileTitle = new String(new Char[64]);
 			ofn.maxFileTitle = ofn.fileTitle.Length;
-			// OFN_FILEMUSTEXIST | OFN_PATHMUSTEXIST: only existing files can be chosen.
-			ofn.flags = 0x00001000 | 0x00000800;
+			// Only existing files can be chosen.
+			ofn.flags = LibWrap.OFN_FILEMUSTEXIST | LibWrap.OFN_PATHMUSTEXIST;
 
 			if (LibWrap.GetOpenFileName(ofn))
 			{
