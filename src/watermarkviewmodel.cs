@@ -111,13 +111,13 @@ namespace TouchBasedUI
                     switch (data.wAngle)
                     {
                         case 0:
-                            angleType = "Horizontal";
+                            angleType = WatermarkPopup.Angle_Horizontal;
                             break;
                         case 90:
-                            angleType = "Vertical";
+                            angleType = WatermarkPopup.Angle_Vertical;
                             break;
                         default:
-                            angleType = "Angle";
+                            angleType = WatermarkPopup.Angle_Angle;
                             break;
                     }
                 }
@@ -128,7 +128,7 @@ namespace TouchBasedUI
                 angleType = value;
                 switch (angleType)
                 {
-                    case "Horizontal":
+                    case WatermarkPopup.Angle_Horizontal:
                         // The custom angle is saved only if nothing is saved yet, so going
                         // Horizontal then Vertical keeps the original. For example, starting at
                         // 45: Horizontal sets 0 and saves 45, Vertical sets 90 and keeps 45, and
@@ -137,12 +137,12 @@ namespace TouchBasedUI
                             savedAngle = data.wAngle;
                         data.wAngle = 0;
                         break;
-                    case "Vertical":
+                    case WatermarkPopup.Angle_Vertical:
                         if (!savedAngle.HasValue)
                             savedAngle = data.wAngle;
                         data.wAngle = 90;
                         break;
-                    case "Angle":
+                    case WatermarkPopup.Angle_Angle:
                         // With nothing saved, wAngle is left as it is, so a watermark at 0
                         // switched to "Angle" stays at 0 until it is edited.
                         if (savedAngle.HasValue)
@@ -163,7 +163,7 @@ namespace TouchBasedUI
         {
             get
             {
-                return this.AngleType == "Angle";
+                return this.AngleType == WatermarkPopup.Angle_Angle;
             }
         }
 
@@ -297,7 +297,7 @@ namespace TouchBasedUI
 
         public bool IsImageWatermarkType
         {
-            get { return data.wType == 5; }
+            get { return data.wType == (ushort)DevModeDef.WatermarkType.WatermarkImage; }
         }
 
         protected void OnPropertyChanged(string property)
