@@ -116,11 +116,11 @@ namespace TouchBasedUI
             // Load header/footer stuff //
             this.CurrentHeaderFooter = new HeaderFooterViewModel(data);
 
-            FeatureService.FeatureDescriptor controlsNames = aggregator.LangService.GetFetureDescriptor(CapabilityType.ctHeaderFooter);
-            var textDescriptor = controlsNames.GetControlDesc("HeaderFooterDialogTitle");
+            FeatureService.FeatureDescriptor headerFooterDescriptor = aggregator.LangService.GetFetureDescriptor(CapabilityType.ctHeaderFooter);
+            var textDescriptor = headerFooterDescriptor.GetControlDesc("HeaderFooterDialogTitle");
             this.Title = textDescriptor.Text;
-            var headerDesc = controlsNames.GetControlDesc("HeaderGroupTitle");
-            var footerDesc = controlsNames.GetControlDesc("FooterGroupTitle");
+            var headerDesc = headerFooterDescriptor.GetControlDesc("HeaderGroupTitle");
+            var footerDesc = headerFooterDescriptor.GetControlDesc("FooterGroupTitle");
             this.tbHeader.Text = headerDesc.Text;
             this.tbFooter.Text = footerDesc.Text;
             
@@ -187,12 +187,12 @@ namespace TouchBasedUI
             cbFooterCenter.ItemsSource = GetHeaderFooterItems(Combobox_FooterCenter);
             cbFooterRight.ItemsSource = GetHeaderFooterItems(Combobox_FooterRight);
 
-            var headerLeftTooltip = controlsNames.GetControlTooltip(Combobox_HeaderLeft);
-            var headerCenterTooltip = controlsNames.GetControlTooltip(Combobox_HeaderCenter);
-            var headerRightTooltip = controlsNames.GetControlTooltip(Combobox_HeaderRight);
-            var footerLeftTooltip = controlsNames.GetControlTooltip(Combobox_FooterLeft);
-            var footerCenterTooltip = controlsNames.GetControlTooltip(Combobox_FooterCenter);
-            var footerRightTooltip = controlsNames.GetControlTooltip(Combobox_FooterRight);
+            var headerLeftTooltip = headerFooterDescriptor.GetControlTooltip(Combobox_HeaderLeft);
+            var headerCenterTooltip = headerFooterDescriptor.GetControlTooltip(Combobox_HeaderCenter);
+            var headerRightTooltip = headerFooterDescriptor.GetControlTooltip(Combobox_HeaderRight);
+            var footerLeftTooltip = headerFooterDescriptor.GetControlTooltip(Combobox_FooterLeft);
+            var footerCenterTooltip = headerFooterDescriptor.GetControlTooltip(Combobox_FooterCenter);
+            var footerRightTooltip = headerFooterDescriptor.GetControlTooltip(Combobox_FooterRight);
 
             if (!headerLeftTooltip.IsNullOrEmpty())
             {
@@ -219,7 +219,7 @@ namespace TouchBasedUI
                 cbFooterRight.ToolTip = new Bubble(footerRightTooltip);
             }
             // Subscribe and bind value changed handler //
-            CurrentHeaderFooter.PropertyChanged += (param0, param1) =>
+            CurrentHeaderFooter.PropertyChanged += (sender, e) =>
             {
                 SetResetButtonState();
                 UpdatePreview();
@@ -229,7 +229,7 @@ namespace TouchBasedUI
             // Set preview background //
             var resourceName = string.Format(
                 "pack://application:,,,/TouchBasedUI;component/Res/Preview/ps_{0}_{1}_1up.png",
-                currentOrientationData.wOrientation == (ushort)DevModeDef.DMORIENT_PORTRAIT ? "p" : "l",
+                currentOrientationData.wOrientation == DevModeDef.DMORIENT_PORTRAIT ? "p" : "l",
                 IsColorMode ? "c" : "g");
             previewBackground.Source = new BitmapImage(new Uri(resourceName, UriKind.RelativeOrAbsolute));
             UpdatePreview();
@@ -239,8 +239,7 @@ namespace TouchBasedUI
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
-            var bottomPanel = this.GetTemplateChild("BottomPanel");
-            var bottomGrid = bottomPanel as Grid;
+            var bottomGrid = this.GetTemplateChild("BottomPanel") as Grid;
             var cbButtonStyle = this.FindResource("CommonButtonStyle") as Style;
 
             ResetButton = new Button();
@@ -300,7 +299,7 @@ namespace TouchBasedUI
                 // landscape swap.
                 var width = (int)((currentPaperSize.wPaperWidth <= 0 ? 2100 : currentPaperSize.wPaperWidth) * IMAGE_QUALITY_FACTOR);
                 var height = (int)((currentPaperSize.wPaperLength <= 0 ? 2970 : currentPaperSize.wPaperLength) * IMAGE_QUALITY_FACTOR);
-                bool isPortrait = currentOrientationData.wOrientation == (ushort)DevModeDef.DMORIENT_PORTRAIT;
+                bool isPortrait = currentOrientationData.wOrientation == DevModeDef.DMORIENT_PORTRAIT;
                 if (!isPortrait)
                 {
                     var tmp = width;
