@@ -119,7 +119,7 @@ namespace TouchBasedUI
             }
 
             // Copy original list, for handling changes
-            List<PaperSizeData> tmpList = original
+            List<PaperSizeData> remaining = original
                 .Select(
                     itm =>
                         new PaperSizeData
@@ -130,20 +130,20 @@ namespace TouchBasedUI
                         })
                 .ToList();
 
-            int ind;
+            int index;
             foreach (var item in PaperSizes)
             {
                 PaperSizeData data = item.Data;
-                ind = tmpList.FindIndex(
-                    ops =>
-                        ops.szFormName == data.szFormName
-                        && ops.wPaperLength == data.wPaperLength
-                        && ops.wPaperWidth == data.wPaperWidth);
-                if (ind < 0)
+                index = remaining.FindIndex(
+                    paper =>
+                        paper.szFormName == data.szFormName
+                        && paper.wPaperLength == data.wPaperLength
+                        && paper.wPaperWidth == data.wPaperWidth);
+                if (index < 0)
                 {
                     return true;
                 }
-                tmpList.RemoveAt(ind);
+                remaining.RemoveAt(index);
             }
 
             // For saving changes enought catch the changes in the selected item only
@@ -209,24 +209,24 @@ namespace TouchBasedUI
             _minHeight = aggregator.Service.GetPaperSizeRange("MINHEIGHT");
 
             // Fill up Data Range
-            var wStr = aggregator.LangService.GetLabelText(FeatureOptionType.PaperSizeData_wPaperWidth);
-            var lStr = aggregator.LangService.GetLabelText(FeatureOptionType.PaperSizeData_wPaperLength);
+            var widthLabel = aggregator.LangService.GetLabelText(FeatureOptionType.PaperSizeData_wPaperWidth);
+            var lengthLabel = aggregator.LangService.GetLabelText(FeatureOptionType.PaperSizeData_wPaperLength);
 
             // Limits arrive in tenths of a millimetre. Millimetres are rounded to whole numbers,
             // inches to two places. Example: 2159 gives 216 mm and 8.50 in.
-            _widthMmRange = string.Format(wStr.ToCSharpFormat("%s", ":#0"),
+            _widthMmRange = string.Format(widthLabel.ToCSharpFormat("%s", ":#0"),
                 Math.Round(_minWidth / 10.0, 0, MidpointRounding.AwayFromZero),
                 Math.Round(_maxWidth / 10.0, 0, MidpointRounding.AwayFromZero));
 
-            _widthInchRange = string.Format(wStr.ToCSharpFormat("%s", ":#0.00"),
+            _widthInchRange = string.Format(widthLabel.ToCSharpFormat("%s", ":#0.00"),
                 Math.Round(_minWidth / 254.0, 2, MidpointRounding.AwayFromZero),
                 Math.Round(_maxWidth / 254.0, 2, MidpointRounding.AwayFromZero));
 
-            _heightMmRange = string.Format(lStr.ToCSharpFormat("%s", ":#0"),
+            _heightMmRange = string.Format(lengthLabel.ToCSharpFormat("%s", ":#0"),
                 Math.Round(_minHeight / 10.0, 0, MidpointRounding.AwayFromZero),
                 Math.Round(_maxHeight / 10.0, 0, MidpointRounding.AwayFromZero));
 
-            _heightInchRange = string.Format(lStr.ToCSharpFormat("%s", ":#0.00"),
+            _heightInchRange = string.Format(lengthLabel.ToCSharpFormat("%s", ":#0.00"),
                 Math.Round(_minHeight / 254.0, 2, MidpointRounding.AwayFromZero),
                 Math.Round(_maxHeight / 254.0, 2, MidpointRounding.AwayFromZero));
 
@@ -393,12 +393,12 @@ namespace TouchBasedUI
             PaperSizeData[] currList = PaperSizes.Select(item => item.Data).ToArray();
             // New ids continue above the highest id already in use and never go below
             // CustomPaperSize. Example: ids CustomPaperSize+2, 0, 0 become +2, +3, +4.
-            ushort num = (ushort)SpecialConstants.CustomPaperSize;
+            ushort lastId = (ushort)SpecialConstants.CustomPaperSize;
             foreach (PaperSizeViewModel item in PaperSizes)
             {
-                if (num < item.Data.wPaperSize)
+                if (lastId < item.Data.wPaperSize)
                 {
-                    num = item.Data.wPaperSize;
+                    lastId = item.Data.wPaperSize;
                 }
             }
 
@@ -409,7 +409,7 @@ namespace TouchBasedUI
                 // too.
                 if (item.Data.wPaperSize == 0)
                 {
-                    item.Data.wPaperSize = ++num;
+                    item.Data.wPaperSize = ++lastId;
                 }
             }
 
