@@ -20,7 +20,7 @@ namespace TouchBasedUI
         private static readonly Dictionary<ushort, string> IdToImageMap = 
             new Dictionary<ushort, string>()
             {
-                {   2003,   "favor_list_ic_normal.png" },
+                {   DefaultPresetIconId,   DefaultPresetIcon },
                 {   2135,   "favor_list_ic_lastused.png" },
                 {   2038,   "favor_list_ic_duplex.png" },
                 {   2121,   "favor_list_ic_2up.png" },
@@ -35,7 +35,7 @@ namespace TouchBasedUI
             // Built once on first call and shared by all instances afterwards.
             if (availablePresetImages == null)
             {
-                availablePresetImages = IdToImageMap.ToDictionary(el=>el.Key, el2=> new System.Windows.Media.Imaging.BitmapImage(new Uri(String.Format(PresetIconResourcePathTemplate, el2.Value), UriKind.Absolute)));
+                availablePresetImages = IdToImageMap.ToDictionary(el=>el.Key, el=> new System.Windows.Media.Imaging.BitmapImage(new Uri(String.Format(PresetIconResourcePathTemplate, el.Value), UriKind.Absolute)));
             }
             return availablePresetImages;
         }
