@@ -61,10 +61,10 @@ namespace TouchBasedUI
         {
 
             var IsUXEnabled = false;
-            (btnSmartPanel).Visibility = Aggregator.Service.IsSmartPanelSupported(out IsUXEnabled) ? Visibility.Visible : Visibility.Collapsed;
-            (btnSmartPanel).IsEnabled = IsUXEnabled;
+            btnSmartPanel.Visibility = Aggregator.Service.IsSmartPanelSupported(out IsUXEnabled) ? Visibility.Visible : Visibility.Collapsed;
+            btnSmartPanel.IsEnabled = IsUXEnabled;
 
-            if ((btnSmartPanel).Visibility == Visibility.Visible)
+            if (btnSmartPanel.Visibility == Visibility.Visible)
             {
                 // Lets the tooltip explain the button even while it is disabled.
                 ToolTipService.SetShowOnDisabled(btnSmartPanel, true);
@@ -198,10 +198,10 @@ namespace TouchBasedUI
             favoritesPanel.PreviewLayout = (FeatureOptionSetInfo)featureOptions.First(ee => ee.Type == FeatureOptionType.PreviewLayout);
 
             ToolTipService.SetShowOnDisabled(stpHelp, true);
-            string tooltip1 = Aggregator.LangService.GetLocalizedString("", "HelpButtonTooltip");
-            if (!Helpers.IsNullOrEmpty(tooltip1))
+            string helpTooltip = Aggregator.LangService.GetLocalizedString("", "HelpButtonTooltip");
+            if (!Helpers.IsNullOrEmpty(helpTooltip))
             {
-                stpHelp.ToolTip = new Bubble(tooltip1);
+                stpHelp.ToolTip = new Bubble(helpTooltip);
             }
 
             Aggregator.BatchUpdate.ValuesUpdated += BatchUpdate_ValuesUpdated;
@@ -589,9 +589,9 @@ namespace TouchBasedUI
                 // The builder for this preset's name is used to copy the current options into the
                 // preset item. The result is saved, and the list is refreshed so the name and
                 // changed state update.
-                var builder2 = builder.GetForPreset(preset.Name);
-                builder2.Service.UpdateOptions(preset.GetPresetItem(), featureOptions);
-                builder2.PresetManager.Save();
+                var presetBuilder = builder.GetForPreset(preset.Name);
+                presetBuilder.Service.UpdateOptions(preset.GetPresetItem(), featureOptions);
+                presetBuilder.PresetManager.Save();
                 favoritesPanel.UpdateList();
             }
         }
