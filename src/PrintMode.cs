@@ -316,7 +316,7 @@ namespace TouchBasedUI
         private void CreatePassword()
         {
             this.pmPassword.SetContent(
-                    (FeatureOptionTextInfo)pswd
+                    pswd
                     , FeatureOptionType.PrintModeData__szPasswordConfirm
                     , this.aggregator.CopyWithFakeBatchUpdate()
                     , PasswordEditbox_Text
