@@ -81,8 +81,6 @@ namespace TouchBasedUI
 			this.store = store;
 			this.bStore = bStore;
 
-            new ComboBoxItem();
-
             SetContent(printMode);
             aggregator.BatchUpdate.ValuesUpdated += new EventHandler<ServiceUpdatedEventArgs>(BatchUpdate_ValuesUpdated);
         }
@@ -98,7 +96,7 @@ namespace TouchBasedUI
             if (item != null)
             {
                 if (Object.Equals(item.Content, cbContent.SelectedItem)
-                    && !Object.Equals(cbContent.SelectedValue, (UInt16)0))
+                    && !Object.Equals(cbContent.SelectedValue, (UInt16)DevModeDef.HoldMode.ModeNormal))
                 {
                     CallDialog(cbContent);
                 }
@@ -193,7 +191,7 @@ namespace TouchBasedUI
             // in the same batch.
             if (!Object.Equals(featureInfo.Value, cbContent.SelectedValue))
             {
-                if (Object.Equals(cbContent.SelectedValue, (UInt16)0)) //None item always works without dialog
+                if (Object.Equals(cbContent.SelectedValue, (UInt16)DevModeDef.HoldMode.ModeNormal)) //None item always works without dialog
                 {
                     featureInfo.SetValue(cbContent.SelectedValue);
                     bStore.SetValue((UInt16)0);
