@@ -89,10 +89,10 @@ namespace TouchBasedUI
             List<object> items = this.settings.Select(el => el.Key).ToList();
 
             tbLabel.Text = this.aggregator.LangService.GetLabelText(this.option.Type);
-            string tooltip1 = aggregator.LangService.GetControlLabelTooltip(this.option.Type);
-            if (!tooltip1.IsNullOrEmpty())
+            string labelTooltip = aggregator.LangService.GetControlLabelTooltip(this.option.Type);
+            if (!labelTooltip.IsNullOrEmpty())
             {
-                tbLabel.ToolTip = new Bubble(tooltip1);
+                tbLabel.ToolTip = new Bubble(labelTooltip);
             }
 
             string tooltip = aggregator.LangService.GetControlLabelTooltip(this.option.Type, ComboID);
