@@ -70,13 +70,13 @@ namespace TouchBasedUI
                 this.pbPassword.Validator = validator;
                 this.pbPassword.Value = option.Value.ToString();
 
-                JAValidator validator2 = new JAValidator(!this.option.IsAlphanum, this.option.IsAlphanumExtended, false, this.option.RestrictedSymbols,
+                JAValidator confirmValidator = new JAValidator(!this.option.IsAlphanum, this.option.IsAlphanumExtended, false, this.option.RestrictedSymbols,
                     this.option.MinLength, this.option.MaxLength, this.option.MaxDomainLength, string.Empty);
-                validator2.Info = tooltipHelpString;
-                validator2.ToolTipTitle = WrongCharacterTitle;
-                validator2.ToolTipText = WrongCharacterText;
-                validator2.SetText((string)this.option.Value);
-                this.pbPasswordConfirm.Validator = validator2;
+                confirmValidator.Info = tooltipHelpString;
+                confirmValidator.ToolTipTitle = WrongCharacterTitle;
+                confirmValidator.ToolTipText = WrongCharacterText;
+                confirmValidator.SetText((string)this.option.Value);
+                this.pbPasswordConfirm.Validator = confirmValidator;
                 this.pbPasswordConfirm.Value = option.Value.ToString();
 
                 tbPassword.Text = this.aggregator.LangService.GetLabelText(this.option.Type);
@@ -85,38 +85,38 @@ namespace TouchBasedUI
                 string tooltip = this.aggregator.LangService.GetControlLabelTooltip(this.option.Type);
                 if (!Common.Helpers.IsNullOrEmpty(tooltip)) tbPassword.ToolTip = new Bubble(tooltip);
 
-                string tooltip1 = this.aggregator.LangService.GetControlLabelTooltip(confirm);
-                if (!Common.Helpers.IsNullOrEmpty(tooltip1)) tbPasswordConfirm.ToolTip = new Bubble(tooltip1);
+                string confirmTooltip = this.aggregator.LangService.GetControlLabelTooltip(confirm);
+                if (!Common.Helpers.IsNullOrEmpty(confirmTooltip)) tbPasswordConfirm.ToolTip = new Bubble(confirmTooltip);
 
-                string tooltip2 = this.aggregator.LangService.GetControlLabelTooltip(this.option.Type, comboId1);
-                if (!Common.Helpers.IsNullOrEmpty(tooltip2)) pbPassword.Tooltip = tooltip2;
+                string passwordBoxTooltip = this.aggregator.LangService.GetControlLabelTooltip(this.option.Type, comboId1);
+                if (!Common.Helpers.IsNullOrEmpty(passwordBoxTooltip)) pbPassword.Tooltip = passwordBoxTooltip;
 
-                string tooltip3 = this.aggregator.LangService.GetControlLabelTooltip(confirm, comboId2);
-                if (!Common.Helpers.IsNullOrEmpty(tooltip3)) pbPasswordConfirm.Tooltip = tooltip3;
+                string confirmBoxTooltip = this.aggregator.LangService.GetControlLabelTooltip(confirm, comboId2);
+                if (!Common.Helpers.IsNullOrEmpty(confirmBoxTooltip)) pbPasswordConfirm.Tooltip = confirmBoxTooltip;
 
                 // Both boxes share one handler, so typing in either one re-checks the pair.
                 this.pbPassword.ValueChanged += pbPassword_ValueChanged;
                 this.pbPasswordConfirm.ValueChanged += pbPassword_ValueChanged;
 
-                Common.HelpScope type = new Common.HelpScope();
-                type.Feature = this.option.Type;
-                type.ControlId = this.ComboID1;
-                Common.HelpService.SetHelpScope(this.pbPassword, type);
+                Common.HelpScope passwordScope = new Common.HelpScope();
+                passwordScope.Feature = this.option.Type;
+                passwordScope.ControlId = this.ComboID1;
+                Common.HelpService.SetHelpScope(this.pbPassword, passwordScope);
 
-                Common.HelpScope helpscope = new Common.HelpScope();
-                helpscope.Feature = this.option.Type;
-                helpscope.ControlId = this.StaticID1;
-                Common.HelpService.SetHelpScope(this.tbPassword, helpscope );
+                Common.HelpScope passwordLabelScope = new Common.HelpScope();
+                passwordLabelScope.Feature = this.option.Type;
+                passwordLabelScope.ControlId = this.StaticID1;
+                Common.HelpService.SetHelpScope(this.tbPassword, passwordLabelScope );
 
-                Common.HelpScope password = new Common.HelpScope();
-                password.Feature = this.option.Type;
-                password.ControlId = this.ComboID2;
-                Common.HelpService.SetHelpScope(this.pbPasswordConfirm, password);
+                Common.HelpScope confirmScope = new Common.HelpScope();
+                confirmScope.Feature = this.option.Type;
+                confirmScope.ControlId = this.ComboID2;
+                Common.HelpService.SetHelpScope(this.pbPasswordConfirm, confirmScope);
 
-                Common.HelpScope password1 = new Common.HelpScope();
-                password1.Feature = this.option.Type;
-                password1.ControlId = this.StaticID2;
-                Common.HelpService.SetHelpScope(this.tbPasswordConfirm, password1);
+                Common.HelpScope confirmLabelScope = new Common.HelpScope();
+                confirmLabelScope.Feature = this.option.Type;
+                confirmLabelScope.ControlId = this.StaticID2;
+                Common.HelpService.SetHelpScope(this.tbPasswordConfirm, confirmLabelScope);
             }
         }
 
