@@ -53,7 +53,7 @@ namespace TouchBasedUI
 			HelpService.SetHelpScope
 				(
 				spJobName,
-				new HelpScope() { Feature = this.option.Type, ControlId = "ScheduleDate" }
+				new HelpScope() { Feature = this.option.Type, ControlId = PrintMode.ScheduleDatebox_Text }
 				);
 		}
 
