@@ -56,11 +56,11 @@ namespace TouchBasedUI
 		public static void SelectedDateTimeChangedCallback
 							(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			var type = d as DateTimePicker;
-			if (type != null)
+			var picker = d as DateTimePicker;
+			if (picker != null)
 			{
-				type.SetDTime(type.SelectedDateTime);
-				type.RaiseSelectedDateTimeChanged();
+				picker.SetDTime(picker.SelectedDateTime);
+				picker.RaiseSelectedDateTimeChanged();
 			}
 		}
 
@@ -192,11 +192,11 @@ namespace TouchBasedUI
 				{
 					var midday = (MiddayItem)MiddayCmb.SelectedItem;
 					// Converts the 12-hour display to 24 hours: 12 AM gives 0, 12 PM gives 12, and
-					// 3 PM gives 15. The comparison is with 0 because AM is the first enum value.
-					var secD = midday == 0 ? 0 : 12d;
-					var dNew = d == 12d ? 0 : d;
-					dNew = dNew + secD;
-					time = time.AddHours(dNew);
+					// 3 PM gives 15.
+					var pmOffset = midday == MiddayItem.AM ? 0 : 12d;
+					var hours = d == 12d ? 0 : d;
+					hours = hours + pmOffset;
+					time = time.AddHours(hours);
 				}
 				if (double.TryParse(MinuteCmb.SelectedValue.ToString(), out d))
 				{
