@@ -24,17 +24,17 @@ namespace TouchBasedUI {
 		/// value outside this table throws KeyNotFoundException on lookup.
 		/// </summary>
 		private static readonly Dictionary<UInt16, Dictionary<JobAccountingConfirmationType, List<String>>> confirmKeywords = new Dictionary<ushort, Dictionary<JobAccountingConfirmationType, List<string>>> {
-			{UInt16.MinValue, new Dictionary<JobAccountingConfirmationType,List<string>>{
+			{(UInt16)JobAccountingType.Accounting, new Dictionary<JobAccountingConfirmationType,List<string>>{
 				{JobAccountingConfirmationType.ctConfirmOnlySupport,			new List<string>{"ConfirmationCheckboxJobAccounting"}},
 				{JobAccountingConfirmationType.ctConfirmForColorOnlySupport,	new List<string>{"ConfirmationForColorCheckboxJobAccounting"}},
 				{JobAccountingConfirmationType.ctConfirmAndForColorSupport,		new List<string>{"ConfirmationLabelJobAccounting", "ConfirmationComboboxJobAccounting"}},
 			}},
-			{1, new Dictionary<JobAccountingConfirmationType,List<string>>{
+			{(UInt16)JobAccountingType.PinCode, new Dictionary<JobAccountingConfirmationType,List<string>>{
 				{JobAccountingConfirmationType.ctConfirmOnlySupport,			new List<string>{"ConfirmationCheckboxPinCode"}},
 				{JobAccountingConfirmationType.ctConfirmForColorOnlySupport,	new List<string>{"ConfirmationForColorCheckboxPinCode"}},
 				{JobAccountingConfirmationType.ctConfirmAndForColorSupport,		new List<string>{"ConfirmationLabelPinCode", "ConfirmationComboboxPinCode"}},
 			}},
-			{2, new Dictionary<JobAccountingConfirmationType,List<string>>{
+			{(UInt16)JobAccountingType.PinCode2, new Dictionary<JobAccountingConfirmationType,List<string>>{
 				{JobAccountingConfirmationType.ctConfirmOnlySupport,			new List<string>{"ConfirmationCheckboxPinCode2"}},
 				{JobAccountingConfirmationType.ctConfirmForColorOnlySupport,	new List<string>{"ConfirmationForColorCheckboxPinCode2"}},
 				{JobAccountingConfirmationType.ctConfirmAndForColorSupport,		new List<string>{"ConfirmationLabelPinCode2", "ConfirmationComboboxPinCode2"}},
@@ -160,15 +160,15 @@ namespace TouchBasedUI {
 
 		private bool CheckJAPasswordOption(FeatureOptionPasswordInfo option, PrintModePassword control) {
 			bool bRes = true;
-			String userID = option.Value as String;
+			String password = option.Value as String;
 			// Value must hold a string. Length limits apply to the trimmed text.
-			userID = userID.Trim();
+			password = password.Trim();
 			// A mismatch is reported before length, so at most one message is shown.
 			if (!control.IsPasswordsEquals()) {
 				bRes = false;
 				Tuple<String, String> mes = aggregator.LangService.GetPasswordDifferErrorMessage(option.Type, option.IsAlphanum, option.IsAlphanumExtended);
 				ShowMessage(mes);
-			} else if ((option.MinLength > userID.Length) || (option.MaxLength < userID.Length)) {
+			} else if ((option.MinLength > password.Length) || (option.MaxLength < password.Length)) {
 				bRes = false;
 				// Passwords have no domain part, so the domain limits passed are 0.
 				Tuple<String, String> mes = aggregator.LangService.GetJAErrorMessage(option.Type, option.IsAlphanumExtended, option.IsAlphanum, option.MinLength, option.MaxLength, option.MaxLength, 0, 0);
@@ -225,7 +225,7 @@ namespace TouchBasedUI {
 			// equal to 1, which must be a boxed UInt16 for the cast. The password is still checked
 			// afterwards by CheckJA.
 			if (!Helpers.Equals(userIdType.Value, DevModeDef.JobAccountingUserIdType.JobAccountingUserIdEnterName) || Helpers.Equals(userIdType.Value, DevModeDef.JobAccountingUserIdType.JobAccountingUserIdEnterName) &&
-				 String.IsNullOrEmpty(userID) && control.IsPasswordsEmpty() && control.IsPasswordsEquals() && (UInt16) confirm.Value == 1) {
+				 String.IsNullOrEmpty(userID) && control.IsPasswordsEmpty() && control.IsPasswordsEquals() && (UInt16) confirm.Value == (UInt16)JobAccountingConfirm.JobAccountingConfirmOn) {
 				return true;
 			}
 
@@ -245,9 +245,9 @@ namespace TouchBasedUI {
 
 		private bool CheckPINCode(FeatureOptionPasswordInfo option) {
 			
-			String userID = option.Value as String;
-			userID = userID.Trim();
-			if (String.IsNullOrEmpty(userID)) {
+			String pin = option.Value as String;
+			pin = pin.Trim();
+			if (String.IsNullOrEmpty(pin)) {
 				return true;
 			}
 
@@ -319,16 +319,16 @@ namespace TouchBasedUI {
 			if (IsCheckConfirmName()) {
 				cbConfirm.cbContent.Content = aggregator.LangService.GetFetureDescriptor(CapabilityType.ftJobAccounting).GetControlDesc(confirmName).Text;
 				// An empty tooltip text yields no bubble rather than an empty one.
-				cbConfirm.cbContent.ToolTip = Helpers.IsNullOrEmpty(tt) ? (Bubble)null : new Bubble(tt);
+				cbConfirm.cbContent.ToolTip = Helpers.IsNullOrEmpty(tt) ? null : new Bubble(tt);
 			} else if (IsComboConfirmName()) {
 				cbConfirmWithColor.tbName.Text = aggregator.LangService.GetFetureDescriptor(CapabilityType.ftJobAccounting).GetControlDesc(confirmName).Text;
-				cbConfirmWithColor.tbName.ToolTip = Helpers.IsNullOrEmpty(tt) ? (Bubble)null : new Bubble(tt);
+				cbConfirmWithColor.tbName.ToolTip = Helpers.IsNullOrEmpty(tt) ? null : new Bubble(tt);
 
 				// Only reached for ctConfirmAndForColorSupport, the one list with a second
 				// keyword.
 				String confirmCB = confirmKeywords[(UInt16)val][confirmType][1];
 				String ttCB = aggregator.LangService.GetControlLabelTooltip(confirm.Type, confirmCB);
-				cbConfirmWithColor.cbContent.ToolTip = Helpers.IsNullOrEmpty(ttCB) ? (Bubble)null : new Bubble(ttCB);
+				cbConfirmWithColor.cbContent.ToolTip = Helpers.IsNullOrEmpty(ttCB) ? null : new Bubble(ttCB);
 			}
 		}
 		#endregion
@@ -349,14 +349,14 @@ namespace TouchBasedUI {
 
         private void CreateUserId() {
 			// Keyed by user ID type value. The EnterName entry alone carries null and true: the user types the ID.
-			Dictionary<Object, Tuple<String, Boolean>> baloons = new Dictionary<Object, Tuple<String, Boolean>> {
+			Dictionary<Object, Tuple<String, Boolean>> values = new Dictionary<Object, Tuple<String, Boolean>> {
 				{(UInt16)JobAccountingUserIdType.JobAccountingUserIdLogonName, new Tuple<String, Boolean>(System.Environment.UserName, false)},
 				{(UInt16)JobAccountingUserIdType.JobAccountingUserIdComputerName, new Tuple<String, Boolean>(System.Environment.MachineName, false)},
 				{(UInt16)JobAccountingUserIdType.JobAccountingUserIdDomainLogonName, new Tuple<String, Boolean>(String.Format("{0}\\{1}", System.Environment.UserDomainName, System.Environment.UserName), false)},
 				{(UInt16)JobAccountingUserIdType.JobAccountingUserIdEnterName, new Tuple<String, Boolean>(null, true)}
 			};
 				  
-			pmUserId.SetContent(baloons, 
+			pmUserId.SetContent(values, 
 								userID, 
 								userIdType, 
 								aggregator,
@@ -371,14 +371,14 @@ namespace TouchBasedUI {
 			if (IsCheckConfirmName()) {
 				cbConfirm.SetContent(confirm,
 									 aggregator.CopyWithFakeBatchUpdate(),
-									(confirmType == JobAccountingConfirmationType.ctConfirmForColorOnlySupport) ? (UInt16) 2 : (UInt16) 1, 
-									(UInt16) 0, String.Empty);
+									(confirmType == JobAccountingConfirmationType.ctConfirmForColorOnlySupport) ? (UInt16)JobAccountingConfirm.JobAccountingConfirmForColorOnly : (UInt16)JobAccountingConfirm.JobAccountingConfirmOn, 
+									(UInt16)JobAccountingConfirm.JobAccountingConfirmOff, String.Empty);
 			}
 			cbConfirmWithColor.Visibility = IsComboConfirmName() ? Visibility.Visible : Visibility.Collapsed;
 			if (IsComboConfirmName()) {
 				// Keywords come from type 0's entry. UpdateVisibleItems later replaces the label
 				// and tooltips for the selected type.
-				cbConfirmWithColor.SetContent(confirm, aggregator.CopyWithFakeBatchUpdate(), confirmKeywords[(UInt16)0][confirmType][1], String.Empty);
+				cbConfirmWithColor.SetContent(confirm, aggregator.CopyWithFakeBatchUpdate(), confirmKeywords[(UInt16)JobAccountingType.Accounting][confirmType][1], String.Empty);
 			}
 
 		}
