@@ -97,7 +97,7 @@ namespace TouchBasedUI
             // KeyNotFoundException.
             cb.SelectedValue = val;
 
-            JAValidator valid = new JAValidator(!option.IsAlphanum,
+            JAValidator validator = new JAValidator(!option.IsAlphanum,
                                                 option.IsAlphanumExtended,
                                                 true,
                                                 option.RestrictedSymbols,
@@ -105,12 +105,12 @@ namespace TouchBasedUI
                                                 option.MaxLength,
                                                 option.MaxDomainLength,
                                                 String.Empty);
-            valid.ToolTipTitle = this.ValidatorWrongCharacterTitle;
-            valid.ToolTipText = this.ValidatorWrongCharacterText;
+            validator.ToolTipTitle = this.ValidatorWrongCharacterTitle;
+            validator.ToolTipText = this.ValidatorWrongCharacterText;
             // The validator receives the option's current text before it is attached to the text
             // box.
-            valid.SetText((string)option.Value);
-            tbxValue.Validator = valid;
+            validator.SetText((string)option.Value);
+            tbxValue.Validator = validator;
             this.SetValue(val); /*MAIN SET*/
 
 
