@@ -104,7 +104,7 @@ namespace TouchBasedUI
                 visibleTextBox = tb;
                 // The mask is set before subscribing so that this assignment is not taken as user
                 // input.
-                visibleTextBox.Text = new string(pwdChar, Validator.Text.Length); ;
+                visibleTextBox.Text = new string(pwdChar, Validator.Text.Length);
                 visibleTextBox.SelectionChanged += visibleTextBox_SelectionChanged;
                 // The tooltip text is read only here, so it must be set before the template is
                 // applied.
@@ -281,7 +281,6 @@ namespace TouchBasedUI
             if (!String.IsNullOrWhiteSpace(title)
                 && !String.IsNullOrWhiteSpace(text))
             {
-                var parent = this.visibleTextBox as FrameworkElement;
                 TextBlock headerBlock = new TextBlock()
                 {
                     Text = title,
@@ -299,7 +298,7 @@ namespace TouchBasedUI
                 Bubble tooltip = new Bubble(panel)
                 {
                     BubblePlacement = BubblePlacements.BottomLeft,
-                    PlacementTarget = parent
+                    PlacementTarget = this.visibleTextBox
                 };
 
                 // Only one bubble is open at a time, so a newer one closes the previous one.
