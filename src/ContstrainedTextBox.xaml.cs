@@ -109,7 +109,7 @@ namespace TouchBasedUI
         static object CoerceValueCallback(DependencyObject d, object baseValue )
         {
             var contrTextBox = d as ContstrainedTextBox;
-            object newVal = (object)baseValue;
+            object newVal = baseValue;
             if (contrTextBox != null && contrTextBox.templateApplied)
             {
                 // Refused text is coerced to the last accepted text or the default.
@@ -422,7 +422,7 @@ namespace TouchBasedUI
         /// text leaves the previous accepted text, or DefaultValue, in the validator, and shows the
         /// hint.
         /// </summary>
-        static private bool UpdateValidator(ITextValidator validator, string text, ContstrainedTextBox Object)
+        static private bool UpdateValidator(ITextValidator validator, string text, ContstrainedTextBox owner)
         {
             if (validator == null)
             {
@@ -440,13 +440,13 @@ namespace TouchBasedUI
                 if (validator.IsNeedReset)
                 {
                     // The previous text was itself refused, so DefaultValue becomes the fallback.
-                    Object.ShowTooltip(validator.ToolTipTitle, validator.ToolTipText);
+                    owner.ShowTooltip(validator.ToolTipTitle, validator.ToolTipText);
                     currVal = validator.DefaultValue;
                 }
                 validator.SetText(text);
                 if (validator.IsNeedReset)
                 {
-                    Object.ShowTooltip(validator.ToolTipTitle, validator.ToolTipText);
+                    owner.ShowTooltip(validator.ToolTipTitle, validator.ToolTipText);
                     validator.SetText(currVal);
                 }
                 else
@@ -467,26 +467,23 @@ namespace TouchBasedUI
             // A hint with a blank title or blank text is never shown.
             if (!string.IsNullOrWhiteSpace(title) && !string.IsNullOrWhiteSpace(text))
             {
-                FrameworkElement c;
-
                 FrameworkElement el = textBox ?? (FrameworkElement)pwBox;
-                c = el;
-                var ttip1El = new TextBlock()
+                var titleBlock = new TextBlock()
                                   {
                                       Text = title, FontWeight = FontWeights.Bold, Margin = new Thickness(0, 0, 0, 10)
                                   };
-                var ttip2El = new TextBlock() {Text = text};
+                var textBlock = new TextBlock() {Text = text};
                 var content = new StackPanel()
                                   {
                                       Margin = new Thickness(10)
                                   };
-                content.Children.Add(ttip1El);
-                content.Children.Add(ttip2El);
+                content.Children.Add(titleBlock);
+                content.Children.Add(textBlock);
 
                 Bubble tempToolTip = new Bubble(content)
                                          {
                                              BubblePlacement = BubblePlacements.BottomLeft,
-                                             PlacementTarget = c,
+                                             PlacementTarget = el,
                                          };
                 if (lastTooltip != null)
                 {
@@ -501,7 +498,7 @@ namespace TouchBasedUI
 
                 // Each hint closes itself after 5 seconds.
                 var timer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(5) };
-                timer.Tick += (EventHandler)delegate (object sender2, EventArgs e2)
+                timer.Tick += delegate (object sender2, EventArgs e2)
                 {
                     timer.Stop();
                     // If a newer hint already closed this one, lastTooltip points to the newer
