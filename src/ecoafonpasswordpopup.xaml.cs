@@ -14,7 +14,7 @@ namespace TouchBasedUI
         private AfonPassworEnterStrings Strs;
         private FeatureOptionInfo featureInfo;
 
-        public EcoAfonPasswordPopup(FeatureOptionInfo cnt, AfonPassworEnterStrings stsr, ServiceAggregator aggregator)
+        public EcoAfonPasswordPopup(FeatureOptionInfo cnt, AfonPassworEnterStrings strings, ServiceAggregator aggregator)
         {
             this.InitializeComponent();
             if (aggregator == null)
@@ -32,7 +32,7 @@ namespace TouchBasedUI
             // aggregator.LangService. The label it sets is then overwritten with Strs.Label below.
             this.SetContent(cnt);
             this.aggregator.BatchUpdate.ValuesUpdated += new EventHandler<ServiceUpdatedEventArgs>(this.BatchUpdate_ValuesUpdated);
-            Strs = stsr;
+            Strs = strings;
             Title = Strs.Title;
             tbName.Text = Strs.Label;
             Closing += new System.ComponentModel.CancelEventHandler(EcoAfonPasswordPopup_Closing);
