@@ -60,11 +60,11 @@ namespace TouchBasedUI
                 Aggregator.Service.LoadData();
             });
 
-            Action<Task> show = _ =>
+            Action<Task> show = loadTask =>
             {
                 // Wait rethrows any exception from LoadData, so a failed load reaches the
                 // dispatcher's unhandled-exception handler instead of showing an empty panel.
-                _.Wait();
+                loadTask.Wait();
                 // F1 help is wired only once the data has loaded.
                 KeyDown += MainWindow_KeyDown;
                 mainGrid.Children.Remove(ui_ProgressRing);
@@ -84,7 +84,7 @@ namespace TouchBasedUI
             }
             else
             {
-                task.ContinueWith(_ => Dispatcher.BeginInvoke(show, _));
+                task.ContinueWith(loadTask => Dispatcher.BeginInvoke(show, loadTask));
             }
         }
 
@@ -130,8 +130,7 @@ namespace TouchBasedUI
             // Without an explicit owner the dialog is centered over the application's main window.
             w.Owner = owner ?? Application.Current.MainWindow;
             w.WindowStartupLocation = WindowStartupLocation.CenterOwner;
-            var res = w.ShowDialog();
-            return res;
+            return w.ShowDialog();
         }
     }
 }
