@@ -15,8 +15,7 @@ namespace TouchBasedUI
             // The resolver is hooked here, before RunApp is compiled. App derives from
             // BaseApplication in TouchBasedUI.Common, which may only load through this handler.
             AppDomain.CurrentDomain.AssemblyResolve += CurrentDomain_AssemblyResolve;
-            int r = RunApp(args);
-            return r;
+            return RunApp(args);
         }
 
         private static int RunApp(string[] args)
