@@ -56,32 +56,30 @@ namespace TouchBasedUI
         #region Helpers
         public static string ToCSharpFormat(string str)
         {
-            var newValue = str;
-            var oldValue = "\\";
+            var backslash = "\\";
             var result = new StringBuilder();
-            bool flag = true;
+            bool found = true;
             int startIndex = 0;
             // Each pass copies the text up to the next backslash and then one backslash. The pass
             // that finds none copies the tail and stops. Example: "a\b" appends "a", "\", then
             // "b".
-            while (flag == true)
+            while (found)
             {
                 // A null str throws NullReferenceException here.
-                int position = newValue.IndexOf(oldValue, startIndex);
+                int position = str.IndexOf(backslash, startIndex);
                 if (position < 0)
                 {
-                    flag = false;
-                    position = newValue.Length;
+                    found = false;
+                    position = str.Length;
                 }
-                result.Append(newValue.Substring(startIndex, position - startIndex));
-                if (flag)
+                result.Append(str.Substring(startIndex, position - startIndex));
+                if (found)
                 {
                     result.Append(@"\");
                 }
-                startIndex = position + oldValue.Length;
+                startIndex = position + backslash.Length;
             }
-            newValue = result.ToString();
-            return newValue;
+            return result.ToString();
         }
         #endregion Helpers
     }
