@@ -274,7 +274,7 @@ namespace TouchBasedUI
 			}
 			else
 			{
-				IsNotValid = IsLengthLessThanMinimum(text);;
+				IsNotValid = IsLengthLessThanMinimum(text);
 			}
 		}
 		public string Text { get; private set; }
