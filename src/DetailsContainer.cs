@@ -156,7 +156,7 @@ namespace TouchBasedUI
 					&& e.ExtentHeight > e.ViewportHeight)
 				{
 					ScrollableContainer.SetWindowHeight(e.ViewportHeight);
-					ScrollableContainer.SetOffsetPecsantage(e.VerticalOffset * 100.0 / (e.ExtentHeight - e.ViewportHeight));
+					ScrollableContainer.SetOffsetPercentage(e.VerticalOffset * 100.0 / (e.ExtentHeight - e.ViewportHeight));
 				}
 			}
 		}

@@ -16,7 +16,7 @@ namespace TouchBasedUI
     {
         DispatcherTimer timer = new DispatcherTimer();
         private bool IsWaitingSecondClick;
-        private object clicktedElement;
+        private object clickedElement;
         private bool doubleClicked;
         private int count;
         private List<KeyValuePair<Button, FrameworkElement>> Items;
@@ -61,14 +61,14 @@ namespace TouchBasedUI
                 // Only content heights above the tapped header are summed, because the headers
                 // above it stay pinned on top. For example, contents of 200 and 300 above give
                 // displ 500.
-                var displ = Items.TakeWhile(el => !object.Equals(el.Key, clicktedElement)).Sum(ee => ee.Value.DesiredSize.Height);
-                CallNeedScrollTo(GetRationForDispl(displ));
+                var displ = Items.TakeWhile(el => !object.Equals(el.Key, clickedElement)).Sum(ee => ee.Value.DesiredSize.Height);
+                CallNeedScrollTo(GetRatioForDispl(displ));
             }
         }
 
         void WaitSecondClick(object sender)
         {
-            clicktedElement = sender;
+            clickedElement = sender;
             // The handler is attached once per wait and detached in StopWaitSecondClick, and a new
             // wait starts only when none is pending.
             timer.Tick += DoubleClickTimerHandler;
@@ -91,7 +91,7 @@ namespace TouchBasedUI
         /// </summary>
         void Key_Click(object sender, RoutedEventArgs e)
         {
-            if (doubleClicked == true)
+            if (doubleClicked)
             {
                 doubleClicked = false;
                 return;
@@ -115,12 +115,12 @@ namespace TouchBasedUI
             if (elmnt.Key != null && elmnt.Value != null)
             {
                 var displ = Items.TakeWhile(el => !object.Equals(el.Key, sender)).Sum(ee => ee.Value.DesiredSize.Height + ee.Key.DesiredSize.Height);
-                var displ2 = Items.TakeWhile(el => !object.Equals(el.Key, sender)).Sum(ee => ee.Key.DesiredSize.Height);
+                var headersAbove = Items.TakeWhile(el => !object.Equals(el.Key, sender)).Sum(ee => ee.Key.DesiredSize.Height);
                 var valueHeight = elmnt.Value.DesiredSize.Height;
                 // This is the content above plus the tapped section's own content, which brings
                 // the bottom of that content into view.
-                var displHeight = displ - displ2 + valueHeight;
-                var posNeedToScroll = GetRationForDispl(displHeight);
+                var displHeight = displ - headersAbove + valueHeight;
+                var posNeedToScroll = GetRatioForDispl(displHeight);
                 if (posNeedToScroll < 0 || posNeedToScroll > 1)
                 {
                     var sum = Items.SkipWhile(el => !object.Equals(el.Key, sender)).Skip(1).Sum(ee => ee.Key.DesiredSize.Height);
@@ -129,18 +129,16 @@ namespace TouchBasedUI
                     // above, its header and its content) just above the headers pinned at the
                     // bottom.
                     var displAbove = FixedItems.Sum(el => el.DesiredSize.Height) + displ + elmnt.Key.DesiredSize.Height + valueHeight + sum - windowHeight;
-                    var posNeedToScrollAbove = GetRationForDispl(displAbove);
+                    var posNeedToScrollAbove = GetRatioForDispl(displAbove);
                     if (posNeedToScrollAbove >= 0 && posNeedToScrollAbove <= 1)
                     {
                         posNeedToScroll = posNeedToScrollAbove;
                     }
                     
                     // offset is a percentage, so dividing by 100 matches the fraction from
-                    // GetRationForDispl. This branch only scrolls back, and the else branch only
+                    // GetRatioForDispl. This branch only scrolls back, and the else branch only
                     // scrolls forward, so content already in view doesn't move.
-                    double needToScr = offset / 100;
-
-                    if (posNeedToScroll < needToScr)
+                    if (posNeedToScroll < offset / 100)
                     {
                         CallNeedScrollTo(posNeedToScroll);
                     }
@@ -162,13 +160,13 @@ namespace TouchBasedUI
         /// 0..100 so NeedScrollToEventArgs accepts it. When everything fits the window, the result
         /// is 0.
         /// </summary>
-        private double GetRationForDispl(double displ)
+        private double GetRatioForDispl(double displ)
         {
             double fixedHeight = FixedItems.Sum(el => el.DesiredSize.Height);
             double height = Items.Sum(el => el.Key.DesiredSize.Height + el.Value.DesiredSize.Height);
             height += fixedHeight;
-            var tt = height - windowHeight;
-            double expectedPos = tt == 0 ? 0 : displ / tt;
+            var scrollRange = height - windowHeight;
+            double expectedPos = scrollRange == 0 ? 0 : displ / scrollRange;
             expectedPos = Math.Max(expectedPos, 0);
             expectedPos = Math.Min(expectedPos, 100);
             return expectedPos;
@@ -183,7 +181,7 @@ namespace TouchBasedUI
             // The item is matched against the content, not the header. An unmatched item sums
             // every content height.
             var displ = Items.TakeWhile(el => !object.Equals(el.Value, itm)).Sum(ee => ee.Value.DesiredSize.Height);
-            return GetRationForDispl(displ);
+            return GetRatioForDispl(displ);
         }
 
         public event EventHandler<NeedScrollToEventArgs> NeedScrollTo;
@@ -211,7 +209,7 @@ namespace TouchBasedUI
             InvalidateArrange();
         }
 
-        public void SetOffsetPecsantage(double perc)
+        public void SetOffsetPercentage(double perc)
         {
             if (perc < 0 || perc > 100 )
             {
@@ -233,11 +231,11 @@ namespace TouchBasedUI
 
                 foreach (var el in Items)
                 {
-                    var el1 = el.Key;
-                    var el2 = el.Value;
-                    el1.Measure(childConstraint);
-                    el2.Measure(childConstraint);
-                    resultSize.Height += ((double.IsNaN(el1.DesiredSize.Height)) ? 0 : el1.DesiredSize.Height) + ((double.IsNaN(el2.DesiredSize.Height)) ? 0 : el2.DesiredSize.Height);
+                    var header = el.Key;
+                    var content = el.Value;
+                    header.Measure(childConstraint);
+                    content.Measure(childConstraint);
+                    resultSize.Height += ((double.IsNaN(header.DesiredSize.Height)) ? 0 : header.DesiredSize.Height) + ((double.IsNaN(content.DesiredSize.Height)) ? 0 : content.DesiredSize.Height);
                 }
 
                 foreach (var el in FixedItems)
@@ -265,15 +263,15 @@ namespace TouchBasedUI
             size.Height = height;
 
             // These are in pixels. With a height of 1000, a window of 400 and an offset of 50, the
-            // view spans 300 to 700. offset4 is where content begins below the fixed items, and it
-            // grows as headers are pinned on top.
-            double offset2 = (height - windowHeight) * ((double)offset) / 100;
-            double offset3 = offset2 + windowHeight;// закончится
-            double offset4 = offset2 + fixedHeight;//начнется
+            // view spans 300 to 700. contentTop is where content begins below the fixed items, and
+            // it grows as headers are pinned on top.
+            double viewTop = (height - windowHeight) * offset / 100;
+            double viewBottom = viewTop + windowHeight;// закончится
+            double contentTop = viewTop + fixedHeight;//начнется
 
             // This is the threshold past which a header is stacked at the bottom. It rises by each
             // header's height so that all headers below it still fit.
-            double visibleHeight = offset3 - Items.Sum(el => el.Key.DesiredSize.Height);
+            double visibleHeight = viewBottom - Items.Sum(el => el.Key.DesiredSize.Height);
 
             double totalDisplacement = 0;
 
@@ -285,10 +283,10 @@ namespace TouchBasedUI
                 Rect valueRect = new Rect(0, fixedHeight + totalDisplacement + el.Key.DesiredSize.Height, arrangeBounds.Width, el.Value.DesiredSize.Height);
                 el.Value.Arrange(valueRect);
 
-                if (totalDisplacement + fixedHeight <= offset4)
+                if (totalDisplacement + fixedHeight <= contentTop)
                 {
                     topList.Add(el.Key);
-                    offset4 += el.Key.DesiredSize.Height;
+                    contentTop += el.Key.DesiredSize.Height;
                 }
                 else if (fixedHeight + totalDisplacement >= visibleHeight)
                 {
@@ -302,30 +300,30 @@ namespace TouchBasedUI
                 visibleHeight += el.Key.DesiredSize.Height;
                 totalDisplacement += el.Key.DesiredSize.Height + el.Value.DesiredSize.Height;
             }
-            double ij = 0;
+            double topStacked = 0;
             foreach (var el in topList)
             {
-                Rect headerRect = new Rect(0, offset2 + ij + fixedHeight, arrangeBounds.Width, el.DesiredSize.Height);
+                Rect headerRect = new Rect(0, viewTop + topStacked + fixedHeight, arrangeBounds.Width, el.DesiredSize.Height);
                 el.Arrange(headerRect);
-                ij += el.DesiredSize.Height;
+                topStacked += el.DesiredSize.Height;
             }
-            double dij = 0;
+            double bottomStacked = 0;
             // Stacking goes upward from the bottom edge, so the last header takes the lowest slot.
             bottomList.Reverse();
             foreach (var el in bottomList)
             {
-                Rect headerRect = new Rect(0, offset3 - dij - el.DesiredSize.Height, arrangeBounds.Width, el.DesiredSize.Height);
+                Rect headerRect = new Rect(0, viewBottom - bottomStacked - el.DesiredSize.Height, arrangeBounds.Width, el.DesiredSize.Height);
                 el.Arrange(headerRect);
-                dij += el.DesiredSize.Height;
+                bottomStacked += el.DesiredSize.Height;
             }
 
-            double ij2 = 0;
+            double fixedStacked = 0;
             foreach (var el in FixedItems)
             {
                 // Fixed items follow the view's top, so they always stay visible.
-                Rect headerRect = new Rect(0, offset2 + ij2, arrangeBounds.Width, el.DesiredSize.Height);
+                Rect headerRect = new Rect(0, viewTop + fixedStacked, arrangeBounds.Width, el.DesiredSize.Height);
                 el.Arrange(headerRect);
-                ij2 += el.DesiredSize.Height;
+                fixedStacked += el.DesiredSize.Height;
             }
             return size;
         }
