@@ -47,11 +47,11 @@ namespace TouchBasedUI
 		{
 			this.InitializeComponent();
 		}
-		public DetailsContainer(string mame)
+		public DetailsContainer(string name)
 		{
 			this.InitializeComponent();
 
-			this.header.Text = mame;
+			this.header.Text = name;
 		}
 
 		#region Public Methods
@@ -74,7 +74,7 @@ namespace TouchBasedUI
 			// a null header text.
 			ScrollableContainer = new ScrollExpanderContainer(itms.Select(el =>
 				new KeyValuePair<FrameworkElement, FrameworkElement>(
-					new DetailsExpanderHeader(el.Tag as string) as FrameworkElement
+					new DetailsExpanderHeader(el.Tag as string)
 					, el)).ToList(), fixedItems);
 
 			ScrollableContainer.NeedScrollTo += ScrollableContainer_NeedScrollTo;
