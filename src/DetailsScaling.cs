@@ -75,8 +75,7 @@ namespace TouchBasedUI
             // The localized pattern carries a "%d" placeholder that gets the smallest allowed
             // ratio, so a minimum of 25 turns "%d" into "25".
             string pattern = aggregator.LangService.GetControlLocalizedString(CapabilityType.ftScaling, "Percentage2Static");
-            string value = string.Format("{0}", this.scalingRatio.Min);
-            pattern = pattern.Replace("%d", value);
+            pattern = pattern.Replace("%d", string.Format("{0}", this.scalingRatio.Min));
             tbScalingRatioInfo.Text = pattern;
             // One more slot than there are paper sizes, for the MinusOne entry. Choosing MinusOne
             // means scaling by percentage instead of fitting to a paper size.
@@ -276,14 +275,14 @@ namespace TouchBasedUI
                 nsScalingRatio.IsEnabled = !scalingRatio.IsDisabled;
             }
 
-            string mesage = aggregator.ConstraintService.GetReasonMessage(scalingMode.Reasons, "");
+            string reasonMessage = aggregator.ConstraintService.GetReasonMessage(scalingMode.Reasons, "");
 
             // The panel tooltip is replaced when there is a message and removed when there is
             // none. Any open bubble is closed first.
-            if (!Helpers.IsNullOrEmpty(mesage))
+            if (!Helpers.IsNullOrEmpty(reasonMessage))
             {
                 (this.ToolTip as Bubble).Safely(tt => tt.IsOpen = false);
-                this.ToolTip = new Bubble(mesage);
+                this.ToolTip = new Bubble(reasonMessage);
             }
             else
             {
