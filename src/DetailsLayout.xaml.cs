@@ -310,8 +310,7 @@ namespace TouchBasedUI
     {
       // layoutMode.Value must be a boxed ushort. Border and order are shown only for On; any other
       // value hides them.
-      ushort layoutMode = (ushort)this.layoutMode.Value;
-      if (layoutMode == (ushort)PJLNupLayoutValues.On)
+      if ((ushort)this.layoutMode.Value == (ushort)PJLNupLayoutValues.On)
       {
         this.SetUIStatesMultipleMode();
       }
@@ -330,11 +329,11 @@ namespace TouchBasedUI
       this.cbNupCount.IsEnabled = !this.nupCount.IsDisabled;
       this.grdOrder.IsEnabled = !this.nupOrder.IsDisabled;
 
-      string ttm = this.aggregator.ConstraintService.GetReasonMessage(this.layoutMode.Reasons, String.Empty);
-      if (!Helpers.IsNullOrEmpty(ttm))
+      string reasonMessage = this.aggregator.ConstraintService.GetReasonMessage(this.layoutMode.Reasons, String.Empty);
+      if (!Helpers.IsNullOrEmpty(reasonMessage))
       {
         Helpers.As<Bubble>(this.ToolTip).Safely(tt => tt.IsOpen = false);
-        ToolTip = new Bubble(ttm);
+        ToolTip = new Bubble(reasonMessage);
       }
     }
 
