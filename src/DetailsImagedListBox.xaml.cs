@@ -108,14 +108,14 @@ namespace TouchBasedUI
       this.IsEnabled = !this.featureInfo.IsDisabled;
       this.tbName.IsEco = this.featureInfo.IsEco;
 
-      string ttm = this.aggregator.ConstraintService.GetReasonMessage(this.featureInfo.Reasons, String.Empty);
+      string reasonMessage = this.aggregator.ConstraintService.GetReasonMessage(this.featureInfo.Reasons, String.Empty);
 
-      if (!Helpers.IsNullOrEmpty(ttm))
+      if (!Helpers.IsNullOrEmpty(reasonMessage))
       {
         // An open tooltip bubble is closed before it is replaced, so the old one does not stay on
         // screen. An empty reason message leaves the current tooltip as it is.
         Helpers.As<Bubble>(this.ToolTip).Safely(tt => tt.IsOpen = false);
-        this.ToolTip = new Bubble(ttm);
+        this.ToolTip = new Bubble(reasonMessage);
       }
     }
 
