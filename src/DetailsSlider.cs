@@ -69,7 +69,7 @@ namespace TouchBasedUI
             sliderContent.ItemsCount = values.Count;
             sliderContent.SelectedValue = cbContent.SelectedIndex;
             
-            List<Object> items = featureInfo.Set.OrderBy(o => { return o; }).ToList();
+            List<Object> items = featureInfo.Set.OrderBy(o => o).ToList();
             int index = items.IndexOf(featureInfo.Value);
             cbContent.SelectedIndex = index > cbContent.Items.Count ? cbContent.Items.Count : index;
             // Assigning SelectedValue last means it overrides the index above whenever the value
