@@ -103,7 +103,7 @@ namespace TouchBasedUI
 		public override string ToString()
 		{
 			// Key is never null, as enforced by the constructor.
-			return (Key).ToString();
+			return Key.ToString();
 		}
 
 		#region Helpers for interface realization

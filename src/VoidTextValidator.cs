@@ -19,7 +19,7 @@ namespace TouchBasedUI
         private VoidTextValidator()
         {
             MinLength = 0;
-            MaxLength = Int32.MaxValue; ;
+            MaxLength = Int32.MaxValue;
             // DefaultValue is empty, so Text starts empty, never null.
             Text = DefaultValue;
         }
