@@ -144,11 +144,11 @@ namespace TouchBasedUI
 
             // setup preview
             {
-                var optJogMode = featureOptions.FirstOrDefault(ee => ee.Type == FeatureOptionType.OrientationData_wOrientation);
+                var optOrientation = featureOptions.FirstOrDefault(ee => ee.Type == FeatureOptionType.OrientationData_wOrientation);
                 // The as cast yields null when the option is not a FeatureOptionSetInfo. The
                 // direct casts below throw InvalidCastException instead, though a missing option
                 // passes them as null.
-                var optOrientation = featureOptions.FirstOrDefault(ee => ee.Type == FeatureOptionType.OrientationData_wRotate) as FeatureOptionSetInfo;
+                var optRotate = featureOptions.FirstOrDefault(ee => ee.Type == FeatureOptionType.OrientationData_wRotate) as FeatureOptionSetInfo;
 
                 var optLayoutMode = featureOptions.FirstOrDefault(ee => ee.Type == FeatureOptionType.LayoutData_wLayoutMode);
                 var optNupCount = featureOptions.FirstOrDefault(ee => ee.Type == FeatureOptionType.LayoutData_wNupCount);
@@ -175,7 +175,7 @@ namespace TouchBasedUI
                 var optTonerSave = featureOptions.FirstOrDefault(ee => ee.Type == FeatureOptionType.TonerSave);
                 var optHeaderFooter = featureOptions.FirstOrDefault(ee => ee.Type == FeatureOptionType.FooterHeaderButton);
 
-                var preview = new Preview(optJogMode, optOrientation, optLayoutMode, optNupCount,
+                var preview = new Preview(optOrientation, optRotate, optLayoutMode, optNupCount,
                     optColorMode, optDuplex, optNupLayout, optSecureMode,
                     optPosterDivision, optPaperSize, optWidth, optHeight, optPreviewLayout,
                     optWaterMark, optQuality, optEcoType, optNupBorder, optDocType,
